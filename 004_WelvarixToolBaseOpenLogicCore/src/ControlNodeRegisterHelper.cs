@@ -1,0 +1,66 @@
+using Welvarix.FrameBase.Utility.Generic;
+using Welvarix.ToolBase.OpenLogic.SDK;
+using Welvarix.FrameBase.Exception;
+using System.Xml.Serialization;
+using System.IO;
+
+namespace Welvarix.ToolBase.OpenLogic.Core
+{
+	public class ControlNodeRegisterHelper
+	{
+		public SerializableDictionary<string, ControllerNodeInfo> RegistedController { get; private set; }
+
+		private string configFilePath = string.Empty;
+
+		public ControlNodeRegisterHelper(string configFilePath)
+		{
+			this.RegistedController = new SerializableDictionary<string, ControllerNodeInfo>();
+			this.configFilePath = configFilePath;
+
+			Open();
+		}
+
+		/// <summary>
+		/// A missing file keeps the empty dictionary; a file that can't be read or parsed is
+		/// ignored.
+		/// </summary>
+		public void Open()
+		{
+			if (System.IO.File.Exists(configFilePath))
+			{
+				var serializer = new XmlSerializer(typeof(SerializableDictionary<string, ControllerNodeInfo>));
+				var stream = new System.IO.FileStream(configFilePath, FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, FileShare.ReadWrite);
+				try
+				{
+					// The "as" cast can give null, which callers such as IsRegisteredController
+					// check for.
+					this.RegistedController = serializer.Deserialize(stream) as SerializableDictionary<string, ControllerNodeInfo>;
+				}
+				catch { }
+				finally
+				{
+					stream.Close();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The whole file is overwritten; a serialization error is swallowed and the file may be
+		/// left partly written.
+		/// </summary>
+		public void Save()
+		{
+			TextWriter writer = new StreamWriter(configFilePath);
+			try
+			{
+				var serializer = new XmlSerializer(typeof(SerializableDictionary<string, ControllerNodeInfo>));
+				serializer.Serialize(writer, this.RegistedController);
+				writer.Close();
+			}
+			catch
+			{
+				writer.Close();
+			}
+		}
+	}
+}

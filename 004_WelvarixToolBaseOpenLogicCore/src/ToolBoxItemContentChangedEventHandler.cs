@@ -1,0 +1,7 @@
+namespace Welvarix.ToolBase.OpenLogic.Core
+{
+  /// <summary>
+  /// 內容改變的事件
+  /// </summary>
+  public delegate void ContentChangedEventHandler(object sender, ContentChangedEventArgs e);
+}

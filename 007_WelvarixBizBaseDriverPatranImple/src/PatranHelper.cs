@@ -1,0 +1,16 @@
+namespace Welvarix.BizBase.Driver.PatranImplement
+
+{
+    internal class PatranHelper
+
+    {
+
+        /// <summary>
+        /// Same key that both script parsers look up in the run parameters to get the
+        /// close-database flag; the parsers use the literal rather than this constant.
+        /// </summary>
+        internal const string DB_CLOSE = "db_close";
+
+    }
+
+}
