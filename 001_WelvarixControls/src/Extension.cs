@@ -15,26 +15,26 @@ namespace Welvarix.Controls
         /// <summary>
         /// Text for each NPOI cell type; a blank cell gives an empty string.
         /// </summary>
-        public static string ToText(this Cell cell)
+        public static string ToText(this ICell cell)
         {
             string text = string.Empty;
             switch (cell.CellType)
             {
-                case CellType.BLANK:
+                case CellType.Blank:
                     text = string.Empty;
                     break;
-                case CellType.BOOLEAN:
+                case CellType.Boolean:
                     text = cell.BooleanCellValue.ToString();
                     break;
-                case CellType.NUMERIC:
+                case CellType.Numeric:
                     // Uses the cell's own string form rather than the raw double, so the shown
                     // text follows NPOI's rendering of the number.
                     text = cell.ToString();
                     break;
-                case CellType.STRING:
+                case CellType.String:
                     text = cell.StringCellValue;
                     break;
-                case CellType.ERROR:
+                case CellType.Error:
                     text = cell.ErrorCellValue.ToString();
                     break;
                 // Any other type, formula cells included, is shown as its formula with a leading

@@ -142,8 +142,8 @@ namespace Welvarix.Controls {
             HSSFWorkbook book = new HSSFWorkbook();
 			for (int l = 0; l < this.Count; l++) {
 				Spline spline = this[l];
-				Sheet sheet = book.CreateSheet("Line" + (l + 1).ToString());
-				Row row0 = sheet.CreateRow(0);
+				ISheet sheet = book.CreateSheet("Line" + (l + 1).ToString());
+				IRow row0 = sheet.CreateRow(0);
 				row0.CreateCell(0).SetCellValue("名称");
 				row0.CreateCell(1).SetCellValue("有效性");
 				row0.CreateCell(2).SetCellValue("可移动");
@@ -153,7 +153,7 @@ namespace Welvarix.Controls {
 				row0.CreateCell(6).SetCellValue("正常色");
 				row0.CreateCell(7).SetCellValue("高亮色");
 				row0.CreateCell(8).SetCellValue("曲率");
-				Row row1 = sheet.CreateRow(1);
+				IRow row1 = sheet.CreateRow(1);
 				row1.CreateCell(0).SetCellValue(spline.Name);
 				row1.CreateCell(1).SetCellValue(spline.IsEnabled.ToString());
 				row1.CreateCell(2).SetCellValue(spline.IsMoveable.ToString());
@@ -165,7 +165,7 @@ namespace Welvarix.Controls {
 				row1.CreateCell(6).SetCellValue(spline.NormalColor.ToString());
 				row1.CreateCell(7).SetCellValue(spline.HilightColor.ToString());
 				row1.CreateCell(8).SetCellValue(spline.Coefficient);
-				Row row3 = sheet.CreateRow(3);
+				IRow row3 = sheet.CreateRow(3);
 				row3.CreateCell(0).SetCellValue("X坐标");
 				row3.CreateCell(1).SetCellValue("Y坐标");
 				row3.CreateCell(2).SetCellValue("Z坐标");
@@ -175,7 +175,7 @@ namespace Welvarix.Controls {
 				row3.CreateCell(6).SetCellValue("拖拽方向");
 				for (int i = 0; i < spline.Count; i++) {
 					SplinePoint sp = spline[i];
-					Row row = sheet.CreateRow(i + 4);
+					IRow row = sheet.CreateRow(i + 4);
 					row.CreateCell(0).SetCellValue(sp.X);
 					row.CreateCell(1).SetCellValue(sp.Y);
 					row.CreateCell(2).SetCellValue(sp.Z);
@@ -205,7 +205,7 @@ namespace Welvarix.Controls {
 			FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
             HSSFWorkbook book = new HSSFWorkbook(fs);
 			for (int c = 0; c < book.NumberOfSheets; c++) {
-				Sheet sheet = book.GetSheetAt(c);
+				ISheet sheet = book.GetSheetAt(c);
 				var rows = sheet.GetRowEnumerator();
 				// The loop counts only rows that exist, so rowMaxIndex is a count, not a row
 				// index; the point loop then reads one row past the last, which ends the sheet
@@ -218,7 +218,7 @@ namespace Welvarix.Controls {
 				// file.
 				Spline spline = new Spline();
 				try {
-					Row row = sheet.GetRow(1);
+					IRow row = sheet.GetRow(1);
 					spline.Name = row.GetCell(0).StringCellValue;
 					spline.IsEnabled = Convert.ToBoolean(row.GetCell(1).ToText());
 					spline.IsMoveable = Convert.ToBoolean(row.GetCell(2).ToText());
@@ -227,7 +227,7 @@ namespace Welvarix.Controls {
 					spline.IsClosed = Convert.ToBoolean(row.GetCell(5).ToText());
 					spline.Coefficient = Convert.ToDouble(row.GetCell(8).ToText());
 					for (int i = 4; i <= rowMaxIndex; i++) {
-						Row item = sheet.GetRow(i);
+						IRow item = sheet.GetRow(i);
 						SplinePoint sp = new SplinePoint();
 						sp.X = Convert.ToDouble(item.GetCell(0).ToText());
 						sp.Y = Convert.ToDouble(item.GetCell(1).ToText());

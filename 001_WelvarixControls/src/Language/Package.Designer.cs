@@ -1,37 +1,7 @@
 namespace Welvarix.Controls.Language
 {
-    [System.CodeDom.Compiler.GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
-    [System.Diagnostics.DebuggerNonUserCode]
-    internal class Package
+    internal partial class Package
     {
-        private static System.Resources.ResourceManager resourceMan;
-        private static System.Globalization.CultureInfo resourceCulture;
-
-        internal Package()
-        {
-        }
-
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static System.Resources.ResourceManager ResourceManager
-        {
-            get
-            {
-                if (object.ReferenceEquals(resourceMan, null))
-                {
-                    System.Resources.ResourceManager manager = new System.Resources.ResourceManager("Welvarix.Controls.Language.Package", typeof(Package).Assembly);
-                    resourceMan = manager;
-                }
-                return resourceMan;
-            }
-        }
-
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static System.Globalization.CultureInfo Culture
-        {
-            get { return resourceCulture; }
-            set { resourceCulture = value; }
-        }
-
         internal static string SplineEditor_AllCurvatureBlock_Text
         {
             get { return ResourceManager.GetString("SplineEditor_AllCurvatureBlock_Text", resourceCulture); }
