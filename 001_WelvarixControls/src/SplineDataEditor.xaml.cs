@@ -104,6 +104,11 @@ namespace Welvarix.Controls
 
         public void AddCurve()
         {
+            var curve = new Spline();
+            curve.Add(new SplinePoint());
+            Curves.Add(curve);
+            curveCombo.Items.Insert(curveCombo.Items.Count - 1, curve.Name);
+            curveCombo.SelectedItem = curve.Name;
         }
         /// <summary>
         /// Records OriginName rather than the current name, so the owner can find a curve that was
@@ -159,7 +164,7 @@ namespace Welvarix.Controls
         #region  窗体事件
         private void deletePoint_Click(object sender, RoutedEventArgs e)
         {
-            int index = pointsList.SelectedIndex;
+            int index = currentCurvePoints.IndexOf((SplinePoint)((FrameworkElement)sender).DataContext);
             if (index > -1)
             {
                 // Removing the last point would leave an empty curve, so the user is asked to
@@ -187,7 +192,7 @@ namespace Welvarix.Controls
 
         private void insertPoint_Click(object sender, RoutedEventArgs e)
         {
-            int index = pointsList.SelectedIndex;
+            int index = currentCurvePoints.IndexOf((SplinePoint)((FrameworkElement)sender).DataContext);
             if (index > -1)
             {
                 int insertIndex = index;
@@ -277,6 +282,7 @@ namespace Welvarix.Controls
             }
             // Nothing is renamed if no curve is current or another curve already has the new name.
             if (curveOld == null || curveNew != null) return;
+            UpdateCurrentCurveData();
             curveOld.Name = curveNameText.Text.Trim();
             var index = curveCombo.Items.IndexOf(CurrentCurveName);
             // The combo item is replaced in place so that the curve keeps its position in the

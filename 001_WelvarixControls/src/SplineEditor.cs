@@ -1588,7 +1588,7 @@ namespace Welvarix.Controls
             ConvertAllPathToScreenValue();
             HidePathEditPoint();
             HideCurveMoveMark();
-            ShowPathEditPoint(currentPath);
+            if (currentPath != null) ShowCurveEditPoint(currentPath.Name);
             ShowCurveMoveMark(currentPath);
         }
 
@@ -2162,14 +2162,13 @@ namespace Welvarix.Controls
                 Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
                 dlg.Title = LocalizationHelper.GetString(typeof(Language.Package), "SplineEditor_ExportKeyPointContexMenu_Header");
                 dlg.AddExtension = true;
-                dlg.DefaultExt = "xml";
+                dlg.DefaultExt = "xls";
                 dlg.Filter = LocalizationHelper.GetString(typeof(Language.Package), "SplineEditor_FileDialog_Filter");
                 if (dlg.ShowDialog() == true)
                 {
                     string strPath = dlg.FileName;
-                    // The file is exported only when the name ends in "xls". This comparison is
-                    // case-sensitive, unlike the import check.
-                    if (strPath.Substring(strPath.Length - 3) == "xls")
+                    // The file is exported only when the name ends in "xls", in any case.
+                    if (strPath.Substring(strPath.Length - 3).ToLower() == "xls")
                     {
                         try
                         {
@@ -2209,7 +2208,7 @@ namespace Welvarix.Controls
                 }
                 Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
                 dlg.Title = LocalizationHelper.GetString(typeof(Language.Package), "SplineEditor_ImportKeyPointContexMenu_Header");
-                dlg.DefaultExt = "xml";
+                dlg.DefaultExt = "xls";
                 dlg.Filter = LocalizationHelper.GetString(typeof(Language.Package), "SplineEditor_FileDialog_Filter");
                 if (dlg.ShowDialog() == true)
                 {
@@ -2222,7 +2221,7 @@ namespace Welvarix.Controls
                         }
                         catch (Exception E)
                         {
-                            WelvarixMessageBoxs.Show(LocalizationHelper.GetString(typeof(Language.Package), "SplineEditor_FileDialog_Filter") + Environment.NewLine + E.Message);
+                            WelvarixMessageBoxs.Show(LocalizationHelper.GetString(typeof(Language.Package), "SplineEditor_Messages_ReadFileFail") + Environment.NewLine + E.Message);
                             return;
                         }
                     }
@@ -2374,9 +2373,9 @@ namespace Welvarix.Controls
             if (DataCurve.Count == 0) return;
             if (currentPath != null)
                 CancelPathHilight(currentPath);
-            // A curve whose OriginName matches an existing path replaces that path's data instead
-            // of adding a second path.
-            Path pathOrigin = GetPath(DataCurve.OriginName);
+            // A curve whose OriginName or Name matches an existing path replaces that path's data
+            // instead of adding a second path.
+            Path pathOrigin = GetPath(DataCurve.OriginName) ?? GetPath(DataCurve.Name);
             if (pathOrigin != null)
             {
                 UpdateCurveFromSpline(pathOrigin, DataCurve);
@@ -2466,6 +2465,7 @@ namespace Welvarix.Controls
             Spline backgroundCurve = GetBackgroundCurve(Curve.Name);
             if (backgroundCurve != null)
             {
+                if (!ReferenceEquals(backgroundCurve, DataCurve)) CurveItems[CurveItems.IndexOf(backgroundCurve)] = DataCurve;
                 backgroundCurve = DataCurve;
             }
             else
@@ -2562,7 +2562,7 @@ namespace Welvarix.Controls
             OriginPointPos = Pos;
             InitCanvasData();
             UpdateCoordinateUI(isShowAxis, isShowAxisMark, isShowAxisMarkLabel);
-            ConvertAllPathToScreenValue();
+            UpdateAllSplineCoefficient();
             HidePathEditPoint();
             HideCurveMoveMark();
             if (currentPath != null)
@@ -2770,9 +2770,9 @@ namespace Welvarix.Controls
             Spline spline = CurveItems.GetSpline(Curve.Name);
             if (spline == null)
                 return;
-            // The shape is rebuilt from the spline's user points, using DefaultCoefficient as
-            // tension, IsEnableAutoCloseSpline for closing, and a tolerance of 0.25.
-            PathGeometry pg = CreateSpline(spline, DefaultCoefficient, null, IsEnableAutoCloseSpline, false, 0.25);
+            // The shape is rebuilt from the spline's user points, using its own Coefficient as
+            // tension, closing it when it or IsEnableAutoCloseSpline says so, and a tolerance of 0.25.
+            PathGeometry pg = CreateSpline(spline, spline.Coefficient, null, spline.IsClosed || IsEnableAutoCloseSpline, false, 0.25);
             Curve.Data = pg;
         }
         /// <summary>
@@ -2813,7 +2813,7 @@ namespace Welvarix.Controls
                 OriginPointPos = OriginPointPosition.Center;
                 InitCanvasData();
                 UpdateCoordinateUI(isShowAxis, isShowAxisMark, isShowAxisMarkLabel, isShowBorder, gridlineType);
-                ConvertAllPathToScreenValue();
+                UpdateAllSplineCoefficient();
                 HidePathEditPoint();
                 HideCurveMoveMark();
                 if (currentPath != null)
@@ -2846,7 +2846,7 @@ namespace Welvarix.Controls
                 OriginPointPos = OriginPointPosition.LeftBottom;
                 InitCanvasData();
                 UpdateCoordinateUI(isShowAxis, isShowAxisMark, isShowAxisMarkLabel, isShowBorder, gridlineType);
-                ConvertAllPathToScreenValue();
+                UpdateAllSplineCoefficient();
                 HidePathEditPoint();
                 HideCurveMoveMark();
                 if (currentPath != null)
@@ -2881,7 +2881,7 @@ namespace Welvarix.Controls
                 OriginPointPos = OriginPointPosition.LeftCenter;
                 InitCanvasData();
                 UpdateCoordinateUI(isShowAxis, isShowAxisMark, isShowAxisMarkLabel, isShowBorder, gridlineType);
-                ConvertAllPathToScreenValue();
+                UpdateAllSplineCoefficient();
                 HidePathEditPoint();
                 HideCurveMoveMark();
                 if (currentPath != null)
@@ -3357,7 +3357,13 @@ namespace Welvarix.Controls
             spDataEditor.CurrentCurveName = MenuCurrent.Header.ToString();
             foreach (Path _p in Items)
             {
-                spDataEditor.Curves.Add(PathToSpline(_p));
+                // The dialog edits copies of the curves' own points, so Cancel leaves them unchanged.
+                Spline bk = GetBackgroundCurve(_p.Name);
+                Spline copy = new Spline { Name = bk.Name, OriginName = _p.Name, Tag = bk.Tag, IsEnabled = bk.IsEnabled, IsMoveable = bk.IsMoveable, IsDeletable = bk.IsDeletable,
+                    ContinueDrawPoint = bk.ContinueDrawPoint, IsClosed = bk.IsClosed, NormalColor = bk.NormalColor, HilightColor = bk.HilightColor, Coefficient = bk.Coefficient };
+                foreach (SplinePoint p in bk)
+                    copy.Add(new SplinePoint(p.X, p.Y, p.Z, p.IsDeletable, p.IsEditable) { IsLocked = p.IsLocked, DragPolicy = p.DragPolicy });
+                spDataEditor.Curves.Add(copy);
             }
             if (spDataEditor.ShowDialog() == true)
             {
@@ -3365,7 +3371,6 @@ namespace Welvarix.Controls
                 foreach (var line in spDataEditor.Curves)
                 {
                     AddCurve(line);
-                    CurveItems.Add(line);
 
                 }
                 foreach (var line in spDataEditor.DeletedCurves)

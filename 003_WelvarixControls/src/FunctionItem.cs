@@ -180,7 +180,7 @@ namespace Welvarix.Controls
             }
 
             // Implement the add category operation.
-            if (this.OperateCategroy == OperateCategroy.None && itemsControl != null)
+            if (this.OperateCategroy == OperateCategroy.AddCategory && itemsControl != null)
             {
                 // Show dialog
                 if (addItemDialog.ShowDialog() == true)

@@ -271,6 +271,7 @@ namespace Welvarix.Controls
         private void selectScriptFile_ScriptFileSelected(SelectScriptFile sender)
         {
             partParameterListBox.Parameters.Clear();
+            pickupParameters.Initialize();
 
             string[] inputNames = sender.GetInputParameters();
             string[] outputNames = sender.GetOutputParameters();
@@ -286,6 +287,7 @@ namespace Welvarix.Controls
                     // the script declares.
                     newParameter.DataType = "Double[,]";
                     newParameter.Direction = ParameterDirection.Input;
+                    pickupParameters.AddParameter(newParameter);
                     partParameterListBox.Parameters.Add(newParameter);
                 }
             }
@@ -299,6 +301,7 @@ namespace Welvarix.Controls
                     newParameter.Name = item;
                     newParameter.DataType = "Double[,]";
                     newParameter.Direction = ParameterDirection.Output;
+                    pickupParameters.AddParameter(newParameter);
                     partParameterListBox.Parameters.Add(newParameter);
                 }
             }
@@ -380,9 +383,10 @@ namespace Welvarix.Controls
                 StringReader parametersReader = new StringReader(parametersElement.Value);
                 Parameters readParameters = parametersSerializer.Deserialize(XmlReader.Create(parametersReader, CreateSafeReaderSettings())) as Parameters;
 
-                // Resets the pickup parameters, then adds each saved parameter to both that part
-                // and the list box; the list box is not cleared first here.
+                // Resets the pickup parameters and the list box, then adds each saved parameter to
+                // both.
                 pickupParameters.Initialize();
+                partParameterListBox.Parameters.Clear();
                 foreach (Parameter item in readParameters)
                 {
                     pickupParameters.AddParameter(item);

@@ -85,9 +85,9 @@ namespace Welvarix.Controls
             {
                 // GetParameters searches the whole file content from the start, not the trimmed
                 // header, for the first '(' and the first ')'. In the example above this yields
-                // "x,y", giving ["x","y"] with no trimming.
+                // "x,y", giving ["x","y"]; names are trimmed and empty ones dropped.
                 var parameters = GetParameters("(", ")");
-                return parameters.Split(',');
+                return parameters.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray();
             }
             else 
                 return null;
@@ -117,7 +117,7 @@ namespace Welvarix.Controls
             if (head.Contains("["))
             {
                 var parameters = GetParameters("[", "]");
-                return parameters.Split(',');
+                return parameters.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray();
             }
             else
             {

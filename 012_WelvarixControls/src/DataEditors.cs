@@ -215,7 +215,7 @@ namespace Welvarix.Controls {
 
         /// <summary>
         /// The template must supply PART_EditButton and PART_ValueText; either one missing causes a
-        /// null dereference here. The button starts off until DataType changes.
+        /// null dereference here. The button is on for the array types.
         /// </summary>
         public override void OnApplyTemplate()
         {
@@ -223,7 +223,7 @@ namespace Welvarix.Controls {
 
             validateImage = Template.FindName("PART_ValidateImage", this) as Image;
             editButton = Template.FindName("PART_EditButton", this) as Button;
-            editButton.IsEnabled = false;
+            editButton.IsEnabled = DataType.ToString().ToLower().Contains("array");
             valueTextBox = Template.FindName("PART_ValueText", this) as TextBox;
             editButton.Click += editButton_Click;
             valueTextBox.TextChanged += valueTextBox_TextChanged;
@@ -252,13 +252,13 @@ namespace Welvarix.Controls {
         /// <param name="e">事件</param>
         private void editButton_Click(object sender, RoutedEventArgs e)
         {
-            OnBeforeEditing(e);
+            OnBeforeEditing(new RoutedEventArgs(BeforeEditingEvent, this));
             // Short-circuit order matters: ShowDialog runs only after InitHostWindow has set
             // hostWindow up. On Cancel the Text and Parameter stay unchanged, and EndEditing is
             // not raised.
             if (InitHostWindow() && hostWindow.ShowDialog() == true)
             {
-                OnEndEditing(e);
+                OnEndEditing(new RoutedEventArgs(EndEditingEvent, this));
                 UpdateValue();
                 UpdateParameter();
             }
@@ -307,7 +307,7 @@ namespace Welvarix.Controls {
             }
             else if (DataType.Equals(DataTypes.StringArray))
             {
-                var textValue = Text.ToLower().Replace("array(", "").Replace(")", "");
+                var textValue = Text.Replace("array(", "").Replace(")", "");
                 var matrixEditor = new MatrixEditor();
                 // Quotes are stripped before the editor sees the values, and the value is not
                 // checked at all before the dialog opens.
@@ -359,7 +359,7 @@ namespace Welvarix.Controls {
             }
             else if (DataType.Equals(DataTypes.String2Darray))
             {
-                var textValue = Text.ToLower();
+                var textValue = Text;
                 if (textValue.Contains("array(array("))
                 {
                     textValue = textValue.Substring(6);

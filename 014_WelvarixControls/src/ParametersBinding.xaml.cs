@@ -126,9 +126,8 @@ namespace Welvarix.Controls
 
         public List<T> GetDataGridItemsSource<T>()
         {
-            // Returns null when the source is not a List of T, such as the ObservableCollection
-            // set by InitDataGrid.
-            return dg_Binding.ItemsSource as List<T>;
+            // Returns a copy of the rows, or null when the source holds no rows of T.
+            return dg_Binding.ItemsSource is IEnumerable<T> s ? new List<T>(s) : null;
         }
 
         public void DataGridClear()

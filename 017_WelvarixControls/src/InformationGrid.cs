@@ -378,6 +378,7 @@ namespace Welvarix.Controls
             messageButton.Click += ToggleButton_Click;
 
             datagrid.MouseDoubleClick += datagrid_MouseDoubleClick;
+            datagrid.ItemsSource = FiltratedInformations;
         }
 
         /// <summary>
