@@ -65,6 +65,8 @@ namespace Welvarix.Controls
         public SelectScriptFile()
         {
             InitializeComponent();
+            SelectMatlabFile.Text = LocalizationHelper.GetString(typeof(Language.Package), "SelectScriptFile_SelectFile_Text");
+            BtnBrowse.Content = LocalizationHelper.GetString(typeof(Language.Package), "Assembly_BrowseButton_Content");
         }
 
         /// <summary>
