@@ -42,7 +42,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 				}
 
 				OpenLogicToolBoxItemData data = new OpenLogicToolBoxItemData();
-				// Header has not been set yet at this point, and ToString on a null Header throws.
+				// Header has not been set yet at this point; it is still the empty default.
 				data.GroupHeader = this.Header.ToString();
 				data.ElementFilter = ElementCategory.Controller;
 				data.ControllerNodeInfo = d.Value;

@@ -48,9 +48,8 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
 		private void ConditionHelper_ConditionLoaded()
 		{
-			// Throws when the node was never opened or saved (no PersistencedElement), or when the
-			// saved name is missing from Conditions, which includes an empty name saved for no
-			// condition.
+			// Throws when the node was never opened or saved (no PersistencedElement). A saved name
+			// missing from Conditions, or the empty name saved for no condition, gives no condition.
 			this.Condition = ConditionHelper.Conditions[this.PersistencedElement.Element("Condition").Value];
 			// The handler unsubscribes itself, so it runs at most once per subscription.
 			ConditionHelper.ConditionLoaded -= new ConditionEventHandle(ConditionHelper_ConditionLoaded);

@@ -594,7 +594,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             // subscribers stay attached. Each Add raises CollectionChanged, which marks the editor
             // dirty right after opening.
             GlobalVariableHelper.GlobalVariables.Clear();
-            foreach (Expression e in ec)
+            foreach (var e in ec)
             {
                 GlobalVariableHelper.GlobalVariables.Add(e);
             }

@@ -79,8 +79,8 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 					data.GroupHeader = Header.ToString();
 					data.Title = item.Content.ToString();
 					data.Icon = item.Icon;
-					// The indexer throws when the name is not a key in the config; the catch below
-					// handles it and the robot is left out.
+					// A name that is not a key in the config gives null, and such an item drops
+					// nothing.
 					data.ControllerNodeInfo = helper.RegistedController[ControllerClassName];
 					item.Data = data;
 					DragEffects effects = new DragEffects();

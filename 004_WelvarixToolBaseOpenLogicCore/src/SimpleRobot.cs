@@ -174,14 +174,17 @@ namespace Welvarix.ToolBase.OpenLogic.Core
         }
         /// <summary>
         /// With proxy logic, a fresh controller is built from the XAML on every call and given the
-        /// robot ID. Otherwise the controller from Open is returned unchanged.
+        /// robot ID and the InstanceID of the controller it replaces. Otherwise the controller from
+        /// Open is returned unchanged.
         /// </summary>
         public OpenLogicControllerBaseActivity GetWorkflow()
         {
             if (this.Proxy != null && !string.IsNullOrEmpty(this.Proxy.GetLogic()))
             {
+                var iid = RelatedController != null ? RelatedController.InstanceID : Guid.NewGuid();
                 RelatedController = WorkflowService.XamlToActivity(this.Proxy.GetLogic()) as OpenLogicControllerBaseActivity;
                 RelatedController.ID = this.Proxy.GetRobotID();
+                RelatedController.InstanceID = iid;
             }
             
          
@@ -236,11 +239,12 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             this.Proxy = RobotHelper.GetRobotProxy(Guid.Parse(xElement.Element("RobotID").Value));
             this.Description = xElement.Element("Description").Value;
 
-            // Controllers built from logic do not take the saved InstanceID here. Their ID is
+            // Controllers built from logic take the saved InstanceID too; their robot ID is
             // assigned later in GetWorkflow.
             if (this.Proxy != null && !string.IsNullOrEmpty(this.Proxy.GetLogic()))
             {
                 RelatedController = WorkflowService.XamlToActivity(this.Proxy.GetLogic()) as OpenLogicControllerBaseActivity;
+                RelatedController.InstanceID = Guid.Parse(xElement.Element("InstanceID").Value);
             }
             else
             {

@@ -2,7 +2,6 @@ using Welvarix.FrameBase.Utility.Generic;
 using System.Windows;
 using Welvarix.Controls;
 using System.Activities;
-using Welvarix.Controls.ToolBox;
 using Welvarix.FrameBase.Utility.Shell;
 using Welvarix.FrameBase.Utility;
 using Welvarix.FrameBase.Localization;

@@ -13,7 +13,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
     public class WhileController : OpenLogicControllerBaseActivity
     {
         public Collection<Activity> Activities { get; private set; }
-        internal ConditionBase Condition { get; set; }
+        public ConditionBase Condition { get; set; }
 
         public WhileController()
         {
