@@ -174,7 +174,9 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary
         /// <param name="para"></param>
         public void ReplaceMarkedTextToValue(Namespaces.Service.Parameter para)
         {
-            if (para.DefaultValue != null)
+            if (para.Value != null && !string.IsNullOrEmpty(para.Value.ToString()))
+                MarkedContent = MarkedContent.Replace(this.MarkText(para.Name), para.Value.ToString());
+            else if (para.DefaultValue != null)
                 MarkedContent = MarkedContent.Replace(this.MarkText(para.Name), (para.DefaultValue).ToString());
             else
                 MarkedContent = MarkedContent.Replace(this.MarkText(para.Name), "");
@@ -332,7 +334,9 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary
         /// <param name="para"></param>
         public void ReplaceMarkedTextToValue(Namespaces.Service.Parameter para)
         {
-            if (para.DefaultValue != null)
+            if (para.Value != null && !string.IsNullOrEmpty(para.Value.ToString()))
+                MarkedContent = MarkedContent.Replace(this.MarkText(para.Name), para.Value.ToString());
+            else if (para.DefaultValue != null)
                 MarkedContent = MarkedContent.Replace(this.MarkText(para.Name), (para.DefaultValue).ToString());
             else
                 MarkedContent = MarkedContent.Replace(this.MarkText(para.Name), "");

@@ -20,7 +20,7 @@ namespace Welvarix.FrameBase.ScriptEngine
 			var dp = property as System.Windows.DependencyProperty;
 			if (dp != null)
 				return dp.PropertyType;
-			throw new Exception("Unknown property type");
+			throw new System.Exception("Unknown property type");
 		}
 		public static object Coerce(object value, IServiceProvider serviceProvider)
 		{

@@ -278,9 +278,6 @@ namespace Welvarix.FrameBase.ScriptEngine
                     xamlWin.SizeToContent = SizeToContent.WidthAndHeight;
                     xamlWin.ShowDialog();
                     xamlWin.Focus();
-                    // Runs after the dialog closes, so the edited values are written back even
-                    // after Cancel. The Confirm handler has already written them once.
-                    DataWriteBack(xamlWin, tempsource);
                 }
                 else
                 {
@@ -292,8 +289,8 @@ namespace Welvarix.FrameBase.ScriptEngine
         }
 
         /// <summary>
-        /// Shows a window from parsed markup. A Window root is used as is. Any other root gets a
-        /// new empty tool window, and the root object is not placed in it.
+        /// Shows a window from parsed markup. A Window root is used as is. Any other root is placed
+        /// in row 0 of a two-row grid in a new tool window; the buttons go to row 1.
         /// </summary>
         static ScriptEngineRuntimeWindowStatus parseXaml(object xamlroot, IList datacontext, WindowPropertiesEntity wpe, bool ispreview)
         {
@@ -375,11 +372,13 @@ namespace Welvarix.FrameBase.ScriptEngine
                         xamlWin.MinWidth = DEFAULTHEIGHT;
                         xamlWin.WindowStyle = WindowStyle.ToolWindow;
                         xamlWin.Title = wpe.Title;
+                        Grid layout = new Grid();
+                        layout.RowDefinitions.Add(new RowDefinition());
+                        layout.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
+                        layout.Children.Add(xamlRoot as UIElement);
+                        xamlWin.Content = layout;
                         if (!ispreview)
                         {
-                            // With parameters present, this branch binds and adds buttons but
-                            // never calls ShowDialog, so no window appears and the previous status
-                            // is returned.
                             if (datacontext != null && datacontext.Count > 0)
                             {
                                 _currentWindow = xamlWin;
@@ -387,6 +386,9 @@ namespace Welvarix.FrameBase.ScriptEngine
                                 _currentDataContext = datacontext;
                                 DataBinding(xamlWin, datacontext);
                                 AddWindowButton(xamlWin);
+                                xamlWin.SizeToContent = SizeToContent.WidthAndHeight;
+                                xamlWin.ShowDialog();
+                                xamlWin.Focus();
                             }
                             else
                             {
@@ -413,7 +415,7 @@ namespace Welvarix.FrameBase.ScriptEngine
                 // resulting exception is swallowed.
                 _currentWindow.Closing += new System.ComponentModel.CancelEventHandler(_currentWindow_Closing);
             }
-            catch (Exception)
+            catch (System.Exception)
             {
             }
             return redialogres = _scriptEngineRuntimeWindoqStatus;
@@ -454,7 +456,7 @@ namespace Welvarix.FrameBase.ScriptEngine
                         }
                     }
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     MessageBox.Show(e.ToString());
                 }
@@ -632,7 +634,7 @@ namespace Welvarix.FrameBase.ScriptEngine
                 _scriptEngineRuntimeWindoqStatus = ScriptEngineRuntimeWindowStatus.Cancel;
                 _currentWindow.Close();
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 System.Windows.MessageBox.Show(ex.ToString());
             }

@@ -8,6 +8,9 @@ namespace Welvarix.Example
     {
         private static readonly Dictionary<string, Func<string[], int>> Commands = new Dictionary<string, Func<string[], int>>(StringComparer.OrdinalIgnoreCase)
         {
+            { "mark", ScriptCommands.Mark },
+            { "fill", ScriptCommands.Fill },
+            { "python", ScriptCommands.Python },
         };
 
         private static int Main(string[] args)

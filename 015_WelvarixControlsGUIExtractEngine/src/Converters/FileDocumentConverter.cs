@@ -35,7 +35,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
                     // = 2" lines.
                     if (HasKeyValuePairs(line, out usedPairsIdentifier))
                     {
-                        splitedLine = line.Split(usedPairsIdentifier);
+                        splitedLine = line.Split(new[] { usedPairsIdentifier }, 2);
                         if (splitedLine.Length == 2)
                         {
                             newParameterName = splitedLine[0].Trim();
@@ -96,7 +96,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
                     originalContent.AppendLine(line);
                     if (HasKeyValuePairs(line, out usedPairsIdentifier))
                     {
-                        splitedLine = line.Split(usedPairsIdentifier);
+                        splitedLine = line.Split(new[] { usedPairsIdentifier }, 2);
                         if (splitedLine.Length == 2)
                         {
                             newParameterName = splitedLine[0].Trim();

@@ -37,7 +37,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
                     originalContent.AppendLine(line);
                     if (HasKeyValuePairs(line, out usedPairsIdentifier))
                     {
-                        splitedLine = line.Split(usedPairsIdentifier);
+                        splitedLine = line.Split(new[] { usedPairsIdentifier }, 2);
                         if (splitedLine.Length == 2)
                         {
                             newParameterName = splitedLine[0].Trim();
@@ -58,9 +58,9 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
                             }, out newParameterName);
                             // Replace swaps every occurrence of the trimmed value inside the
                             // untrimmed part. For " 1 " only the "1" becomes the placeholder and
-                            // the spaces stay. An empty value replaces nothing, because
+                            // the spaces stay. An empty value gets the placeholder appended, because
                             // string.Replace with an empty old value throws.
-                            newMarkedContent.AppendLine(oldParameterName + (usedPairsIdentifier).ToString() + oldParameterValue.Replace(parameterValue, doc.MarkText(newParameterName)));
+                            newMarkedContent.AppendLine(oldParameterName + (usedPairsIdentifier).ToString() + (parameterValue.Length == 0 ? oldParameterValue + doc.MarkText(newParameterName) : oldParameterValue.Replace(parameterValue, doc.MarkText(newParameterName))));
                         }
                     }
                     else
@@ -107,7 +107,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
                     originalContent.AppendLine(line);
                     if (HasKeyValuePairs(line, out usedPairsIdentifier))
                     {
-                        splitedLine = line.Split(usedPairsIdentifier);
+                        splitedLine = line.Split(new[] { usedPairsIdentifier }, 2);
                         
                         if (splitedLine.Length == 2)
                         {
@@ -131,11 +131,10 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
                             string tmpMarkContent = newMarkedContent.ToString();
                             int startIndex = tmpMarkContent.Length;
                             int paraLength = oldParameterValue.Length;
-                            // The 2 covers the line break that AppendLine adds, assuming it is
-                            // "\r\n". For example, with 20 characters before the line "a=xyz", the
-                            // length after appending is 27, and 27 - 2 - 3 gives 22, the index of
-                            // "xyz".
-                            int realStartIndex = startIndex - 2 - paraLength;
+                            // Steps back over the line break that AppendLine adds. For example,
+                            // with 20 characters before the line "a=xyz" and "\r\n", the length
+                            // after appending is 27, and 27 - 2 - 3 gives 22, the index of "xyz".
+                            int realStartIndex = startIndex - Environment.NewLine.Length - paraLength;
                             Namespaces.Service.WelvarixTxtMarkedHelper helper = new Namespaces.Service.WelvarixTxtMarkedHelper()
                             {
                                 StartIndex = realStartIndex,
