@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using Newtonsoft.Json;
+using Welvarix.FrameBase.Service;
+using Welvarix.FrameBase.Utility;
+using Welvarix.Runtime.GRCConsoleParser;
 using Welvarix.ToolBase.OpenLogic.Core;
 using Welvarix.ToolBase.OpenLogic.SDK;
 using Xunit;
@@ -47,6 +52,35 @@ namespace Welvarix.Tests
             Assert.Equal("My.dll", reread["Mine"].GuiClassAssembly);
             Assert.True(reread["Mine"].IsShowInToolbox);
             Assert.True(reread["Mine"].IsUnregisterable);
+        }
+
+        [Fact]
+        public void ToolboxAndRobotNodeFindTheRobotPackage()
+        {
+            var parameters = new Parameters { new Parameter { ID = Guid.NewGuid(), Name = "Length", DataType = "Double", DefaultValue = 2.5 } };
+            var attributes = new Dictionary<string, string> { { "RobotType", "ScriptType" }, { "TargetHost", "Ansys" } };
+            Assert.True(GRCActivityHelper.DynamicCreateRobot("OpenLogicTestRobot", attributes, parameters, null));
+            string package = Path.Combine(Compass.GRC, "OpenLogicTestRobot.bot");
+            try
+            {
+                // As RobotsGroup lists it: by file, with an icon, and no activity type (the StandardRobot entry).
+                IRobotProxy listed = RobotHelper.GetRobotProxy(package);
+                Assert.Equal("OpenLogicTestRobot", listed.GetRobotName());
+                Assert.NotEmpty((byte[])listed.GetIcon());
+                Assert.Equal(string.Empty, listed.GetRobotActivityType());
+
+                // As SimpleRobot.Open finds it again by its ID, and StandardRobotController picks its driver.
+                IRobotProxy reopened = RobotHelper.GetRobotProxy(listed.GetRobotID());
+                Assert.Equal("Ansys", reopened.GetRobotTargetHost());
+                Assert.Equal("ScriptType", reopened.GetRobotType());
+                Parameter read = Assert.Single(JsonConvert.DeserializeObject<Parameters>(reopened.GetParameters()));
+                Assert.Equal(parameters[0].ID, read.ID);
+                Assert.Null(RobotHelper.GetRobotProxy(Guid.NewGuid()));
+            }
+            finally
+            {
+                File.Delete(package);
+            }
         }
     }
 }
