@@ -23,7 +23,7 @@ namespace Welvarix.BizBase.MatlabRobotProxy
         {
             Assembly asm = Assembly.GetAssembly(typeof(MatlabDefaultRobotProxy));
             if (asm != null)
-                this.m_robotContentFolder = asm.Location.Substring(0, asm.Location.LastIndexOf('\\'));
+                this.m_robotContentFolder = Path.GetDirectoryName(asm.Location);
 
             if (Directory.Exists(this.m_robotContentFolder))
             {

@@ -457,20 +457,22 @@ namespace Welvarix.BizBase.MatlabWcfServices
 
         #region Static Method
         /// <summary>
-        /// Inputs get their index in the full list as Order, while outputs are numbered from 0
-        /// among outputs only. For example, [in, out, in, out] gives orders 0, 0, 2, 1.
+        /// Inputs and outputs are each numbered from 0 among their own direction. For example,
+        /// [in, out, in, out] gives orders 0, 0, 1, 1.
         /// </summary>
         public static Welvarix.BizBase.MatlabRobotProxy.MatlabParameters ConverterParametersToMatlab(Parameters paras)
         {
             Welvarix.BizBase.MatlabRobotProxy.MatlabParameters mpParas = new Welvarix.BizBase.MatlabRobotProxy.MatlabParameters();
+            int inputOrder = 0;
             int outputOrder = 0;
             for (int i = 0; i < paras.Count; i++)
             {
                 var p = paras[i];
                 if (p.Direction == ParameterDirection.Input)
                 {
-                    var mp = ConverterParameterToMatlab(p, i);
+                    var mp = ConverterParameterToMatlab(p, inputOrder);
                     mpParas.Add(mp);
+                    inputOrder++;
                 }
                 else
                 {

@@ -205,7 +205,7 @@ namespace Welvarix.BizBase.MatlabWcfServices
 
                 string execMatlabFunString = string.Empty;
                 MatlabMWArray matlabMWArrayInput = SetInputParametersInfo(matlabMWArrayInputParaInfo, m_Matlab);
-                string scriptName = matlabFileName.TrimEnd(".".ToCharArray());
+                string scriptName = matlabFileName.Replace(".m", "");
                 StringBuilder matlabFunString = new StringBuilder();
                 matlabFunString.Append("=");
                 matlabFunString.Append(scriptName);
