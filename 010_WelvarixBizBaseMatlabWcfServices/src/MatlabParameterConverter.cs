@@ -521,7 +521,7 @@ namespace Welvarix.BizBase.MatlabWcfServices
         /// </summary>
         private static void SwitchTypeValue(Parameter para, Welvarix.BizBase.MatlabRobotProxy.MatlabParameter mp)
         {
-            switch (para.DataType)
+            switch (DataConvert.FormatDataTypesFromStr(para.DataType))
             {
                 case "String":
                     mp.MatlabType = MWCellArray;

@@ -27,7 +27,7 @@ namespace Welvarix.Tests
                 new Parameter { ID = Guid.NewGuid(), Name = "label", Direction = ParameterDirection.In, DataType = "String", Value = "hi" },
                 new Parameter { ID = Guid.NewGuid(), Name = "d", Direction = ParameterDirection.Out, DataType = "StringArray" },
                 new Parameter { ID = Guid.NewGuid(), Name = "v", Direction = ParameterDirection.In, DataType = "DoubleArray", Value = "1,2,3" },
-                new Parameter { ID = Guid.NewGuid(), Name = "m", Direction = ParameterDirection.In, DataType = "Double2Darray", DefaultValue = "1,2|3,4" },
+                new Parameter { ID = Guid.NewGuid(), Name = "m", Direction = ParameterDirection.In, DataType = "Double[,]", DefaultValue = "1,2|3,4" },
             };
         }
 
