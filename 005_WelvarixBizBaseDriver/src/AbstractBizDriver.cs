@@ -9,8 +9,6 @@ using Welvarix.FrameBase.ScriptEngine;
 using Welvarix.FrameBase.Service;
 using Welvarix.FrameBase.Service.Log;
 using Welvarix.FrameBase.Config.File.Ini;
-using Welvarix.FrameBase.Ultility;
-using Welvarix.BizBase.Simulation.SimulationDriverParameter;
 using Welvarix.Runtime.GRCConsoleParser;
 
 namespace Welvarix.BizBase.Driver

@@ -11,7 +11,7 @@ using Welvarix.FrameBase.Logging;
 using Castle.Core;
 using Welvarix.FrameBase.Utility;
 using Welvarix.FrameBase.ScriptEngine;
-using Castle.Core.Interceptor;
+using Castle.DynamicProxy;
 using System.Diagnostics;
 using Welvarix.Controls.TargetFilePopWindows;
 using Welvarix.Runtime.GRCConsoleParser;
@@ -732,7 +732,7 @@ namespace Welvarix.BizBase.Driver
                 RobotExecuteMode robotExecuteMode = RobotExecuteMode.ExecuteFail;
                 var assistantParams = GetAssistantParams(objects);
                 outParameters = robotParser.RobotParser(robotProxy, robotMappings, parameters, out robotExecuteMode, assistantParams);
-                if (robotExecuteMode == RobotExecuteMode.ExecuteFail)
+                if (robotExecuteMode == RobotExecuteMode.ExecuteFail || robotExecuteMode == RobotExecuteMode.Cancel)
                 {
                     return result;
                 }
@@ -794,7 +794,7 @@ namespace Welvarix.BizBase.Driver
                 }
                 var assistantParams = GetAssistantParams(objects);
                 outParameters = robotParser.RobotParser(fpa, out robotExecuteMode, assistantParams);
-                if (robotExecuteMode == RobotExecuteMode.ExecuteFail)
+                if (robotExecuteMode == RobotExecuteMode.ExecuteFail || robotExecuteMode == RobotExecuteMode.Cancel)
                 {
                     return result;
                 }
@@ -836,7 +836,7 @@ namespace Welvarix.BizBase.Driver
             return m_RunLogInfo;
         }
 
-        protected virtual void SetAfterLogInfoParams(object[] objects)
+        protected virtual void SetAfterLogInfoParams(params object[] objects)
         {
             m_RunLogInfo = objects;
         }

@@ -368,7 +368,7 @@ namespace Welvarix.BizBase.Driver
             }
             #endregion
             #region 3.packaging begins robot parameter setup page
-            foreach (var item in robotForms)
+            foreach (var item in robotForms ?? new RobotForms())
             {
                 RobotMapping rm;
                 var tmpPanel = GetRobotFormObjectByRobotProxy(robotProxy, item) as string;
@@ -398,7 +398,7 @@ namespace Welvarix.BizBase.Driver
                 bool isShowFormsResult = (rm == null) ? true : isShowForms;
                 // The form is parsed whether or not it counts. Its result only affects the mode
                 // when the form counts as shown.
-                tr = this.TemplateParameterBind(tmpPanel, robotProxy.GetRobotName(), formName, robotMappings, lists, robotProxy, assistantParams);
+                tr = this.TemplateParameterBind(tmpPanel, formName, robotProxy.GetRobotName(), robotMappings, lists, robotProxy, assistantParams);
                 if (isShowFormsResult)
                 {
                     if (tr == ScriptEngineRuntimeWindowStatus.Ok)
@@ -485,7 +485,7 @@ namespace Welvarix.BizBase.Driver
         /// Returns the first body whose lower-cased name contains any of the given strings
         /// anywhere, not only at the end. The strings should be lower-case to match.
         /// </summary>
-        protected virtual RobotBody GetExtFileRobotBody(IRobotProxy robotProxy, string[] lastStr)
+        protected virtual RobotBody GetExtFileRobotBody(IRobotProxy robotProxy, params string[] lastStr)
         {
             RobotBodies robotBodies = this.GetRobotBodiesByRobotProxy(robotProxy);
             foreach (var item in robotBodies)

@@ -269,6 +269,16 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
 
 
+        protected string CurrentWorkDir(IRobotProxy robotProxy)
+
+        {
+
+            return robotProxy.RobotContentFolder;
+
+        }
+
+
+
         protected virtual void GetAssistParameterFileRobotFile(IRobotProxy robotProxy, List<string> listPath)
 
         {

@@ -11,6 +11,7 @@ namespace Welvarix.Example
             { "mark", ScriptCommands.Mark },
             { "fill", ScriptCommands.Fill },
             { "python", ScriptCommands.Python },
+            { "robot", RobotCommand.Run },
         };
 
         private static int Main(string[] args)

@@ -161,7 +161,7 @@ namespace Welvarix.BizBase.Driver.UGImplement {
                 }
                 FrameBase.Utility.WelvarixMemcached.SetValue("UGAppStartUpInt", "0");
 
-                processs = System.Diagnostics.Process.GetProcessesByName("Welvarix.BizBase.UGAppStartUp.exe");
+                processs = System.Diagnostics.Process.GetProcessesByName("Welvarix.BizBase.UGAppStartUp");
                 if (processs != null && processs.Length > 0) {
                     process1 = processs[0];
                     if (process1 != null) {
@@ -172,6 +172,9 @@ namespace Welvarix.BizBase.Driver.UGImplement {
                 FrameBase.Utility.WelvarixMemcached.Remove("UGAppStartUpInt");
                 FrameBase.Utility.WelvarixMemcached.Remove("UGAppStartUpIntStartuped");
                 m_PartName = string.Empty;
+                m_UFSession = null;
+                m_TheSession = null;
+                m_TheUI = null;
             }
             return true;
         }
@@ -487,7 +490,7 @@ namespace Welvarix.BizBase.Driver.UGImplement {
                     string path = entityFileName;
                     string partName = ParameterConverter.GetFileName(path);
 
-                    OpenDocument(path, ref docModel, partName, partName);
+                    OpenDocument(path, out docModel, partName, partName);
 
                     // Parameters are read only when the document opened; otherwise an empty set is
                     // returned.
