@@ -112,9 +112,8 @@ namespace Welvarix.ToolBase.OpenGUI.Controls
 
         }
         /// <summary>
-        /// Same mapping as GetGuiParametersBinding, except that DataType goes through
-        /// ToDataTypeString and the result is pushed to ParametersHelper.SetParameters instead of
-        /// being returned.
+        /// Same mapping as GetGuiParametersBinding, except that the result is pushed to
+        /// ParametersHelper.SetParameters instead of being returned.
         /// </summary>
         public static void ConverterGuiParametersBinding(ObservableCollection<GuiParametersBindingItemData> list)
         {
@@ -126,7 +125,7 @@ namespace Welvarix.ToolBase.OpenGUI.Controls
                 p.ID = item.ID;
                 p.Name = item.ParameterName;
                 p.AccessMode = item.AccessMode;
-                p.DataType = DataConvert.ToDataTypeString(item.DataType);
+                p.DataType = DataConvert.FormatDataTypesFromStr(item.DataType);
                 p.DefaultValue = item.DefaultValue;
                 p.Description = item.Description;
                 p.Direction = item.Direction;
