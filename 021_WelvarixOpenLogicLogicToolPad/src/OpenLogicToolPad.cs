@@ -12,6 +12,7 @@ namespace Welvarix.OpenLogic.LogicToolPad
 		    // The flag is static, so constructing any pad sets it for every OpenLogicToolbox
 		    // instance.
 		    Welvarix.ToolBase.OpenLogic.Core.OpenLogicToolbox.IsEnableMSOffice = Welvarix.BizBase.Driver.ConfigManager.GetIsEnableMSOffice();
+            tool.ItemDoubleClick += tool_MouseDoubleClick;
         }
 
         public override object Control

@@ -1,0 +1,95 @@
+using System;
+using System.Activities;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using Welvarix.BizBase.Driver.AnsysImplement;
+using Welvarix.BizBase.Driver.PatranImplement;
+using Welvarix.BizBase.Driver.UGImplement;
+using Welvarix.Controls.ResourcesLanguage;
+using Welvarix.FrameBase.Core;
+using Welvarix.FrameBase.ScriptEngine;
+using Welvarix.FrameBase.Utility;
+using Welvarix.OpenLogic.LogicToolPad;
+using Welvarix.OpenTools.Gui;
+using Welvarix.ToolBase.OpenLogic.Core;
+using Welvarix.ToolBase.OpenLogic.SDK;
+
+namespace Welvarix.Host
+{
+    /// <summary>
+    /// The start: plays the workbench's part for the logic designer. Argument: the project folder
+    /// (default "Project" beside the program); Config\ and GRC\ lie beside the program.
+    /// </summary>
+    internal static class Program
+    {
+        [STAThread]
+        private static int Main(string[] args)
+        {
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory;
+            string projectDir = args.Length > 0 ? args[0] : Path.Combine(baseDir, "Project");
+            Application app = new Application();
+            WelvarixControlLanguage.InitWindowsLanguage();
+            IWelvarixContainer container = WelvarixContextManager.GetContext().Container;
+            container.Register("bizdriver.ansys", new AnsysBizDriver());
+            container.Register("bizdriver.patran", new PatranBizDriver());
+            container.Register("bizdriver.ug", new UGBizDriver());
+            // Conditions are Python expressions over the global variables.
+            Welvarix.FrameBase.Service.Expression.Evaluator = text => DLRUtils.Evaluate("python",
+                string.Join(Environment.NewLine, GlobalVariableHelper.GlobalVariables.Select(v => v.Name + " = " + v.Text)), text, null);
+            Directory.CreateDirectory(ToolBoxGenerator.GRC);
+
+            WorkbenchWindow workbench = new WorkbenchWindow { Title = "Welvarix" };
+            WorkbenchSingleton.Workbench = workbench;
+            OpenLogicCore core = new OpenLogicCore { IsEnableGlobalVariableEditor = true, IsEnableExpression = true };
+            core.ContentChanged += (s, e) => workbench.Title = "Welvarix *";
+            bool opened = false;
+            core.Loaded += (s, e) =>
+            {
+                // Once, after the template: Loaded comes again when the document is shown again.
+                if (opened) return;
+                opened = true;
+                core.Open(projectDir);
+            };
+            Menu menu = new Menu();
+            AddMenuItem(menu, "Save", () => { if (core.Save(projectDir)) workbench.Title = "Welvarix"; });
+            AddMenuItem(menu, "Run", () => RunFlow(core));
+            AddMenuItem(menu, "Abort", RuntimeStateHelper.Abort);
+            AddMenuItem(menu, "Controllers...", () => new ControlNodeRegister { Owner = workbench }.ShowDialog());
+            workbench.ShowBar(menu);
+            workbench.ShowPad(new OpenLogicToolPad());
+            workbench.ShowView(new ViewContent(core, "OpenLogic"));
+            return app.Run(workbench);
+        }
+
+        private static void AddMenuItem(Menu menu, string header, Action action)
+        {
+            MenuItem item = new MenuItem { Header = header };
+            item.Click += (s, e) => action();
+            menu.Items.Add(item);
+        }
+
+        /// <summary>
+        /// Runs the document's flow (from its XAML, so each run has a tree of its own) off the UI thread.
+        /// </summary>
+        private static void RunFlow(OpenLogicCore core)
+        {
+            WorkflowApplication application = new WorkflowApplication(WorkflowService.XamlToActivity(core.WorkflowXaml));
+            WelvarixMemcached.SetValue(WelvarixConstWord.DynamicProperties + application.Id, core.GetDynamicProperties());
+            RuntimeStateHelper.AbortWorkflow = false;
+            application.Completed = e => Report("Flow " + e.CompletionState);
+            application.OnUnhandledException = e =>
+            {
+                Report(e.UnhandledException.Message);
+                return UnhandledExceptionAction.Terminate;
+            };
+            application.Run();
+        }
+
+        private static void Report(string text)
+        {
+            Application.Current.Dispatcher.BeginInvoke(new Action(() => MessageBox.Show(text, "OpenLogic")));
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Activities;
+using System.Threading;
+using Welvarix.BizBase.Driver;
+using Welvarix.FrameBase.Core;
+using Welvarix.FrameBase.Service;
+using Welvarix.FrameBase.Utility;
+using Welvarix.ToolBase.OpenLogic.SDK;
+
+namespace Welvarix.ToolBase.OpenLogic.Core
+{
+    /// <summary>
+    /// One robot step (the "StandardRobot" entry): runs the robot through the driver of its target host
+    /// ("bizdriver." + host in the container) and publishes its outputs for the later steps.
+    /// </summary>
+    public class StandardRobotController : OpenLogicControllerBaseActivity
+    {
+        protected override void Execute(NativeActivityContext context)
+        {
+            base.Execute(context);
+            if (RuntimeStateHelper.AbortWorkflow) return;
+            IRobotProxy proxy = RobotHelper.GetRobotProxy(ID);
+            var welvarixContext = WelvarixContextManager.GetContext();
+            IBizDriver driver = welvarixContext.Container.Resolve<IBizDriver>("bizdriver." + proxy.GetRobotTargetHost().ToLowerInvariant());
+            IRobotParser parser = driver.LoadRobotParser(proxy.GetRobotType());
+            string workflowId = context.WorkflowInstanceId.ToString();
+            WelvarixPassArgument argument = new WelvarixPassArgument
+            {
+                RobotProxy = proxy,
+                Mappings = new RobotMappingsArgument { WfInstamnceID = workflowId, RobotMappingParentKey = InstanceID.ToString() },
+                RobotRunStateArgument = new WelvarixRobotRunState()
+            };
+            Parameters outputs = null;
+            // The robot's parameter forms are WPF windows: run on an STA thread of its own.
+            Thread thread = new Thread(() => driver.Run(argument, parser, out outputs));
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            welvarixContext.AddCurrentCache(WelvarixConstWord.RobotInstanceID + WelvarixConstWord.RobotParameters + workflowId + InstanceID, outputs);
+            if (argument.RobotRunStateArgument.RobotRunState == RobotRunState.ERROR)
+            {
+                throw new InvalidOperationException(argument.RobotRunStateArgument.RobotRunException);
+            }
+        }
+    }
+}
