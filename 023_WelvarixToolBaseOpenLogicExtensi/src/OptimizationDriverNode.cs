@@ -52,7 +52,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             XElement element = new XElement("DriverNode");
             element.Add(new XAttribute("ControllerClassAssembly", ""));
             element.Add(new XAttribute("ControllerClass", ""));
-            element.Add(new XAttribute("GuiClassAssembly", "Welvarix.ToolBase.OpenLogic.Extensions.OptimizationController.dll"));
+            element.Add(new XAttribute("GuiClassAssembly", "Welvarix.ToolBase.OpenLogic.Extensions.dll"));
             element.Add(new XAttribute("GuiClass", "Welvarix.ToolBase.OpenLogic.Extensions.OptimizationDriverNode"));
             element.Add(new XElement("ButtonText", this.Content.ToString()));
             return element;

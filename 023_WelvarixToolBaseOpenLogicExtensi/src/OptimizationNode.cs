@@ -6,6 +6,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
     using System.Text;
     using System.Windows;
     using System.Windows.Controls;
+    using System.Windows.Controls.Primitives;
     using System.Xml.Linq;
     using Welvarix.ToolBase.OpenLogic.SDK;
     using Welvarix.Controls;
@@ -1043,6 +1044,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
         /// <returns> the element itself</returns>
         public virtual object Open(XElement xElement)
         {
+            PersistencedElement = xElement;
             ControllerNodeInfo = new ControllerNodeInfo();
             ControllerNodeInfo.ControllerClassAssembly = xElement.Attribute("ControllerClassAssembly").Value;
             ControllerNodeInfo.ControllerClass = xElement.Attribute("ControllerClass").Value;

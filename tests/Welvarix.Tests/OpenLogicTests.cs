@@ -47,7 +47,7 @@ namespace Welvarix.Tests
 
             var reread = new ControlNodeRegisterHelper(file).RegistedController;
             File.Delete(file);
-            Assert.Equal(6, reread.Count);
+            Assert.Equal(8, reread.Count);
             Assert.Equal("My.Controller", reread["Mine"].ControllerClass);
             Assert.Equal("My.dll", reread["Mine"].GuiClassAssembly);
             Assert.True(reread["Mine"].IsShowInToolbox);
