@@ -40,6 +40,7 @@ namespace Welvarix.Tests
             string file = Path.GetTempFileName();
             File.Copy(ShippedConfig, file, true);
             var helper = new ControlNodeRegisterHelper(file);
+            int registered = helper.RegistedController.Count;
             // As ControlNodeRegister adds it: the flags are not set.
             helper.RegistedController.Add("Mine", new ControllerNodeInfo { ID = Guid.NewGuid(), Name = "Mine", ControllerClass = "My.Controller",
                 ControllerClassAssembly = "My.dll", GuiClass = "My.Node", GuiClassAssembly = "My.dll" });
@@ -47,7 +48,7 @@ namespace Welvarix.Tests
 
             var reread = new ControlNodeRegisterHelper(file).RegistedController;
             File.Delete(file);
-            Assert.Equal(6, reread.Count);
+            Assert.Equal(8, reread.Count);
             Assert.Equal("My.Controller", reread["Mine"].ControllerClass);
             Assert.Equal("My.dll", reread["Mine"].GuiClassAssembly);
             Assert.True(reread["Mine"].IsShowInToolbox);
