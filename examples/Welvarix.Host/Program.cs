@@ -13,6 +13,9 @@ using Welvarix.FrameBase.ScriptEngine;
 using Welvarix.FrameBase.Utility;
 using Welvarix.OpenLogic.LogicToolPad;
 using Welvarix.OpenTools.Gui;
+using Welvarix.ToolBase.OpenGUI.Controls;
+using Welvarix.ToolBase.OpenGUI.WpfDesign.AddIn;
+using Welvarix.ToolBase.OpenGUI.WpfDesign.Designer.Services;
 using Welvarix.ToolBase.OpenLogic.Core;
 using Welvarix.ToolBase.OpenLogic.SDK;
 
@@ -59,8 +62,29 @@ namespace Welvarix.Host
             AddMenuItem(menu, "Controllers...", () => new ControlNodeRegister { Owner = workbench }.ShowDialog());
             workbench.ShowBar(menu);
             workbench.ShowPad(new OpenLogicToolPad());
+            // The form designer: its toolbox places controls on a plain design surface.
+            DesignSurface surface = new DesignSurface();
+            Shell.Instance.CurrentDocument = new DesignDocument(surface);
+            Shell.Instance.CurrentDesignSurface = surface;
+            workbench.ShowPad(new ControlPad(new OpenGUIToolbox()));
+            workbench.ShowView(new ViewContent(surface, "Form"));
             workbench.ShowView(new ViewContent(core, "OpenLogic"));
             return app.Run(workbench);
+        }
+
+        private class ControlPad : AbstractPadContent
+        {
+            private readonly object control;
+
+            public ControlPad(object control)
+            {
+                this.control = control;
+            }
+
+            public override object Control
+            {
+                get { return control; }
+            }
         }
 
         private static void AddMenuItem(Menu menu, string header, Action action)
