@@ -68,8 +68,6 @@ namespace Welvarix.FrameBase.RobotProxy.TransactionEntity
             XElement root = new XElement("Robot",
                 new XElement("RobotID", new Guid(System.Security.Cryptography.MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(fullPath.ToLowerInvariant())))),
                 new XElement("RobotName", Path.GetFileNameWithoutExtension(file)),
-                new XElement("RobotDescription", fullPath),
-                new XElement("RobotType", "EntityType"),
                 new XElement("Bodies", new XElement("BodyItem",
                     new XElement("ID", Guid.NewGuid()),
                     new XElement("Name", Path.GetFileName(file)),
