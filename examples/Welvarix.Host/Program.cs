@@ -67,6 +67,10 @@ namespace Welvarix.Host
             Shell.Instance.CurrentDocument = new DesignDocument(surface);
             Shell.Instance.CurrentDesignSurface = surface;
             workbench.ShowPad(new ControlPad(new OpenGUIToolbox()));
+            // A robot's parameters; a row dragged by its header places a field bound to it on the form.
+            Welvarix.Controls.ParametersBinding parameters = new Welvarix.Controls.ParametersBinding();
+            AddMenuItem(menu, "Form parameters...", () => ShowRobotParameters(parameters));
+            workbench.ShowPad(new ControlPad(parameters));
             workbench.ShowView(new ViewContent(surface, "Form"));
             workbench.ShowView(new ViewContent(core, "OpenLogic"));
             return app.Run(workbench);
@@ -92,6 +96,14 @@ namespace Welvarix.Host
             MenuItem item = new MenuItem { Header = header };
             item.Click += (s, e) => action();
             menu.Items.Add(item);
+        }
+
+        private static void ShowRobotParameters(Welvarix.Controls.ParametersBinding grid)
+        {
+            Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog { InitialDirectory = ToolBoxGenerator.GRC, Filter = "Robot (*.bot)|*.bot" };
+            if (dialog.ShowDialog() != true) return;
+            grid.InitDataGrid(OpenGuiParametersBindingHelper.GetGUIRobotParameters(dialog.FileName),
+                OpenGuiParametersBindingHelper.UIDataGridColumnFilter, OpenGuiParametersBindingHelper.UIDataGridDropData);
         }
 
         /// <summary>
