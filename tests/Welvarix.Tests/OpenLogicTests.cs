@@ -40,6 +40,7 @@ namespace Welvarix.Tests
             string file = Path.GetTempFileName();
             File.Copy(ShippedConfig, file, true);
             var helper = new ControlNodeRegisterHelper(file);
+            int registered = helper.RegistedController.Count;
             // As ControlNodeRegister adds it: the flags are not set.
             helper.RegistedController.Add("Mine", new ControllerNodeInfo { ID = Guid.NewGuid(), Name = "Mine", ControllerClass = "My.Controller",
                 ControllerClassAssembly = "My.dll", GuiClass = "My.Node", GuiClassAssembly = "My.dll" });
