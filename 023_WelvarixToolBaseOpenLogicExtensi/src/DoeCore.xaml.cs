@@ -401,10 +401,6 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 this.DataFileGrid.Visibility = Visibility.Collapsed;
                 this.OtherGrid.Visibility = Visibility.Visible;
                 this.DoeVariableLevelColumn.Visibility = Visibility.Collapsed;
-
-                // The Subalgorithm panel is moved to row 0, the row that holds the Algorithm
-                // selector. This row move is not undone when another algorithm is chosen later.
-                Grid.SetRow(this.SubalgorithmPanel, 0);
             }
             else if (this.Algorithm == "LatinHypercubeDesigns")
             {

@@ -380,7 +380,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 return;
             if (this.ApproAlgorithm == "Kriging")
             {
-                this.ApproVariableGrid.Visibility = Visibility.Collapsed;
+                this.ApproVariableGrid.Visibility = Visibility.Visible;
                 this.NetLayerPanel.Visibility = Visibility.Collapsed;
             }
             else

@@ -831,6 +831,12 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             optDriver.HybridFunction = HybridFunction;
             optDriver.PopulationSize = PopulationSize;
             optDriver.Solver = Solver;
+            string[] optionKeys = ConvertHelper.StringToStringArray(OptOptionKeys);
+            double[] optionValues = ConvertHelper.StringToDoubleArray(OptOptionValues);
+            for (int i = 0; i < optionKeys.Length; i++)
+            {
+                optDriver.Options[optionKeys[i]] = optionValues[i];
+            }
 
             // Values are copied back to the activity only when the dialog returns true. A
             // cancelled dialog leaves all settings unchanged and stops the run.
@@ -843,6 +849,8 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 NumberOfVariables = optDriver.NumberOfVariables;
                 PopulationSize = optDriver.PopulationSize;
                 Solver = optDriver.Solver;
+                OptOptionKeys = ConvertHelper.ArrayToString(optDriver.Options.Keys.ToArray());
+                OptOptionValues = ConvertHelper.ArrayToString(optDriver.Options.Values.ToArray());
                 isCancelExecute = false;
             }
             else

@@ -61,13 +61,6 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
                 context.ScheduleActivity(activity);
             }
         }
-
-        public override List<OpenLogicControllerBaseActivity> GetChildrenActivity()
-        {
-            List<OpenLogicControllerBaseActivity> children = base.GetChildrenActivity();
-            children.AddRange(Activities.OfType<OpenLogicControllerBaseActivity>());
-            return children;
-        }
     }
 
     public static class WorkflowService

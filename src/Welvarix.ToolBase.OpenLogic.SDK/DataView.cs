@@ -205,7 +205,8 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
 
         public void AddItem(RobotInfo robot)
         {
-            ToolBoxItem item = new ToolBoxItem { Content = robot.Proxy.GetRobotName(), ToolTip = robot.Proxy.GetRobotDescription(), Data = robot };
+            string name = robot.Proxy.GetRobotName();
+            ToolBoxItem item = new ToolBoxItem { Content = string.IsNullOrEmpty(name) ? robot.Proxy.GetRobotDescription() : name, ToolTip = robot.Proxy.GetRobotDescription(), Data = robot };
             DragDropHelper.EnableDragDrop(item, robot, new DragEffects { Normal = DragDropEffects.Copy });
             Items.Add(item);
         }
