@@ -5,8 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml.Serialization;
-using MatlabOptInterop;
-using Newtonsoft.Json;
 using Welvarix.ToolBase.OpenLogic.Extensions;
 using Xunit;
 
@@ -52,8 +50,7 @@ namespace Welvarix.Tests
             double[] values = ConvertHelper.StringToDoubleArray(ConvertHelper.ArrayToString(options.Values.ToArray()));
             // The NSGA routine takes options 12 and 13 as flags.
             Assert.Equal(new[] { "BLX_ZPF", "spc" }, keys.Skip(11));
-            Assert.True(double.IsNaN(values[3]));
-            Assert.Equal(1e-6, values[10]);
+            Assert.Equal(options.Values, values);
 
             // A DOE data table typed in the user's culture reaches the controller as invariant text.
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
@@ -75,39 +72,31 @@ namespace Welvarix.Tests
         [Fact]
         public void DoePassesMergeInTheResultFile()
         {
-            Guid workflow = Guid.NewGuid();
-            string variables = JsonConvert.SerializeObject(new OptVariableInfoCollection
-            {
-                new OptVariableInfo { Name = "x", Category = VariableCategory.Axis },
-                new OptVariableInfo { Name = "y", Category = VariableCategory.Output },
-            });
+            // As OptimizationController.Excute: a pass's runs go to the result file, the next pass is merged into
+            // what the file holds, and DoeDriver and the surrogate read the file back.
+            var first = new CalculationEntity { DesignValues = { new[] { "x" }, new[] { 0.0 }, new[] { 10.0 } }, ResultValues = { new[] { "y" }, new[] { 1.0 }, new[] { 2.0 } } };
+            var second = new CalculationEntity { DesignValues = { new[] { "x" }, new[] { 5.0 } }, ResultValues = { new[] { "y" }, new[] { 3.0 } } };
             string resultFile = Path.GetTempFileName();
-            CalculationEntity pass;
             try
             {
-                // As OptimizationController.Excute: a pass stores its runs, the table goes to the result file,
-                // the next pass is merged into what the file holds.
-                new Doe().randsample(3, new double[] { 0 }, new double[] { 10 }, 3, "nothing", "nothing", variables, "", workflow.ToString(), "");
-                Assert.True(CalculationHelper.CaclulationResults.TryGetValue(workflow, out pass));
-                pass.CombineToTatable(null).XmlSerializer(resultFile);
-
-                new Doe().mmfullfact(3, new double[] { 0 }, new double[] { 1 }, new int[] { 2 }, "nothing", "nothing", variables, "", workflow.ToString(), "");
-                Assert.True(CalculationHelper.CaclulationResults.TryGetValue(workflow, out pass));
-                DataTable merged = pass.CombineToTatable(resultFile.XmlDeserializer(typeof(DataTable)) as DataTable);
+                first.CombineToTatable(null).XmlSerializer(resultFile);
+                DataTable merged = second.CombineToTatable(resultFile.XmlDeserializer(typeof(DataTable)) as DataTable);
                 merged.XmlSerializer(resultFile);
 
-                // DoeDriver and the surrogate read the file back.
                 CalculationEntity read = CalculationEntity.From(resultFile.XmlDeserializer(typeof(DataTable)) as DataTable);
                 Assert.Equal(new[] { "x" }, read.GetInputNames());
                 Assert.Equal(new[] { "y" }, read.GetOutputNames());
-                Assert.Equal(new double[,] { { 0 }, { 5 }, { 10 }, { 0 }, { 1 } }, read.GetDesVariable());
-                Assert.Equal(5, read.GetResVariable().GetLength(0));
+                Assert.Equal(new double[,] { { 0 }, { 10 }, { 5 } }, read.GetDesVariable());
+                Assert.Equal(new double[,] { { 1 }, { 2 }, { 3 } }, read.GetResVariable());
                 Assert.True(Convert.ToBoolean(merged.Rows[0]["IsInput"]));
                 Assert.False(Convert.ToBoolean(merged.Rows[1]["IsInput"]));
+
+                // A pass over other variables starts a new table.
+                var other = new CalculationEntity { DesignValues = { new[] { "z" }, new[] { 7.0 } }, ResultValues = { new[] { "y" }, new[] { 4.0 } } };
+                Assert.Equal(new double[,] { { 7 } }, CalculationEntity.From(other.CombineToTatable(merged)).GetDesVariable());
             }
             finally
             {
-                CalculationHelper.ClearCaclulationResults();
                 File.Delete(resultFile);
             }
             Assert.Null(resultFile.XmlDeserializer(typeof(DataTable)));

@@ -15,17 +15,12 @@ namespace Welvarix.Tests
     public class OpenGuiTests
     {
         [Fact]
-        public void ShippedToolboxConfigHasBothGroups()
+        public void ToolboxConfigReadsBothGroupsWithTheControlsThatLoad()
         {
-            GuiToolboxControlRegisterHelper helper = new GuiToolboxControlRegisterHelper(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Config\OpenGuiToolboxControl.config"));
+            // Both groups read their node from the shipped config without a check.
+            GuiToolboxControlRegisterHelper shipped = new GuiToolboxControlRegisterHelper(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Config\OpenGuiToolboxControl.config"));
+            Assert.Equal(new[] { "ExtensionControl", "StandardControl" }, shipped.AssemblyNodes.Keys.OrderBy(k => k));
 
-            Assert.NotNull(helper.AssemblyNodes["StandardControl"].Controls);
-            Assert.NotNull(helper.AssemblyNodes["ExtensionControl"].Controls);
-        }
-
-        [Fact]
-        public void ToolboxConfigKeepsOnlyControlsWhoseTypeLoads()
-        {
             string path = Path.GetTempFileName();
             File.WriteAllText(path, "<OpenGuiToolboxControl>"
                 + "<AssemblyNode Name=\"StandardControl\" Assembly=\"mscorlib\"><Control Name=\"Version\" Type=\"System.Version\"/><Control Name=\"None\" Type=\"System.NoSuchControl\"/></AssemblyNode>"
