@@ -689,7 +689,8 @@ namespace Welvarix.FrameBase.ScriptEngine
                     {
                         // Array types get an array editor. Every other type gets a labelled text
                         // box.
-                        if (tempPar.DataType == "Double2Darray" || tempPar.DataType == "Int2Darray" || tempPar.DataType == "DoubleArray" || tempPar.DataType == "IntArray" || tempPar.DataType == "StringArray" || tempPar.DataType == "String2Darray" || tempPar.DataType == "Double3Darray" || tempPar.DataType == "String3Darray" || tempPar.DataType == "Int3Darray")
+                        string dataType = DataConvert.FormatDataTypesFromStr(tempPar.DataType);
+                        if (dataType == "Double2Darray" || dataType == "Int2Darray" || dataType == "DoubleArray" || dataType == "IntArray" || dataType == "StringArray" || dataType == "String2Darray" || dataType == "Double3Darray" || dataType == "String3Darray" || dataType == "Int3Darray")
                         {
                             ArrayEditorControl arr = new ArrayEditorControl();
                             arr.UITagID = tempPar.ID;

@@ -25,15 +25,6 @@ namespace Welvarix.FrameBase.Logging
         private readonly object gate = new object();
         private string logFile;
 
-        public LogManager()
-        {
-        }
-
-        public LogManager(string logFile)
-        {
-            this.logFile = logFile;
-        }
-
         public ILogWriter Writer
         {
             get { return this; }

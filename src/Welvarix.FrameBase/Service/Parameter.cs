@@ -85,7 +85,6 @@ namespace Welvarix.FrameBase.Service
     {
         public static readonly ParameterAccessMode In = 0;
         public static readonly ParameterAccessMode Out = 1;
-        public static readonly ParameterAccessMode InOut = 2;
 
         public int Value;
 

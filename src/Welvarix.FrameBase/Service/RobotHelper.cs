@@ -55,8 +55,6 @@ namespace Welvarix.FrameBase.Service
     /// </summary>
     public static class ParametersHelper
     {
-        public static event EventHandler ParametersChanged;
-
         public static Parameters Current { get; private set; }
 
         public static Parameters GetRobotParameters(string path)
@@ -69,7 +67,6 @@ namespace Welvarix.FrameBase.Service
         public static void SetParameters(Parameters parameters)
         {
             Current = parameters;
-            ParametersChanged?.Invoke(null, EventArgs.Empty);
         }
     }
 }

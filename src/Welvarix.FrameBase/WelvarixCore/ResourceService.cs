@@ -82,11 +82,8 @@ namespace Welvarix.Core
     /// </summary>
     public class CoreStartup
     {
-        private readonly string applicationName;
-
         public CoreStartup(string applicationName)
         {
-            this.applicationName = applicationName;
             PropertiesName = applicationName;
         }
 
