@@ -392,6 +392,7 @@ namespace Welvarix.FrameBase.ScriptEngine
                             }
                             else
                             {
+                                _currentWindow = xamlWin;
                                 AddWindowButton(xamlWin);
                                 xamlWin.SizeToContent = SizeToContent.WidthAndHeight;
                                 xamlWin.ShowDialog();
