@@ -4,6 +4,7 @@ using System.Linq;
 using Newtonsoft.Json;
 using Welvarix.BizBase.Driver;
 using Welvarix.BizBase.Driver.AnsysImplement;
+using Welvarix.BizBase.Driver.MatlabImplement;
 using Welvarix.BizBase.Driver.PatranImplement;
 using Welvarix.BizBase.Driver.UGImplement;
 using Welvarix.FrameBase.RobotProxy;
@@ -13,7 +14,7 @@ using Welvarix.Runtime.GRCConsoleParser;
 namespace Welvarix.Example
 {
     /// <summary>
-    /// robot &lt;robot folder&gt; [name=value ...]: runs the robot through the driver of its TargetHost (Ansys, Patran, UG)
+    /// robot &lt;robot folder&gt; [name=value ...]: runs the robot through the driver of its TargetHost (Ansys, Patran, UG, Matlab)
     /// with the given input values and prints the files it generated, the run state and the log.
     /// </summary>
     internal static class RobotCommand
@@ -31,6 +32,7 @@ namespace Welvarix.Example
             string host = proxy.GetRobotTargetHost().ToLowerInvariant();
             IBizDriver driver = host == "ansys" ? new AnsysBizDriver(proxy.GetRobotType())
                 : host == "patran" ? new PatranBizDriver(proxy.GetRobotType())
+                : host == "matlab" ? new MatlabBizDriver(proxy.GetRobotType())
                 : host == "ug" ? (IBizDriver)new UGBizDriver(proxy.GetRobotType()) : null;
             if (driver == null)
             {

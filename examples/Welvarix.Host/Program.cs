@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Welvarix.BizBase.Driver.AnsysImplement;
+using Welvarix.BizBase.Driver.MatlabImplement;
 using Welvarix.BizBase.Driver.PatranImplement;
 using Welvarix.BizBase.Driver.UGImplement;
 using Welvarix.Controls.ResourcesLanguage;
@@ -38,6 +39,7 @@ namespace Welvarix.Host
             container.Register("bizdriver.ansys", new AnsysBizDriver());
             container.Register("bizdriver.patran", new PatranBizDriver());
             container.Register("bizdriver.ug", new UGBizDriver());
+            container.Register("bizdriver.matlab", new MatlabBizDriver());
             // Conditions are Python expressions over the global variables.
             Welvarix.FrameBase.Service.Expression.Evaluator = text => DLRUtils.Evaluate("python",
                 string.Join(Environment.NewLine, GlobalVariableHelper.GlobalVariables.Select(v => v.Name + " = " + v.Text)), text, null);

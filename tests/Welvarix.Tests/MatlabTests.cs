@@ -3,14 +3,19 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.ServiceModel;
 using System.Text;
 using MathWorks.MATLAB.NET.Arrays;
 using Microsoft.CSharp;
 using MLApp;
 using Newtonsoft.Json;
+using Welvarix.BizBase.Driver.MatlabImplement;
 using Welvarix.BizBase.MatlabRobotProxy;
 using Welvarix.BizBase.MatlabWcfServices;
+using Welvarix.FrameBase.RobotProxy;
 using Welvarix.FrameBase.Service;
+using Welvarix.FrameBase.Utility.Generic;
+using Welvarix.Runtime.GRCConsoleParser;
 using Xunit;
 
 namespace Welvarix.Tests
@@ -95,7 +100,7 @@ namespace Welvarix.Tests
         }
 
         [Fact]
-        public void EngineRunsTheScriptOnItsInputsAndReadsTheOutputs()
+        public void MatlabDriverRunsTheRobotFunctionInTheService()
         {
             MLAppClass.Functions["scale"] = inputs =>
             {
@@ -103,13 +108,36 @@ namespace Welvarix.Tests
                 var m = (double[,])inputs[3];
                 return new object[] { new double[,] { { k * m[0, 0], k * m[0, 1] }, { k * m[1, 0], k * m[1, 1] } }, new string[,] { { ((string[,])inputs[1])[0, 0], "x" } } };
             };
-            Parameters parameters = ScaleParameters();
+            // The .m body is found by its extension; the other body goes along as an extra file.
+            string folder = Path.Combine(Path.GetTempPath(), "MatlabRobot" + Guid.NewGuid()), table = "table" + Guid.NewGuid() + ".txt";
+            Directory.CreateDirectory(Path.Combine(folder, "Bodies"));
+            File.WriteAllText(Path.Combine(folder, "Bodies", table), "1 2");
+            File.WriteAllText(Path.Combine(folder, "Bodies", "scale.m"), "function [c,d] = scale(k,label,v,m)");
+            File.WriteAllText(Path.Combine(folder, "Manifest.xml"), "<Robot><Bodies><BodyItem><ID>" + Guid.NewGuid() + "</ID><Name>" + table + "</Name></BodyItem>"
+                + "<BodyItem><ID>" + Guid.NewGuid() + "</ID><Name>scale.m</Name></BodyItem></Bodies></Robot>");
+            XmlDocumentParserHelper.IsConsoleMode = true;
+            WelvarixPassArgument fpa = new WelvarixPassArgument
+            {
+                RobotRunStateArgument = new WelvarixRobotRunState(),
+                RobotProxy = new DefaultRobotProxy(folder),
+                Mappings = new RobotMappingsArgument { RobotMappingParentKey = Guid.NewGuid().ToString(), WfInstamnceID = Guid.NewGuid().ToString() },
+                Inputs = ScaleParameters()
+            };
+            MatlabBizDriver driver = new MatlabBizDriver();
+            Parameters outputs;
 
-            Parameters result = new MatlabService().ExecuteMatlabFunctionFEngine(Encoding.UTF8.GetBytes("function [c,d] = scale(k,label,v,m)"), new Dictionary<string, byte[]>(), "scale.m", parameters);
+            // The service and the driver's client endpoint come from the tests' config (a loopback address).
+            using (ServiceHost host = new ServiceHost(typeof(MatlabService)))
+            {
+                host.Open();
+                driver.Run(fpa, driver.LoadRobotParser("ScriptType"), out outputs);
+            }
 
+            Assert.Equal(RobotRunState.OK, fpa.RobotRunStateArgument.RobotRunState);
             Assert.Contains("[c,d]=scale(k,label,v,m)", MLAppClass.Commands);
-            Assert.Equal("2,4|6,8", result["c"].Value);
-            Assert.Equal("hi,x", result["d"].Value);
+            Assert.Equal("2,4|6,8", outputs["c"].Value);
+            Assert.Equal("hi,x", outputs["d"].Value);
+            Assert.True(File.Exists(Path.Combine(SpecialFolder.Temp, "MatlabExecuteCache", "MatlabExecuteExternal", table)));
         }
 
         [Fact]
