@@ -20,7 +20,7 @@ namespace Welvarix.Example
     {
         public static int Run(string[] args)
         {
-            if (args.Length == 0)
+            if (args.Length == 0 || args.Skip(1).Any(a => !a.Contains("=")))
             {
                 Console.Error.WriteLine("usage: robot <robot folder> [name=value ...]");
                 return 2;
@@ -39,7 +39,14 @@ namespace Welvarix.Example
             }
             Parameters inputs = JsonConvert.DeserializeObject<Parameters>(proxy.GetParameters());
             foreach (string[] nameValue in args.Skip(1).Select(a => a.Split(new[] { '=' }, 2)))
+            {
+                if (inputs[nameValue[0]] == null)
+                {
+                    Console.Error.WriteLine("no parameter " + nameValue[0]);
+                    return 2;
+                }
                 inputs[nameValue[0]].Value = nameValue[1];
+            }
             WelvarixPassArgument fpa = new WelvarixPassArgument()
             {
                 RobotRunStateArgument = new WelvarixRobotRunState(),

@@ -2,8 +2,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace NXOpen
 {
@@ -17,10 +19,89 @@ namespace NXOpen
 
         public string RightHandSide { get; internal set; }
 
+        internal ExpressionCollection Owner { get; set; }
+
         /// <summary>"String" when the right hand side is quoted, else "Number".</summary>
         public string Type
         {
             get { return RightHandSide.StartsWith("\"") ? "String" : "Number"; }
+        }
+
+        /// <summary>The right hand side computed with the values of the part's other expressions.</summary>
+        public double Value
+        {
+            get { return new ExpressionEvaluator(Owner, RightHandSide).Evaluate(); }
+        }
+
+        public string StringValue
+        {
+            get { return RightHandSide.Trim('"'); }
+        }
+    }
+
+    /// <summary>
+    /// Computes a right hand side of numbers and expression names joined by + - * / and parentheses.
+    /// </summary>
+    internal class ExpressionEvaluator
+    {
+        private readonly ExpressionCollection m_Expressions;
+        private readonly string[] m_Tokens;
+        private int m_Next;
+
+        public ExpressionEvaluator(ExpressionCollection expressions, string rightHandSide)
+        {
+            m_Expressions = expressions;
+            m_Tokens = Regex.Matches(rightHandSide, @"[0-9.]+|\w+|\S").Cast<Match>().Select(m => m.Value).ToArray();
+        }
+
+        public double Evaluate()
+        {
+            double value = Sum();
+            if (m_Next < m_Tokens.Length)
+                throw new FormatException("unexpected " + m_Tokens[m_Next]);
+            return value;
+        }
+
+        private string Peek
+        {
+            get { return m_Next < m_Tokens.Length ? m_Tokens[m_Next] : null; }
+        }
+
+        private double Sum()
+        {
+            double value = Product();
+            while (Peek == "+" || Peek == "-")
+                value = m_Tokens[m_Next++] == "+" ? value + Product() : value - Product();
+            return value;
+        }
+
+        private double Product()
+        {
+            double value = Factor();
+            while (Peek == "*" || Peek == "/")
+                value = m_Tokens[m_Next++] == "*" ? value * Factor() : value / Factor();
+            return value;
+        }
+
+        private double Factor()
+        {
+            string token = Peek ?? throw new FormatException("missing operand");
+            m_Next++;
+            if (token == "-")
+                return -Factor();
+            if (token == "(")
+            {
+                double value = Sum();
+                if (Peek != ")")
+                    throw new FormatException("missing )");
+                m_Next++;
+                return value;
+            }
+            double number;
+            if (double.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                return number;
+            Expression expression = m_Expressions.FirstOrDefault(e => e.Name == token) ?? throw new FormatException("no expression " + token);
+            return expression.Value;
         }
     }
 
@@ -70,7 +151,7 @@ namespace NXOpen
         {
             FullPath = fullPath;
             foreach (string line in File.ReadAllLines(fullPath).Where(l => l.Contains("=")))
-                Expressions.Items.Add(new Expression() { Name = line.Substring(0, line.IndexOf('=')).Trim(), RightHandSide = line.Substring(line.IndexOf('=') + 1).Trim() });
+                Expressions.Items.Add(new Expression() { Name = line.Substring(0, line.IndexOf('=')).Trim(), RightHandSide = line.Substring(line.IndexOf('=') + 1).Trim(), Owner = Expressions });
         }
 
         public void Save(SaveComponents saveComponents, CloseAfterSave close)

@@ -191,9 +191,9 @@ namespace Welvarix.Tests
         [Fact]
         public void NxPartIsRunWithTheParameterValues()
         {
-            File.WriteAllText(Path.Combine(m_Folder, "Shaft" + m_Key + ".prt"), "Width=1\nLoad=2\nName=\"a\"");
+            File.WriteAllText(Path.Combine(m_Folder, "Shaft" + m_Key + ".prt"), "Width=1\nLoad=2\nName=\"a\"\nArea=Width*(Load+1)");
             Parameters parameters = new Parameters() { new Parameter() { Name = "Width", Value = "10" }, new Parameter() { Name = "Load", Value = "", DefaultValue = "5" },
-                new Parameter() { Name = "Name", Value = "b" }, new Parameter() { Name = "#PartName#", Value = "x" } };
+                new Parameter() { Name = "Name", Value = "b" }, new Parameter() { Name = "#PartName#", Value = "x" }, new Parameter() { Name = "Area" } };
             UGBizDriver driver = new UGBizDriver("EntityType");
             object result;
             try
@@ -206,8 +206,9 @@ namespace Welvarix.Tests
             }
 
             Assert.Same(parameters, result);
-            Assert.Equal(new[] { "Width=10", "Load=5", "Name=\"b\"" }, File.ReadAllLines(Path.Combine(m_Folder, "Shaft" + m_Key + ".prt")));
+            Assert.Equal(new[] { "Width=10", "Load=5", "Name=\"b\"", "Area=Width*(Load+1)" }, File.ReadAllLines(Path.Combine(m_Folder, "Shaft" + m_Key + ".prt")));
             Assert.Equal("5", parameters[1].Value);
+            Assert.Equal("60", parameters[4].Value);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using NXOpen;
 using NXOpen.UF;
@@ -99,7 +100,7 @@ namespace Welvarix.BizBase.UGLibraryServices
 
         internal static string GetExpressionValue(Expression expression)
         {
-            return expression.Type == "String" ? expression.RightHandSide.Trim('"') : expression.RightHandSide;
+            return expression.Type == "String" ? expression.StringValue : expression.Value.ToString(CultureInfo.InvariantCulture);
         }
     }
 }
