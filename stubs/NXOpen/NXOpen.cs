@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -27,81 +28,19 @@ namespace NXOpen
             get { return RightHandSide.StartsWith("\"") ? "String" : "Number"; }
         }
 
-        /// <summary>The right hand side computed with the values of the part's other expressions.</summary>
+        /// <summary>The right hand side computed (System.Data's expression arithmetic) with the values of the part's other expressions.</summary>
         public double Value
         {
-            get { return new ExpressionEvaluator(Owner, RightHandSide).Evaluate(); }
+            get
+            {
+                string formula = Regex.Replace(RightHandSide, @"\b[A-Za-z_]\w*", m => "(" + Owner.First(e => e.Name == m.Value).Value.ToString("R", CultureInfo.InvariantCulture) + ")");
+                return Convert.ToDouble(new DataTable().Compute(formula, null), CultureInfo.InvariantCulture);
+            }
         }
 
         public string StringValue
         {
             get { return RightHandSide.Trim('"'); }
-        }
-    }
-
-    /// <summary>
-    /// Computes a right hand side of numbers and expression names joined by + - * / and parentheses.
-    /// </summary>
-    internal class ExpressionEvaluator
-    {
-        private readonly ExpressionCollection m_Expressions;
-        private readonly string[] m_Tokens;
-        private int m_Next;
-
-        public ExpressionEvaluator(ExpressionCollection expressions, string rightHandSide)
-        {
-            m_Expressions = expressions;
-            m_Tokens = Regex.Matches(rightHandSide, @"[0-9.]+|\w+|\S").Cast<Match>().Select(m => m.Value).ToArray();
-        }
-
-        public double Evaluate()
-        {
-            double value = Sum();
-            if (m_Next < m_Tokens.Length)
-                throw new FormatException("unexpected " + m_Tokens[m_Next]);
-            return value;
-        }
-
-        private string Peek
-        {
-            get { return m_Next < m_Tokens.Length ? m_Tokens[m_Next] : null; }
-        }
-
-        private double Sum()
-        {
-            double value = Product();
-            while (Peek == "+" || Peek == "-")
-                value = m_Tokens[m_Next++] == "+" ? value + Product() : value - Product();
-            return value;
-        }
-
-        private double Product()
-        {
-            double value = Factor();
-            while (Peek == "*" || Peek == "/")
-                value = m_Tokens[m_Next++] == "*" ? value * Factor() : value / Factor();
-            return value;
-        }
-
-        private double Factor()
-        {
-            string token = Peek ?? throw new FormatException("missing operand");
-            m_Next++;
-            if (token == "-")
-                return -Factor();
-            if (token == "(")
-            {
-                double value = Sum();
-                if (Peek != ")")
-                    throw new FormatException("missing )");
-                m_Next++;
-                return value;
-            }
-            double number;
-            if (double.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-                return number;
-            Expression expression = m_Expressions.FirstOrDefault(e => e.Name == token) ?? throw new FormatException("no expression " + token);
-            return expression.Value;
         }
     }
 
