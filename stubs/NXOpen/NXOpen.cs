@@ -2,8 +2,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace NXOpen
 {
@@ -17,10 +20,27 @@ namespace NXOpen
 
         public string RightHandSide { get; internal set; }
 
+        internal ExpressionCollection Owner { get; set; }
+
         /// <summary>"String" when the right hand side is quoted, else "Number".</summary>
         public string Type
         {
             get { return RightHandSide.StartsWith("\"") ? "String" : "Number"; }
+        }
+
+        /// <summary>The right hand side computed (System.Data's expression arithmetic) with the values of the part's other expressions.</summary>
+        public double Value
+        {
+            get
+            {
+                string formula = Regex.Replace(RightHandSide, @"\b[A-Za-z_]\w*", m => "(" + Owner.First(e => e.Name == m.Value).Value.ToString("R", CultureInfo.InvariantCulture) + ")");
+                return Convert.ToDouble(new DataTable().Compute(formula, null), CultureInfo.InvariantCulture);
+            }
+        }
+
+        public string StringValue
+        {
+            get { return RightHandSide.Trim('"'); }
         }
     }
 
@@ -70,7 +90,7 @@ namespace NXOpen
         {
             FullPath = fullPath;
             foreach (string line in File.ReadAllLines(fullPath).Where(l => l.Contains("=")))
-                Expressions.Items.Add(new Expression() { Name = line.Substring(0, line.IndexOf('=')).Trim(), RightHandSide = line.Substring(line.IndexOf('=') + 1).Trim() });
+                Expressions.Items.Add(new Expression() { Name = line.Substring(0, line.IndexOf('=')).Trim(), RightHandSide = line.Substring(line.IndexOf('=') + 1).Trim(), Owner = Expressions });
         }
 
         public void Save(SaveComponents saveComponents, CloseAfterSave close)
