@@ -27,7 +27,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             WelvarixPassArgument argument = new WelvarixPassArgument
             {
                 RobotProxy = proxy,
-                Mappings = new RobotMappingsArgument { WfInstamnceID = workflowId, RobotMappingParentKey = InstanceID.ToString() },
+                Mappings = new RobotMappingsArgument(workflowId, InstanceID),
                 RobotRunStateArgument = new WelvarixRobotRunState()
             };
             Parameters outputs = null;

@@ -1,4 +1,6 @@
-// Stand-in for the compiled MATLAB optimisation solvers: no solver runs; the start point (clamped to the bounds) is stored as the result.
+// Stand-in for the compiled MATLAB optimisation solvers, plain: no solver runs; each evaluates its start point (x0, clamped
+// to the bounds where it has them; the lower bounds where it has no x0) by running the block's sub-flow once, and reports
+// that as the result.
 using System;
 using System.Linq;
 
@@ -10,37 +12,37 @@ namespace MatlabOptInterop
     {
         public MWArray[] mfmincon(int numArgsOut, MWArray x0, MWArray lb, MWArray ub, MWArray json, MWArray xaml, MWArray wfInstanceId, MWArray instanceId)
         {
-            return Routine.Store(numArgsOut, json, wfInstanceId, new[] { Clamp(x0, lb, ub) });
+            return Routine.Store(numArgsOut, json, xaml, wfInstanceId, instanceId, new[] { Clamp(x0, lb, ub) });
         }
 
         public MWArray[] mfminimax(int numArgsOut, MWArray x0, MWArray lb, MWArray ub, MWArray json, MWArray xaml, MWArray wfInstanceId, MWArray instanceId)
         {
-            return Routine.Store(numArgsOut, json, wfInstanceId, new[] { Clamp(x0, lb, ub) });
+            return Routine.Store(numArgsOut, json, xaml, wfInstanceId, instanceId, new[] { Clamp(x0, lb, ub) });
         }
 
         public MWArray[] mpatternsearch(int numArgsOut, MWArray x0, MWArray lb, MWArray ub, MWArray json, MWArray xaml, MWArray wfInstanceId, MWArray instanceId)
         {
-            return Routine.Store(numArgsOut, json, wfInstanceId, new[] { Clamp(x0, lb, ub) });
+            return Routine.Store(numArgsOut, json, xaml, wfInstanceId, instanceId, new[] { Clamp(x0, lb, ub) });
         }
 
         public MWArray[] msimulannealbnd(int numArgsOut, MWArray x0, MWArray lb, MWArray ub, MWArray json, MWArray xaml, MWArray wfInstanceId, MWArray instanceId)
         {
-            return Routine.Store(numArgsOut, json, wfInstanceId, new[] { Clamp(x0, lb, ub) });
+            return Routine.Store(numArgsOut, json, xaml, wfInstanceId, instanceId, new[] { Clamp(x0, lb, ub) });
         }
 
         public MWArray[] mfminunc(int numArgsOut, MWArray x0, MWArray json, MWArray xaml, MWArray wfInstanceId, MWArray instanceId)
         {
-            return Routine.Store(numArgsOut, json, wfInstanceId, new[] { Routine.Values(x0) });
+            return Routine.Store(numArgsOut, json, xaml, wfInstanceId, instanceId, new[] { Routine.Values(x0) });
         }
 
         public MWArray[] mhybridopt(int numArgsOut, MWArray nvars, MWArray lb, MWArray ub, MWArray populationSize, MWArray hybridFcn, MWArray json, MWArray xaml, MWArray wfInstanceId, MWArray instanceId)
         {
-            return Routine.Store(numArgsOut, json, wfInstanceId, new[] { Routine.Values(lb) });
+            return Routine.Store(numArgsOut, json, xaml, wfInstanceId, instanceId, new[] { Routine.Values(lb) });
         }
 
         public MWArray[] memo(int numArgsOut, MWArray lb, MWArray ub, MWArray options, MWArray json, MWArray xaml, MWArray wfInstanceId, MWArray instanceId)
         {
-            return Routine.Store(numArgsOut, json, wfInstanceId, new[] { Routine.Values(lb) });
+            return Routine.Store(numArgsOut, json, xaml, wfInstanceId, instanceId, new[] { Routine.Values(lb) });
         }
 
         static double[] Clamp(MWArray x0, MWArray lb, MWArray ub)

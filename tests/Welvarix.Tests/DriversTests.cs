@@ -125,8 +125,11 @@ namespace Welvarix.Tests
                 new Parameters() { new Parameter() { ID = m_Load, Value = "7", DefaultValue = "7" } });
             WelvarixMemcached.SetValue(WelvarixConstWord.RobotInstanceID + WelvarixConstWord.RobotParameters + m_Wf + source,
                 new Parameters() { new Parameter() { ID = sourceWidth, Value = "3", DefaultValue = "3" } });
+            // The mappings a block writes for this step, as the robot step reads them.
+            WelvarixMemcached.SetValue(WelvarixConstWord.RobotInstanceID + WelvarixConstWord.RobotMappings + m_Wf + m_Key,
+                new RobotMappings() { new RobotMapping() { MappingFromKey = source, MappingFromValue = sourceWidth, MappingToKey = m_Key, MappingToValue = m_Width } });
             WelvarixPassArgument fpa = Argument(Robot("ScriptType", "beam.txt", "W=" + m_Width + " L=" + m_Load), null);
-            fpa.Mappings.RobotMappings.Add(new RobotMapping() { MappingType = RobotMappingType.ParamsPath, MappingFromKey = source, MappingFromValue = sourceWidth, MappingToKey = m_Key, MappingToValue = m_Width });
+            fpa.Mappings = new RobotMappingsArgument(m_Wf, new Guid(m_Key));
 
             Parameters outParameters = Run(new AnsysBizDriver(), "ScriptType", fpa);
 

@@ -13,7 +13,7 @@ namespace Welvarix.Tests
     public class ExtensionsTests
     {
         [Fact]
-        public void SavedVariablesReopenIntoTheNodesLists()
+        public void SavedVariablesKeepTheirCategoryGroupsAndDialogsEditCopies()
         {
             // The dialogs tag variables with their own category names; OptimizationNode.Open sorts them by the node's.
             var saved = new OptVariableInfoCollection

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using Welvarix.FrameBase.Utility;
 
 namespace Welvarix.FrameBase.Service
 {
@@ -115,6 +116,18 @@ namespace Welvarix.FrameBase.Service
         public RobotMappingsArgument()
         {
             RobotMappings = new RobotMappings();
+        }
+
+        /// <summary>
+        /// The mappings cached for the step under RobotInstanceID + RobotMappings + workflow id + step
+        /// instance id (in lower case), or none.
+        /// </summary>
+        public RobotMappingsArgument(string workflowId, Guid instanceId)
+        {
+            WfInstamnceID = workflowId;
+            RobotMappingParentKey = instanceId.ToString();
+            RobotMappings = WelvarixMemcached.GetValue<RobotMappings>(WelvarixConstWord.RobotInstanceID + WelvarixConstWord.RobotMappings
+                + workflowId.ToLower() + RobotMappingParentKey) ?? new RobotMappings();
         }
 
         public string RobotMappingParentKey { get; set; }
