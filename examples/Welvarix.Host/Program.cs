@@ -27,6 +27,8 @@ namespace Welvarix.Host
     /// </summary>
     internal static class Program
     {
+        private static WorkflowApplication running;
+
         [STAThread]
         private static int Main(string[] args)
         {
@@ -58,7 +60,7 @@ namespace Welvarix.Host
             Menu menu = new Menu();
             AddMenuItem(menu, "Save", () => { if (core.Save(projectDir)) workbench.Title = "Welvarix"; });
             AddMenuItem(menu, "Run", () => RunFlow(core));
-            AddMenuItem(menu, "Abort", RuntimeStateHelper.Abort);
+            AddMenuItem(menu, "Abort", Abort);
             AddMenuItem(menu, "Controllers...", () => new ControlNodeRegister { Owner = workbench }.ShowDialog());
             workbench.ShowBar(menu);
             workbench.ShowPad(new OpenLogicToolPad());
@@ -114,13 +116,25 @@ namespace Welvarix.Host
             WorkflowApplication application = new WorkflowApplication(WorkflowService.XamlToActivity(core.WorkflowXaml));
             WelvarixMemcached.SetValue(WelvarixConstWord.DynamicProperties + application.Id, core.GetDynamicProperties());
             RuntimeStateHelper.AbortWorkflow = false;
-            application.Completed = e => Report("Flow " + e.CompletionState);
-            application.OnUnhandledException = e =>
+            // An unhandled exception terminates the flow (the default), which then completes Faulted: reported once, here.
+            application.Completed = e =>
             {
-                Report(e.UnhandledException.Message);
-                return UnhandledExceptionAction.Terminate;
+                running = null;
+                Report(e.CompletionState == ActivityInstanceState.Faulted ? e.TerminationException.Message : "Flow " + e.CompletionState);
             };
+            running = application;
             application.Run();
+        }
+
+        /// <summary>
+        /// Sets the flag the controllers read and cancels the running flow once its current step yields
+        /// (a robot step first finishes its run).
+        /// </summary>
+        private static void Abort()
+        {
+            RuntimeStateHelper.Abort();
+            WorkflowApplication application = running;
+            if (application != null) application.BeginCancel(TimeSpan.MaxValue, null, null);
         }
 
         private static void Report(string text)

@@ -1,5 +1,6 @@
 using System;
 using System.Activities;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using Welvarix.BizBase.Driver;
 using Welvarix.FrameBase.Core;
@@ -21,7 +22,9 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             if (RuntimeStateHelper.AbortWorkflow) return;
             IRobotProxy proxy = RobotHelper.GetRobotProxy(ID);
             var welvarixContext = WelvarixContextManager.GetContext();
-            IBizDriver driver = welvarixContext.Container.Resolve<IBizDriver>("bizdriver." + proxy.GetRobotTargetHost().ToLowerInvariant());
+            string host = proxy.GetRobotTargetHost();
+            IBizDriver driver = welvarixContext.Container.Resolve<IBizDriver>("bizdriver." + host.ToLowerInvariant());
+            if (driver == null) throw new InvalidOperationException("No driver runs robots of the target host \"" + host + "\" (robot " + proxy.GetRobotName() + ").");
             IRobotParser parser = driver.LoadRobotParser(proxy.GetRobotType());
             string workflowId = context.WorkflowInstanceId.ToString();
             WelvarixPassArgument argument = new WelvarixPassArgument
@@ -31,11 +34,23 @@ namespace Welvarix.ToolBase.OpenLogic.Core
                 RobotRunStateArgument = new WelvarixRobotRunState()
             };
             Parameters outputs = null;
-            // The robot's parameter forms are WPF windows: run on an STA thread of its own.
-            Thread thread = new Thread(() => driver.Run(argument, parser, out outputs));
+            Exception error = null;
+            // The robot's parameter forms are WPF windows: run on an STA thread of its own; what it throws faults this step.
+            Thread thread = new Thread(() =>
+            {
+                try
+                {
+                    driver.Run(argument, parser, out outputs);
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             thread.Join();
+            if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
             welvarixContext.AddCurrentCache(WelvarixConstWord.RobotInstanceID + WelvarixConstWord.RobotParameters + workflowId + InstanceID, outputs);
             if (argument.RobotRunStateArgument.RobotRunState == RobotRunState.ERROR)
             {

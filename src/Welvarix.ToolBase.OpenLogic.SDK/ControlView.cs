@@ -116,7 +116,6 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
         {
             Children.Add(links);
             AddHandler(ControlViewNode.RemoveRequestedEvent, new RoutedEventHandler(Node_RemoveRequested));
-            AddHandler(ControlViewNode.MoveRequestedEvent, new RoutedEventHandler(Node_MoveRequested));
             AddHandler(ControlViewNode.OpenedNodeLoadedEvent, new RoutedEventHandler(Node_OpenedLoaded));
         }
 
@@ -196,12 +195,6 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
         {
             ControlViewNode node = ControlViewNode.RequestingChild<ControlViewNode>(e, this);
             if (node != null && node.RemoveFrom(this)) NodeRemoved();
-        }
-
-        private void Node_MoveRequested(object sender, RoutedEventArgs e)
-        {
-            ControlViewNode node = ControlViewNode.RequestingChild<ControlViewNode>(e, this);
-            if (node != null) Swap(node, node.MoveStep);
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ using Welvarix.FrameBase.Service;
 namespace Welvarix.ToolBase.OpenLogic.SDK
 {
     /// <summary>
-    /// The frame around a logic node GUI on a canvas or in a container: title, mini bar (move, close),
+    /// The frame around a logic node GUI on a canvas or in a container: title, mini bar (close),
     /// expander bar, and the robot's static and dynamic parameters. Saved as a "Node" element.
     /// </summary>
     [TemplatePart(Name = "PART_CloseButton", Type = typeof(ButtonBase))]
@@ -24,8 +24,6 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
     {
         /// <summary>Asks the host to remove the node (OriginalSource).</summary>
         public static readonly RoutedEvent RemoveRequestedEvent = EventManager.RegisterRoutedEvent("RemoveRequested", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ControlViewNode));
-        /// <summary>Asks the host to move the node MoveStep places (-1 up, 1 down).</summary>
-        public static readonly RoutedEvent MoveRequestedEvent = EventManager.RegisterRoutedEvent("MoveRequested", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ControlViewNode));
         /// <summary>Raised once when a node made by Open is loaded.</summary>
         public static readonly RoutedEvent OpenedNodeLoadedEvent = EventManager.RegisterRoutedEvent("OpenedNodeLoaded", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ControlViewNode));
 
@@ -88,24 +86,19 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
             CloseButton = GetTemplateChild("PART_CloseButton") as UIElement;
             ExpanderButton = GetTemplateChild("PART_ExpanderButton") as Border;
             MiniBar = GetTemplateChild("PART_MiniBar") as UIElement;
-            Hook("PART_CloseButton", RemoveRequestedEvent, 0);
-            Hook("PART_UpButton", MoveRequestedEvent, -1);
-            Hook("PART_DownButton", MoveRequestedEvent, 1);
+            Hook("PART_CloseButton", RemoveRequestedEvent);
             if (ExpanderButton != null)
             {
                 ExpanderButton.MouseLeftButtonDown += (s, e) => { IsExpanded = !IsExpanded; e.Handled = true; };
             }
         }
 
-        internal int MoveStep { get; private set; }
-
-        private void Hook(string part, RoutedEvent request, int step)
+        private void Hook(string part, RoutedEvent request)
         {
             ButtonBase button = GetTemplateChild(part) as ButtonBase;
             if (button == null) return;
             button.Click += (s, e) =>
             {
-                MoveStep = step;
                 RaiseEvent(new RoutedEventArgs(request));
                 e.Handled = true;
             };
@@ -185,7 +178,7 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
         }
 
         /// <summary>
-        /// The node a remove or move request comes from, when panel holds it; the request is then handled.
+        /// The node a remove request comes from, when panel holds it; the request is then handled.
         /// </summary>
         internal static T RequestingChild<T>(RoutedEventArgs e, Panel panel) where T : UIElement
         {

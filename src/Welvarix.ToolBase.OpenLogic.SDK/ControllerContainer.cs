@@ -28,7 +28,6 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
         {
             AllowDrop = true;
             AddHandler(ControlViewNode.RemoveRequestedEvent, new RoutedEventHandler(Node_RemoveRequested));
-            AddHandler(ControlViewNode.MoveRequestedEvent, new RoutedEventHandler(Node_MoveRequested));
         }
 
         private IEnumerable<ControlViewNode> Nodes
@@ -102,17 +101,6 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
         {
             ControlViewNode node = ControlViewNode.RequestingChild<ControlViewNode>(e, itemsHost);
             if (node != null && node.RemoveFrom(itemsHost)) RaiseEvent(new ControllerContainerEventArgs(ElementRemovedEvent));
-        }
-
-        private void Node_MoveRequested(object sender, RoutedEventArgs e)
-        {
-            ControlViewNode node = ControlViewNode.RequestingChild<ControlViewNode>(e, itemsHost);
-            if (node == null) return;
-            int index = itemsHost.Children.IndexOf(node) + node.MoveStep;
-            if (index < 0 || index >= itemsHost.Children.Count) return;
-            itemsHost.Children.Remove(node);
-            itemsHost.Children.Insert(index, node);
-            RaiseEvent(new ControllerContainerEventArgs(ElementOrderedEvent));
         }
     }
 }

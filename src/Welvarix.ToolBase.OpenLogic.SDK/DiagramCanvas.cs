@@ -17,6 +17,8 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
     {
         private Control moving;
         private Point grip;
+        private Point pressed;
+        private bool moved;
 
         public DiagramCanvas()
         {
@@ -64,24 +66,6 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
             Raise(NodeRemove);
         }
 
-        /// <summary>
-        /// Puts node at the place of its neighbour step places away in the flow, and the neighbour at its place.
-        /// </summary>
-        protected void Swap(Control node, int step)
-        {
-            List<Control> nodes = Nodes.ToList();
-            int index = nodes.IndexOf(node) + step;
-            if (index < 0 || index >= nodes.Count) return;
-            Control other = nodes[index];
-            Point place = new Point(GetLeft(node), GetTop(node));
-            SetLeft(node, GetLeft(other));
-            SetTop(node, GetTop(other));
-            SetLeft(other, place.X);
-            SetTop(other, place.Y);
-            OnNodesChanged();
-            Raise(ConnectionUpdated);
-        }
-
         protected virtual void OnNodesChanged()
         {
         }
@@ -114,6 +98,8 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
             moving = d as Control;
             if (moving == null) return;
             grip = e.GetPosition(moving);
+            pressed = e.GetPosition(this);
+            moved = false;
             CaptureMouse();
             e.Handled = true;
         }
@@ -128,6 +114,9 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
             base.OnMouseMove(e);
             if (moving == null) return;
             Point p = e.GetPosition(this);
+            // Capturing the mouse raises a move of its own: a node moves only once the mouse has left the point pressed.
+            if (!moved && p == pressed) return;
+            moved = true;
             SetLeft(moving, Math.Max(0, p.X - grip.X));
             SetTop(moving, Math.Max(0, p.Y - grip.Y));
             OnNodesChanged();
@@ -140,6 +129,7 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
             if (moving == null) return;
             moving = null;
             ReleaseMouseCapture();
+            if (!moved) return;
             Raise(NodeConnectEnd);
             Raise(ConnectionUpdated);
         }

@@ -62,6 +62,8 @@ namespace Welvarix.Tests
             var attributes = new Dictionary<string, string> { { "RobotType", "ScriptType" }, { "TargetHost", "Ansys" } };
             Assert.True(GRCActivityHelper.DynamicCreateRobot("OpenLogicTestRobot", attributes, parameters, null));
             string package = Path.Combine(Compass.GRC, "OpenLogicTestRobot.bot");
+            string document = Path.Combine(Compass.GRC, "OpenLogicTestDocument.docx");
+            File.WriteAllText(document, string.Empty);
             try
             {
                 // As RobotsGroup lists it: by file, with an icon, and no activity type (the StandardRobot entry).
@@ -77,10 +79,15 @@ namespace Welvarix.Tests
                 Parameter read = Assert.Single(JsonConvert.DeserializeObject<Parameters>(reopened.GetParameters()));
                 Assert.Equal(parameters[0].ID, read.ID);
                 Assert.Null(RobotHelper.GetRobotProxy(Guid.NewGuid()));
+
+                // An Office node (MSOfficeGroup lists the document by file) is found again by its ID.
+                Guid documentId = RobotHelper.GetRobotProxy(document).GetRobotID();
+                Assert.Equal("OpenLogicTestDocument", RobotHelper.GetRobotProxy(documentId).GetRobotName());
             }
             finally
             {
                 File.Delete(package);
+                File.Delete(document);
             }
         }
     }

@@ -40,13 +40,15 @@ namespace Welvarix.FrameBase.Service
         }
 
         /// <summary>
-        /// The package in the GRC folder with that robot ID, or null.
+        /// The package in the GRC folder with that robot ID, else the Office document there (as the toolbox lists it) with that ID, or null.
         /// </summary>
         public static IRobotProxy GetRobotProxy(Guid robotId)
         {
             if (!Directory.Exists(Compass.GRC)) return null;
             string file = Directory.GetFiles(Compass.GRC, "*" + RobotManifest.PackageExtension).FirstOrDefault(f => RobotManifest.ReadRobotID(f) == robotId);
-            return file == null ? null : GetRobotProxy(file);
+            if (file != null) return GetRobotProxy(file);
+            return Directory.GetFiles(Compass.GRC, "*.docx").Concat(Directory.GetFiles(Compass.GRC, "*.xlsx")).Select(GetRobotProxy)
+                .FirstOrDefault(p => p != null && p.GetRobotID() == robotId);
         }
     }
 
