@@ -9,6 +9,7 @@ using System.Xml.Serialization;
 using System.IO;
 using System.Xml.Linq;
 using Welvarix.FrameBase.Service;
+using Welvarix.FrameBase.Localization;
 
 
 namespace Welvarix.Controls
@@ -224,8 +225,8 @@ namespace Welvarix.Controls
         #endregion
 
         /// <summary>
-        /// Every part is looked up by name and cast with "as"; a template missing the list box,
-        /// function tree or script selector makes the handler wiring below throw.
+        /// Every part is looked up by name and cast with "as"; a template missing a group box, the
+        /// list box, function tree or script selector makes the wiring below throw.
         /// </summary>
         public override void OnApplyTemplate()
         {
@@ -243,6 +244,12 @@ namespace Welvarix.Controls
             groupParameters = Template.FindName("PART_GroupParameters", this) as GroupBox;
             groupScript = Template.FindName("PART_GroupScript", this) as GroupBox;
             groupRobotDescription = Template.FindName("PART_GroupRobotDescription", this) as GroupBox;
+            string assemblyName = typeof(Language.Package).Assembly.GetName().Name;
+            LocalizationHelper.BindingString(groupExternalFiles, GroupBox.HeaderProperty, assemblyName, "Package", "PickupMatlabFile_ExternalFilesGroup_Header");
+            LocalizationHelper.BindingString(groupFileDescription, GroupBox.HeaderProperty, assemblyName, "Package", "PickupMatlabFile_FileDescriptionGroup_Header");
+            LocalizationHelper.BindingString(groupParameters, GroupBox.HeaderProperty, assemblyName, "Package", "PickupMatlabFile_ParametersGroup_Header");
+            LocalizationHelper.BindingString(groupScript, GroupBox.HeaderProperty, assemblyName, "Package", "PickupMatlabFile_ScriptGroup_Header");
+            LocalizationHelper.BindingString(groupRobotDescription, GroupBox.HeaderProperty, assemblyName, "Package", "PickupMatlabFile_RobotDescriptionGroup_Header");
 
             partParameterListBox = Template.FindName("PART_ParameterListBox", this) as ParameterListBox;
             partParameterListBox.ParameterAdded += new ParameterEventHandle(partParameterListBox_ParameterAdded);
@@ -262,6 +269,7 @@ namespace Welvarix.Controls
             {
                 e.Parameter.DefaultValue = 0;
             }
+            pickupParameters.AddParameter(e.Parameter);
         }
 
         /// <summary>
@@ -270,6 +278,7 @@ namespace Welvarix.Controls
         /// </summary>
         private void selectScriptFile_ScriptFileSelected(SelectScriptFile sender)
         {
+            partParameterListBox.CancelEdit(DataGridEditingUnit.Row);
             partParameterListBox.Parameters.Clear();
             pickupParameters.Initialize();
 
@@ -305,6 +314,7 @@ namespace Welvarix.Controls
                     partParameterListBox.Parameters.Add(newParameter);
                 }
             }
+            partParameterListBox.Items.Refresh();
         }
 
         private void functionTree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
@@ -386,12 +396,14 @@ namespace Welvarix.Controls
                 // Resets the pickup parameters and the list box, then adds each saved parameter to
                 // both.
                 pickupParameters.Initialize();
+                partParameterListBox.CancelEdit(DataGridEditingUnit.Row);
                 partParameterListBox.Parameters.Clear();
                 foreach (Parameter item in readParameters)
                 {
                     pickupParameters.AddParameter(item);
                     partParameterListBox.Parameters.Add(item);
                 }
+                partParameterListBox.Items.Refresh();
                 return true;
             }
             return false;

@@ -56,9 +56,13 @@ namespace Welvarix.Controls.ResourcesLanguage
             
             try
             {
-                // Any exception from the lookup, such as an unknown ID or uninitialized services,
-                // yields defaultString instead; a null or empty result is returned as is.
+                // Any exception from the lookup, such as uninitialized services, or a null or empty
+                // result (an unknown ID) yields defaultString instead.
                 msg = ResourceService.GetString(ID);
+                if (string.IsNullOrEmpty(msg))
+                {
+                    msg = defaultString;
+                }
             }
             catch
             {

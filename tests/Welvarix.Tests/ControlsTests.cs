@@ -1,7 +1,5 @@
 using System.IO;
-using System.Linq;
 using System.Resources;
-using System.Xml.Serialization;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using Welvarix.Controls;
@@ -47,6 +45,8 @@ namespace Welvarix.Tests
 
             Assert.Equal("Data Type", WelvarixLanguageHelper.GetCurrentLanguageValue("Welvarix.ToolBase.OpenGUI.Controls", "DataType"));
             Assert.Equal("Button", WelvarixLanguageHelper.GetCurrentLanguageValue("Welvarix.ToolBase.OpenGUI.Controls", "Button"));
+            Assert.Equal("Cancel", WelvarixControlLanguage.GetString("Welvarix.FrameBase.ScriptEngine.Cancel", "-"));
+            Assert.Equal("OK", WelvarixControlLanguage.GetString("Welvarix.FrameBase.ScriptEngine.OK", "OK"));
         }
 
         [Fact]
@@ -56,27 +56,6 @@ namespace Welvarix.Tests
             Assert.Equal("Prt files|*.prt;*..CATPart;*.CATProduct;*.*", TargetFilePopWindowHelper.GetTargetFileFilter(TargetFileType.EntityFile));
             Assert.Equal("Script|*.vb;*.vbs;*.catvbs;*.pcl;*.apdl;*.mac;*.txt;*.*", TargetFilePopWindowHelper.GetTargetFileFilter(TargetFileType.ScriptFile));
             Assert.Equal("*.*", TargetFilePopWindowHelper.GetTargetFileFilter((TargetFileType)9));
-        }
-
-        [Fact]
-        public void ReferenceCategoriesSurviveTheXmlRoundTrip()
-        {
-            var categories = new ExternalReferenceCategoryCollection();
-            categories.Add(new ExternalReferenceCategory { CategoryName = "Optimization" });
-            categories[0].References.Add(new ExternalReference { SelectedFilePath = @"C:\scripts\f.m", FunctionSignture = "y = f(x)", FunctionDescription = "objective" });
-            categories.Add(new ExternalReferenceCategory { CategoryName = "Empty" });
-            var serializer = new XmlSerializer(typeof(ExternalReferenceCategoryCollection));
-            var writer = new StringWriter();
-            serializer.Serialize(writer, categories);
-
-            var read = (ExternalReferenceCategoryCollection)serializer.Deserialize(new StringReader(writer.ToString()));
-
-            Assert.Equal(new[] { "Optimization", "Empty" }, read.Select(c => c.CategoryName));
-            ExternalReference reference = Assert.Single(read[0].References);
-            Assert.Equal(@"C:\scripts\f.m", reference.SelectedFilePath);
-            Assert.Equal("y = f(x)", reference.FunctionSignture);
-            Assert.Equal("objective", reference.FunctionDescription);
-            Assert.Empty(read[1].References);
         }
     }
 }

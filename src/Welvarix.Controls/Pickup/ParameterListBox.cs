@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Welvarix.FrameBase.Service;
@@ -24,7 +23,6 @@ namespace Welvarix.Controls
     public class ParameterListBox : DataGrid
     {
         private readonly Parameters parameters = new Parameters();
-        private bool refreshPending;
 
         public event ParameterEventHandle ParameterAdded;
 
@@ -44,25 +42,11 @@ namespace Welvarix.Controls
         }
 
         /// <summary>
-        /// The live list; callers change it in place, so the table reads it again once they are done.
+        /// The live list; callers that change it in place refresh the table (Items.Refresh) when done.
         /// </summary>
         public Parameters Parameters
         {
-            get
-            {
-                if (!refreshPending)
-                {
-                    refreshPending = true;
-                    Dispatcher.BeginInvoke(new Action(() =>
-                    {
-                        refreshPending = false;
-                        var view = (IEditableCollectionView)Items;
-                        if (!view.IsAddingNew && !view.IsEditingItem)
-                            Items.Refresh();
-                    }));
-                }
-                return parameters;
-            }
+            get { return parameters; }
         }
     }
 }
