@@ -1,7 +1,5 @@
 using System;
 using System.Activities;
-using System.Runtime.ExceptionServices;
-using System.Threading;
 using Welvarix.BizBase.Driver;
 using Welvarix.FrameBase.Core;
 using Welvarix.FrameBase.Service;
@@ -34,23 +32,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
                 RobotRunStateArgument = new WelvarixRobotRunState()
             };
             Parameters outputs = null;
-            Exception error = null;
-            // The robot's parameter forms are WPF windows: run on an STA thread of its own; what it throws faults this step.
-            Thread thread = new Thread(() =>
-            {
-                try
-                {
-                    driver.Run(argument, parser, out outputs);
-                }
-                catch (Exception e)
-                {
-                    error = e;
-                }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+            RunOnStaThread(() => driver.Run(argument, parser, out outputs));
             welvarixContext.AddCurrentCache(WelvarixConstWord.RobotInstanceID + WelvarixConstWord.RobotParameters + workflowId + InstanceID, outputs);
             if (argument.RobotRunStateArgument.RobotRunState == RobotRunState.ERROR)
             {

@@ -3,7 +3,6 @@ using System.Activities;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using MathWorks.MATLAB.NET.Arrays;
 using MatlabOptInterop;
 using Welvarix.BizBase.Driver;
@@ -46,15 +45,11 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             IRobotProxy proxy = RobotHelper.GetRobotProxy(ID);
             string workflowId = context.WorkflowInstanceId.ToString();
             Parameters parameters = null;
-            // The robot's parameter forms are WPF windows: run on an STA thread of its own.
-            Thread thread = new Thread(() =>
+            RunOnStaThread(() =>
             {
                 RobotExecuteMode mode;
                 parameters = new BaseRobotParser().RobotParser(proxy, new RobotMappingsArgument(workflowId, InstanceID), null, out mode);
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
 
             double[] inputs = parameters.Where(p => p.Direction == ParameterDirection.In).Select(p => Convert.ToDouble(p.Value, CultureInfo.InvariantCulture)).ToArray();
             // The model file the block wrote (OptimizationController.UsingRSMKriging).

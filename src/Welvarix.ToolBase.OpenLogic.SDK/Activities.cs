@@ -5,6 +5,8 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using System.Windows;
 using System.Xaml;
 
@@ -37,6 +39,30 @@ namespace Welvarix.ToolBase.OpenLogic.SDK
         public virtual List<OpenLogicControllerBaseActivity> GetChildrenActivity()
         {
             return new List<OpenLogicControllerBaseActivity>();
+        }
+
+        /// <summary>
+        /// Runs a robot's work on an STA thread of its own (its parameter forms are WPF windows) and waits
+        /// for it; what the work throws faults this step.
+        /// </summary>
+        protected static void RunOnStaThread(Action work)
+        {
+            Exception error = null;
+            Thread thread = new Thread(() =>
+            {
+                try
+                {
+                    work();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
         }
     }
 
