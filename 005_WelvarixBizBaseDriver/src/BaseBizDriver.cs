@@ -666,10 +666,10 @@ namespace Welvarix.BizBase.Driver
             for (int i = 0; i < fileLst.Length; i++)
             {
                 FileInfo filesInfo = new FileInfo(fileLst[i]);
-                // Files are keyed by LastAccessTime. Two files with the same timestamp make
-                // Dictionary.Add throw ArgumentException, and no copy happens.
-                filesLastWriteTimeDic.Add(filesInfo.LastAccessTime, filesInfo);
-                filesLastWriteTimelst.Add(filesInfo.LastAccessTime);
+                // Files are keyed by LastWriteTime; of two files with the same timestamp the
+                // later listed one is kept.
+                filesLastWriteTimeDic[filesInfo.LastWriteTime] = filesInfo;
+                filesLastWriteTimelst.Add(filesInfo.LastWriteTime);
             }
             filesLastWriteTimelst.Sort();
             int length = filesLastWriteTimelst.Count;

@@ -396,11 +396,10 @@ namespace Welvarix.BizBase.Driver
                 // With no mapping the form counts as shown. With a mapping, only a value that
                 // parses as true counts; anything else is treated as false.
                 bool isShowFormsResult = (rm == null) ? true : isShowForms;
-                // The form is parsed whether or not it counts. Its result only affects the mode
-                // when the form counts as shown.
-                tr = this.TemplateParameterBind(tmpPanel, formName, robotProxy.GetRobotName(), robotMappings, lists, robotProxy, assistantParams);
+                // Only a form that counts as shown is displayed, and its result sets the mode.
                 if (isShowFormsResult)
                 {
+                    tr = this.TemplateParameterBind(tmpPanel, formName, robotProxy.GetRobotName(), robotMappings, lists, robotProxy, assistantParams);
                     if (tr == ScriptEngineRuntimeWindowStatus.Ok)
                     {
                         drm = RobotExecuteMode.Normal;
@@ -655,9 +654,8 @@ namespace Welvarix.BizBase.Driver
                     buff = this.GetRobotBodyObjectByRobotBody(robotProxy, rb) as byte[];
                 }
             }
-            // The body lookup can return null, so a body that is not a byte array reaches this
-            // length check as null.
-            if (buff.Length == 0) return false;
+            // The body lookup can return null; a body that is not a byte array writes nothing.
+            if (buff == null || buff.Length == 0) return false;
             File.WriteAllBytes(fullFileName, buff);
             return true;
         }
@@ -724,7 +722,9 @@ namespace Welvarix.BizBase.Driver
                 }
             }
             string fullName = System.IO.Path.Combine(rfi.FilePath, rfi.FileName);
-            File.Copy(fullFileName, fullName, true);
+            // A file that is already in place is recorded without copying it onto itself.
+            if (!string.Equals(Path.GetFullPath(fullName), Path.GetFullPath(fullFileName), StringComparison.OrdinalIgnoreCase))
+                File.Copy(fullFileName, fullName, true);
             rri.RobotFiles.Add(rfi);
             if (isAdd)
             {
@@ -751,8 +751,9 @@ namespace Welvarix.BizBase.Driver
             if (robotInputObj == null) return buff;
             RobotInputFileManifest robotInputFileManifest = (RobotInputFileManifest)robotInputObj;
             string getBodyPath = robotInputFileManifest.RobotExecuteInfo.RobotExecuteInputPath;
-            // RobotRunInfos is used here before it is checked for null below.
-            RobotRunInfoItem rri = robotInputFileManifest.RobotRunInfos.Find(p => p.RobotDesignID == robotProxy.GetRobotID());
+            // RobotRunInfos may be null; it is checked below before rri is used.
+            RobotRunInfoItem rri = robotInputFileManifest.RobotRunInfos == null ? null
+                : robotInputFileManifest.RobotRunInfos.Find(p => p.RobotDesignID == robotProxy.GetRobotID());
             if (String.IsNullOrEmpty(getBodyPath))
             {
                 if (robotInputFileManifest.RobotRunInfos == null || robotInputFileManifest.RobotRunInfos.Count == 0)

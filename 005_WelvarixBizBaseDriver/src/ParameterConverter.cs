@@ -89,8 +89,7 @@ namespace Welvarix.BizBase.Driver
                     }
                     else
                     {
-                        // As with Int, "3.5kg" becomes 3.5. A leading minus is stripped before
-                        // parsing, so "-2x" becomes 2.
+                        // As with Int, "3.5kg" becomes 3.5, and "-2x" becomes -2.
                         rtnValue = GetNumberDouble(paramValue.ToString().Trim());
                         outParameterType = "Double";
                     }
@@ -135,9 +134,9 @@ namespace Welvarix.BizBase.Driver
             double num = 0.0;
             if (str != null && str != string.Empty)
             {
-                // The class keeps only digits and dots, which also removes signs and exponents;
+                // The class keeps only digits, dots and a leading minus, which removes exponents;
                 // "1.2.3" then fails the pattern below and the result stays 0.
-                str = Regex.Replace(str, @"[^\d.\d]", "");
+                str = Regex.Replace(str, @"(?!^-)[^\d.\d]", "");
                 if (Regex.IsMatch(str, @"^[+-]?\d*[.]?\d*$"))
                 {
                     double.TryParse(str, out num);
@@ -265,9 +264,9 @@ namespace Welvarix.BizBase.Driver
             int num = 0;
             if (str != null && str != string.Empty)
             {
-                // The dot survives the cleaning, so "3.7" fails int.TryParse and returns 0; it is
-                // not rounded to 4.
-                str = Regex.Replace(str, @"[^\d.\d]", "");
+                // The dot and a leading minus survive the cleaning, so "3.7" fails int.TryParse and
+                // returns 0; it is not rounded to 4.
+                str = Regex.Replace(str, @"(?!^-)[^\d.\d]", "");
                 if (Regex.IsMatch(str, @"^[+-]?\d*[.]?\d*$"))
                 {
                     int.TryParse(str, out num);
@@ -350,7 +349,7 @@ namespace Welvarix.BizBase.Driver
             }
             else
             {
-                targetValue = value.ToString();
+                targetValue = Convert.ToString(value);
             }
             return targetValue;
         }
@@ -490,9 +489,8 @@ namespace Welvarix.BizBase.Driver
         /// <returns></returns>
         public static string ConverterParameterTypeToEngineParameterType(string dataType)
         {
-            // Unlike the reverse mapping, this match is case-sensitive, so "int" maps to "STRING"
-            // and not to "INTEGER".
-            switch (dataType)
+            // As in the reverse mapping, case is ignored, so "int" maps to "INTEGER".
+            switch (GetReplaceDataType(dataType ?? string.Empty))
             {
                 case "Boolean":
                     return "BOOLEAN";

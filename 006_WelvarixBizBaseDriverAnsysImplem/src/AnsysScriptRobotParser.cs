@@ -35,10 +35,10 @@ namespace Welvarix.BizBase.Driver.AnsysImplement
             filePath = pathArray[0];
 
             Parameter parameter = ParameterConverter.GetParameter(parameters, AnsysHelper.DB_CLOSE);
-            // The flag comes from DefaultValue, not Value, so a user-supplied value is ignored;
+            // The flag is the parameter's Value, or its DefaultValue when no value was given;
             // without the parameter it stays "1".
             if (parameter != null)
-                isclear = parameter.DefaultValue.ToString();
+                isclear = (parameter.Value == null || parameter.Value.ToString().Trim() == string.Empty ? parameter.DefaultValue : parameter.Value).ToString();
             AnsysParameter ansysParameter = new AnsysParameter();
             ansysParameter.IsClear = isclear;
             ansysParameter.SimulationScript = File.ReadAllText(filePath, Encoding.UTF8);

@@ -115,13 +115,13 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
             if (null != parameter)
 
-                strCloseDBTag = parameter.DefaultValue.ToString();
+                strCloseDBTag = (parameter.Value == null || parameter.Value.ToString().Trim() == string.Empty ? parameter.DefaultValue : parameter.Value).ToString();
 
 
 
-            // Unlike the script parser, the watch file is keyed on the bare function name, so
-            // concurrent runs of one function share it.
-            string watchFilePath = FileUtils.GetWatchFilePath(strFunctionName);
+            // As in the script parser, the watch file is keyed on the per-run name, the function
+            // name followed by the instance ID.
+            string watchFilePath = FileUtils.GetWatchFilePath(strFunctionName + instanceID);
 
 
 

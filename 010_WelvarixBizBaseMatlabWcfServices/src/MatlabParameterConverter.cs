@@ -169,9 +169,10 @@ namespace Welvarix.BizBase.MatlabWcfServices
                 Guid guid = mmwa.OutputParaInfoDic[i];
 
                 string matlabparameter = string.Empty;
-                // The engine returns a real scalar as a plain double and anything larger as a 2-D
-                // System.Array. Only a scalar skips the row and column formatting.
-                if (value.GetType() != typeof(double))
+                // The engine returns a real scalar as a plain double, text as a string and anything
+                // larger as a 2-D System.Array. Only an array goes through the row and column
+                // formatting.
+                if (value is System.Array)
                 {
                     System.Array array1 = value as System.Array;
                     int arryRow = array1.GetLength(0);
@@ -249,7 +250,7 @@ namespace Welvarix.BizBase.MatlabWcfServices
                                 }
                                 else if (p.InputValueRow == 1 && p.InputValueColumn == 1)
                                 {
-                                    cc[1, 1] = p.Value.ToString();
+                                    cc[1, 1] = Convert.ToString(p.Value);
                                 }
                                 else
                                 {
@@ -368,7 +369,7 @@ namespace Welvarix.BizBase.MatlabWcfServices
                                 else if (p.InputValueRow == 1 && p.InputValueColumn == 1)
                                 {
                                     cc = new string[1, 1];
-                                    cc[0, 0] = p.Value.ToString();
+                                    cc[0, 0] = Convert.ToString(p.Value);
                                 }
                                 else
                                 {

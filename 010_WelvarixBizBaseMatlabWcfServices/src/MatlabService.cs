@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ServiceModel;
 using System.Text;
 using Welvarix.BizBase.MatlabRobotProxy;
@@ -12,6 +13,8 @@ using MathWorks.MATLAB.NET.Arrays;
 using MLApp;
 using System.IO;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 namespace Welvarix.BizBase.MatlabWcfServices
 {
     public class MatlabService : IMatlabService
@@ -107,6 +110,13 @@ namespace Welvarix.BizBase.MatlabWcfServices
             return value == null ? null : value.Replace("'", "''");
         }
 
+        private static string EnsureMatlabName(string name)
+        {
+            if (!Regex.IsMatch(name, "^[A-Za-z][A-Za-z0-9_]*$"))
+                throw new ArgumentException("The name is not a MATLAB name: " + name);
+            return name;
+        }
+
         private static void EnsurePathInFolder(string baseFolder, string path)
         {
             string fullBase = Path.GetFullPath(baseFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
@@ -138,10 +148,15 @@ namespace Welvarix.BizBase.MatlabWcfServices
             Parameters res = new Parameters();
             try
             {
-                Guid guid = Guid.NewGuid();
+                // The file is named by its content, so the same component is written and loaded once.
+                Guid guid = new Guid(SHA256.Create().ComputeHash(matlabFileBytes).Take(16).ToArray());
                 string fileName = MatlabSpecialFolder.MatlabExecuteScriptsFolder + "\\" + matlabClassName + guid.ToString() + ".dll";
                 EnsurePathInFolder(MatlabSpecialFolder.MatlabExecuteScriptsFolder, fileName);
-                System.IO.File.WriteAllBytes(fileName, matlabFileBytes);
+                lock (_lockPad)
+                {
+                    if (!File.Exists(fileName))
+                        System.IO.File.WriteAllBytes(fileName, matlabFileBytes);
+                }
 
                 Assembly assembly = Assembly.LoadFrom(fileName);
                 Type[] type0 = assembly.GetTypes();
@@ -185,60 +200,64 @@ namespace Welvarix.BizBase.MatlabWcfServices
             }
 
             Parameters res = new Parameters();
-            try
+            // One request at a time: the engine and its base workspace are shared by all requests.
+            lock (_lockPad)
             {
-                //First write the material file to the special directory
-                foreach (KeyValuePair<string, byte[]> v in matlabExtFileBytes)
+                try
                 {
-                    string matlabExternalFileName = v.Key;
-                    byte[] matlabExternalFileBytes = v.Value;
-                    WriteExternalFile(matlabExternalFileName, matlabExternalFileBytes);
+                    //First write the material file to the special directory
+                    foreach (KeyValuePair<string, byte[]> v in matlabExtFileBytes)
+                    {
+                        string matlabExternalFileName = v.Key;
+                        byte[] matlabExternalFileBytes = v.Value;
+                        WriteExternalFile(matlabExternalFileName, matlabExternalFileBytes);
+                    }
+                    //Write the script file to the special folder
+                    string matlabScriptFolder = WriteMatlabScriptFile(matlabFileName, matlabFileBytes);
+
+                    //New out the extermal and script folder
+                    string info = string.Empty;
+                    string externalDir = MatlabSpecialFolder.MatlabExecuteExternalFolder;
+                    m_Matlab.Execute("addpath('" + EscapeMatlabString(externalDir) + "');");
+                    m_Matlab.Execute("addpath('" + EscapeMatlabString(matlabScriptFolder) + "');");
+
+                    string execMatlabFunString = string.Empty;
+                    MatlabMWArray matlabMWArrayInput = SetInputParametersInfo(matlabMWArrayInputParaInfo, m_Matlab);
+                    string scriptName = matlabFileName.Replace(".m", "");
+                    StringBuilder matlabFunString = new StringBuilder();
+                    matlabFunString.Append("=");
+                    matlabFunString.Append(EnsureMatlabName(scriptName));
+                    matlabFunString.Append("(");
+                    foreach (var item in matlabMWArrayInput.InputputParaInfos)
+                    {
+                        MatlabParameter paraItem = (MatlabParameter)item;
+                        matlabFunString.Append(EnsureMatlabName(paraItem.Name));
+                        matlabFunString.Append(",");
+                    }
+                    string inputString = matlabFunString.ToString().TrimEnd(",".ToCharArray());
+                    string tempString = inputString + ")";
+
+                    StringBuilder inputParaString = new StringBuilder();
+                    inputParaString.Append("[");
+                    foreach (var item in matlabMWArrayInput.OutputParaInfos)
+                    {
+                        MatlabParameter paraItem = (MatlabParameter)item;
+                        inputParaString.Append(EnsureMatlabName(paraItem.Name));
+                        inputParaString.Append(",");
+                    }
+                    string outputString = inputParaString.ToString().TrimEnd(",".ToCharArray());
+                    execMatlabFunString = outputString + "]" + tempString;
+                    info = m_Matlab.Execute(execMatlabFunString);
+
+                    MatlabParameterConverter.ConverterOutputMatlabEngToParameters(matlabMWArrayInputParaInfo, matlabMWArrayInput, m_Matlab);
+                    res = matlabMWArrayInputParaInfo;
+                    LogManager.Writer.Write(string.Format("ExecuteMatlabFunctionFEngine:{0}:{1}", info, "Welvarix.BizBase.MatlabWcfServices:" + MatlabParameterConverter.FormatParameterToLog(res)));
                 }
-                //Write the script file to the special folder
-                string matlabScriptFolder = WriteMatlabScriptFile(matlabFileName, matlabFileBytes);
-
-                //New out the extermal and script folder
-                string info = string.Empty;
-                string externalDir = MatlabSpecialFolder.MatlabExecuteExternalFolder;
-                m_Matlab.Execute("addpath('" + EscapeMatlabString(externalDir) + "');");
-                m_Matlab.Execute("addpath('" + EscapeMatlabString(matlabScriptFolder) + "');");
-
-                string execMatlabFunString = string.Empty;
-                MatlabMWArray matlabMWArrayInput = SetInputParametersInfo(matlabMWArrayInputParaInfo, m_Matlab);
-                string scriptName = matlabFileName.Replace(".m", "");
-                StringBuilder matlabFunString = new StringBuilder();
-                matlabFunString.Append("=");
-                matlabFunString.Append(scriptName);
-                matlabFunString.Append("(");
-                foreach (var item in matlabMWArrayInput.InputputParaInfos)
+                catch (System.Exception ex)
                 {
-                    MatlabParameter paraItem = (MatlabParameter)item;
-                    matlabFunString.Append(paraItem.Name);
-                    matlabFunString.Append(",");
+                    ExceptionManager.IsContinueRouting = false;
+                    ExceptionManager.ProcessException(ex);
                 }
-                string inputString = matlabFunString.ToString().TrimEnd(",".ToCharArray());
-                string tempString = inputString + ")";
-
-                StringBuilder inputParaString = new StringBuilder();
-                inputParaString.Append("[");
-                foreach (var item in matlabMWArrayInput.OutputParaInfos)
-                {
-                    MatlabParameter paraItem = (MatlabParameter)item;
-                    inputParaString.Append(paraItem.Name);
-                    inputParaString.Append(",");
-                }
-                string outputString = inputParaString.ToString().TrimEnd(",".ToCharArray());
-                execMatlabFunString = outputString + "]" + tempString;
-                info = m_Matlab.Execute(execMatlabFunString);
-
-                MatlabParameterConverter.ConverterOutputMatlabEngToParameters(matlabMWArrayInputParaInfo, matlabMWArrayInput, m_Matlab);
-                res = matlabMWArrayInputParaInfo;
-                LogManager.Writer.Write(string.Format("ExecuteMatlabFunctionFEngine:{0}:{1}", info, "Welvarix.BizBase.MatlabWcfServices:" + MatlabParameterConverter.FormatParameterToLog(res)));
-            }
-            catch (System.Exception ex)
-            {
-                ExceptionManager.IsContinueRouting = false;
-                ExceptionManager.ProcessException(ex);
             }
             
             return res;

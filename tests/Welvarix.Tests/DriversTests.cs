@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -9,6 +10,7 @@ using Welvarix.BizBase.Driver.AnsysImplement;
 using Welvarix.BizBase.Driver.PatranImplement;
 using Welvarix.BizBase.Driver.UGImplement;
 using Welvarix.BizBase.UGRemotingServices;
+using Welvarix.FrameBase.Core;
 using Welvarix.FrameBase.RobotProxy;
 using Welvarix.FrameBase.Service;
 using Welvarix.FrameBase.Utility;
@@ -117,6 +119,32 @@ namespace Welvarix.Tests
         }
 
         [Fact]
+        public void TheCloseFlagTheUserSetReachesTheEngine()
+        {
+            Parameter close = new Parameter() { ID = Guid.NewGuid(), Name = "db_close", DataType = "String", Value = "0", DefaultValue = "1" };
+            DefaultRobotProxy proxy = Robot("ScriptType", "beam.apdl", "WIDTH=" + m_Width + "\n");
+            Parameters inputs = JsonConvert.DeserializeObject<Parameters>(proxy.GetParameters());
+            inputs.Add(close);
+            WelvarixPassArgument fpa = Argument(proxy, inputs);
+
+            Run(new AnsysBizDriver(), "ScriptType", fpa);
+
+            Assert.Equal(RobotRunState.OK, fpa.RobotRunStateArgument.RobotRunState);
+            Assert.Equal("WIDTH=10\n", File.ReadAllText(Output("beam" + m_Key + ".apdl")));
+
+            proxy = Robot("MacroScriptType", "model.db", "db", "close.pcl", "width = " + m_Width, "Main-close.pcl|Main-MacroScript", null);
+            inputs = JsonConvert.DeserializeObject<Parameters>(proxy.GetParameters());
+            inputs.Add(close);
+            fpa = Argument(proxy, inputs);
+
+            Run(new PatranBizDriver(), "MacroScriptType", fpa);
+
+            Assert.Equal(RobotRunState.OK, fpa.RobotRunStateArgument.RobotRunState);
+            string script = Directory.GetFiles(Path.Combine(m_Folder, "Bodies"), "close*.pcl").Single(f => !f.EndsWith("close.pcl"));
+            Assert.Contains("\",\"0\",\"0\")", File.ReadAllText(Path.Combine(Path.GetTempPath(), "WelvarixWatch", Path.GetFileNameWithoutExtension(script) + ".ses")));
+        }
+
+        [Fact]
         public void ParametersAreBoundFromTheRobotTheCacheAndTheMappings()
         {
             string source = Guid.NewGuid().ToString();
@@ -166,10 +194,12 @@ namespace Welvarix.Tests
             Run(new PatranBizDriver(), "FunctionScriptType", fpa);
 
             Assert.Equal(RobotRunState.OK, fpa.RobotRunStateArgument.RobotRunState);
-            string session = File.ReadAllText(Path.Combine(Path.GetTempPath(), "WelvarixWatch", "beam.ses"));
+            string script = Directory.GetFiles(Path.Combine(m_Folder, "Bodies"), "beam*.pcl").Single(f => !f.EndsWith("beam.pcl"));
+            // The session and watch files are named as the run's script, so two runs of one function keep apart.
+            string session = File.ReadAllText(Path.Combine(Path.GetTempPath(), "WelvarixWatch", Path.GetFileNameWithoutExtension(script) + ".ses"));
             Assert.Contains("\",\"beam()\",\"", session);
             Assert.Contains("\",\"1\",\"1\")", session);
-            Assert.Contains("load = 5", File.ReadAllText(Directory.GetFiles(Path.Combine(m_Folder, "Bodies"), "beam*.pcl").Single(f => !f.EndsWith("beam.pcl"))));
+            Assert.Contains("load = 5", File.ReadAllText(script));
         }
 
         [Fact]
@@ -245,6 +275,104 @@ namespace Welvarix.Tests
                 Assert.Equal(new[] { "Width", "Name", "#PartName#" }, parameters.Select(p => p.Name));
                 Assert.Equal("s", parameters[1].Value);
                 Assert.Equal("Shaft", parameters[2].Value);
+            }
+            finally
+            {
+                driver.QuitBizEngine("ugraf");
+            }
+        }
+
+        /// <summary>Open the protected steps that the tests below call.</summary>
+        private class BodyFileParser : BaseRobotParser
+        {
+            public bool WriteBody(string file, IRobotProxy proxy, RobotBody body, params object[] ids)
+            {
+                return WriterBodiesFileToRobotCache(file, proxy, body, ids);
+            }
+
+            public void RecordFile(string file, IRobotProxy proxy, RobotBody body, params object[] ids)
+            {
+                WriteRobotFileItem(file, proxy, body, ids);
+            }
+        }
+
+        private class TemplateDriver : AnsysBizDriver
+        {
+            public string SaveTemplate(string docPath)
+            {
+                return SaveScriptTemplateDocument(docPath);
+            }
+        }
+
+        [Fact]
+        public void BodyFilesAreWrittenAndRecordedInTheRunManifests()
+        {
+            DefaultRobotProxy proxy = Robot("ScriptType", "beam.apdl", "SOLVE", "Main-beam.pcl|Main-MacroScript", null);
+            RobotBodies bodies = JsonConvert.DeserializeObject<RobotBodies>(proxy.GetBodiesArchitecture());
+            string file = Output("beam.apdl");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            // An input manifest without run records, as a run without earlier steps has.
+            WelvarixContextManager.GetContext().AddCurrentCache(WelvarixConstWord.RobotInputFileXml + m_Wf, new RobotInputFileManifest() { RobotRunInfos = null });
+            RobotOutputFileManifest manifest = new RobotOutputFileManifest();
+            WelvarixContextManager.GetContext().AddCurrentCache(WelvarixConstWord.RobotOutputFileXml + m_Wf, manifest);
+            BodyFileParser parser = new BodyFileParser();
+
+            Assert.True(parser.WriteBody(file, proxy, bodies[0], m_Key, m_Wf));
+            Assert.False(parser.WriteBody(Output("beam.pcl"), proxy, bodies[1], m_Key, m_Wf));
+            // The written file is already where the record points.
+            parser.RecordFile(file, proxy, bodies[0], m_Key, m_Wf);
+
+            Assert.Equal("SOLVE", File.ReadAllText(file));
+            Assert.False(File.Exists(Output("beam.pcl")));
+            RobotFileItem record = manifest.RobotRunInfos.Single().RobotFiles.Single();
+            Assert.Equal(Path.GetDirectoryName(file), record.FilePath);
+            Assert.Equal("beam.apdl", record.FileName);
+        }
+
+        [Fact]
+        public void TheNewestWrittenScriptIsSavedAsTemplate()
+        {
+            string scripts = Path.Combine(ConfigManager.GetWorkDir(), "scripts");
+            Directory.CreateDirectory(scripts);
+            string[] names = { "template" + m_Key + "a.txt", "template" + m_Key + "b.txt", "template" + m_Key + "c.txt" };
+            DateTime newest = new DateTime(2100, 1, 1), older = new DateTime(2099, 1, 1);
+            try
+            {
+                foreach (string name in names)
+                    File.WriteAllText(Path.Combine(scripts, name), name);
+                // a and b were written last, copied together; c was only read last.
+                File.SetLastWriteTime(Path.Combine(scripts, names[0]), newest);
+                File.SetLastWriteTime(Path.Combine(scripts, names[1]), newest);
+                File.SetLastWriteTime(Path.Combine(scripts, names[2]), older);
+                File.SetLastAccessTime(Path.Combine(scripts, names[0]), older);
+                File.SetLastAccessTime(Path.Combine(scripts, names[1]), older);
+                File.SetLastAccessTime(Path.Combine(scripts, names[2]), newest);
+
+                string saved = new TemplateDriver().SaveTemplate(m_Folder);
+
+                Assert.Contains(saved, names.Take(2));
+                Assert.Equal(saved, File.ReadAllText(Path.Combine(m_Folder, saved)));
+            }
+            finally
+            {
+                foreach (string name in names)
+                    File.Delete(Path.Combine(scripts, name));
+            }
+        }
+
+        [Fact]
+        public void NxIsStartedAgainAfterItWasQuit()
+        {
+            string part = Path.Combine(m_Folder, "Shaft.prt");
+            File.WriteAllText(part, "Width=1");
+            UGBizDriver driver = new UGBizDriver("EntityType");
+            object document;
+            try
+            {
+                Assert.True(driver.OpenDocument(part, out document));
+                driver.QuitBizEngine("ugraf");
+                Assert.True(driver.OpenDocument(part, out document));
+                Assert.NotEmpty(Process.GetProcessesByName("ugraf"));
             }
             finally
             {

@@ -3,6 +3,7 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.ServiceModel;
 using System.Text;
 using MathWorks.MATLAB.NET.Arrays;
@@ -100,6 +101,54 @@ namespace Welvarix.Tests
         }
 
         [Fact]
+        public void TextWithoutValueGoesAsEmptyTextAndTextResultsComeBack()
+        {
+            Parameters parameters = new Parameters
+            {
+                new Parameter { ID = Guid.NewGuid(), Name = "note", Direction = ParameterDirection.In, DataType = "String" },
+                new Parameter { ID = Guid.NewGuid(), Name = "title", Direction = ParameterDirection.Out, DataType = "String" },
+            };
+            MLAppClass matlab = new MLAppClass();
+
+            MatlabMWArray call = MatlabParameterConverter.ConverterMatlabParametersToMWArray(MatlabParameterConverter.ConverterParametersToMatlab(parameters));
+            MatlabMWArray engineCall = MatlabParameterConverter.ConverterMatlabParametersToMWArray(MatlabParameterConverter.ConverterParametersToMatlab(parameters), matlab);
+            // The engine gives a text variable back as a string.
+            matlab.PutWorkspaceData("title", "base", "Beam");
+            MatlabParameterConverter.ConverterOutputMatlabEngToParameters(parameters, engineCall, matlab);
+
+            Assert.Equal("", ((MWCellArray)call.MatlabMWArrayInputParaInfo[1])[1, 1].ToString());
+            object note;
+            matlab.GetWorkspaceData("note", "base", out note);
+            Assert.Equal(new string[,] { { "" } }, note);
+            Assert.Equal("Beam", parameters["title"].Value);
+        }
+
+        [Fact]
+        public void ConcurrentEngineRequestsGetTheirOwnResults()
+        {
+            MLAppClass.Functions["twice"] = inputs =>
+            {
+                // The function takes a moment, as a real one does.
+                System.Threading.Thread.Sleep(1);
+                return new object[] { new double[,] { { 2 * ((double[,])inputs[0])[0, 0] } } };
+            };
+            byte[] script = Encoding.UTF8.GetBytes("function y = twice(x)");
+
+            // Eight requests at a time, each with its own x, on one engine.
+            object[] results = Enumerable.Range(1, 40).AsParallel().AsOrdered().WithDegreeOfParallelism(8).Select(n =>
+            {
+                Parameters parameters = new Parameters
+                {
+                    new Parameter { ID = Guid.NewGuid(), Name = "x", Direction = ParameterDirection.In, DataType = "Double", Value = n.ToString() },
+                    new Parameter { ID = Guid.NewGuid(), Name = "y", Direction = ParameterDirection.Out, DataType = "Double" },
+                };
+                return new MatlabService().ExecuteMatlabFunctionFEngine(script, new Dictionary<string, byte[]>(), "twice.m", parameters)["y"].Value;
+            }).ToArray();
+
+            Assert.Equal(Enumerable.Range(1, 40).Select(n => (object)(2 * n).ToString()), results);
+        }
+
+        [Fact]
         public void MatlabDriverRunsTheRobotFunctionInTheService()
         {
             MLAppClass.Functions["scale"] = inputs =>
@@ -159,15 +208,19 @@ public class MatlabScaleComponent
         return new MWArray[] { values, text };
     }
 }";
-            string dll = Path.Combine(Path.GetTempPath(), "MatlabScaleComponent" + Guid.NewGuid() + ".dll");
+            string component = "MatlabScaleComponent" + Guid.NewGuid().ToString("N");
+            string dll = Path.Combine(Path.GetTempPath(), component + ".dll");
             var options = new CompilerParameters(new[] { typeof(MWArray).Assembly.Location }, dll);
-            Assert.Empty(new CSharpCodeProvider().CompileAssemblyFromSource(options, source).Errors);
-            Parameters parameters = ScaleParameters();
+            Assert.Empty(new CSharpCodeProvider().CompileAssemblyFromSource(options, source.Replace("MatlabScaleComponent", component)).Errors);
 
-            Parameters result = new MatlabService().ExecuteMatlabFunctionFDll(File.ReadAllBytes(dll), "MatlabScaleComponent", "scale", parameters);
+            Parameters result = new MatlabService().ExecuteMatlabFunctionFDll(File.ReadAllBytes(dll), component, "scale", ScaleParameters());
+            Parameters again = new MatlabService().ExecuteMatlabFunctionFDll(File.ReadAllBytes(dll), component, "scale", ScaleParameters());
 
             Assert.Equal("2,4|6,8", result["c"].Value);
             Assert.Equal("hi,2", result["d"].Value);
+            Assert.Equal("2,4|6,8", again["c"].Value);
+            // The same component is kept in the service's folder once, however often it runs.
+            Assert.Single(Directory.GetFiles(Path.Combine(SpecialFolder.Temp, "MatlabExecuteCache"), "*" + component + "*", SearchOption.AllDirectories));
         }
     }
 }

@@ -18,6 +18,9 @@ namespace Welvarix.Tests
             Assert.Equal("Int", type);
             Assert.Equal(3.5, ParameterConverter.GetValueByParameterType("Double", "  ", "3.5", out type));
             Assert.Equal("Double", type);
+            // A negative value with a unit keeps its sign.
+            Assert.Equal(-12, ParameterConverter.GetValueByParameterType("Int", "-12mm", null, out type));
+            Assert.Equal(-2.5, ParameterConverter.GetValueByParameterType("Double", "-2.5kg", null, out type));
             Assert.Equal("a b", ParameterConverter.GetValueByParameterType("String", "\"a b\"", null, out type));
             Assert.Equal("x", ParameterConverter.GetValueByParameterType("Boolean", "x", null, out type));
             Assert.Equal("Boolean", type);
@@ -31,6 +34,7 @@ namespace Welvarix.Tests
             ParameterConverter.SetParameter(script, new Parameter { Name = "s", DataType = "String", DefaultValue = "ab" });
             Assert.Equal("dim n\r\nn=5\r\ndim s\r\ns=\"ab\"\r\n", script.ToString());
             Assert.Equal("2.5", ParameterConverter.ReplaceParameterValue(new Parameter { DataType = "double", Value = "2.5" }));
+            Assert.Equal("", ParameterConverter.ReplaceParameterValue(new Parameter { DataType = "Boolean" }));
         }
 
         [Fact]
@@ -44,7 +48,7 @@ namespace Welvarix.Tests
             Assert.Equal("Int", ParameterConverter.ConverterEngineParameterType("integer"));
             Assert.Equal("String", ParameterConverter.ConverterEngineParameterType("FLOAT"));
             Assert.Equal("INTEGER", ParameterConverter.ConverterParameterTypeToEngineParameterType("Int"));
-            Assert.Equal("STRING", ParameterConverter.ConverterParameterTypeToEngineParameterType("int"));
+            Assert.Equal("INTEGER", ParameterConverter.ConverterParameterTypeToEngineParameterType("int"));
         }
 
         [Fact]

@@ -300,12 +300,11 @@ namespace Welvarix.BizBase.Driver.UGImplement {
                 // The saved name is kept whatever the status, because GetPartName builds the
                 // "#PartName#" parameter from it.
                 m_PartName = result;
-                // Both branches return the same name; a failed save is not reported through the
-                // return value.
+                // A failed save returns an empty name, so no body is recorded for it.
                 if (ugResult == 0) // save document symbol .ok
                     return result;
                 else    //save document symbol .ng
-                    return result;
+                    return string.Empty;
             }
             catch (Exception ex) {
                 string logType = "RunExceptionLogInfo";
@@ -339,7 +338,7 @@ namespace Welvarix.BizBase.Driver.UGImplement {
                 if (ugResult == 0) // save document symbol .ok
                     return result;
                 else    //save document symbol .ng
-                    return result;
+                    return string.Empty;
             }
             catch (Exception ex) {
                 string logType = "RunExceptionLogInfo";
@@ -553,8 +552,15 @@ namespace Welvarix.BizBase.Driver.UGImplement {
 
                 outParameters = UGRemotingServices.ScriptExecuter.GetInstance().Execute(
                     functionName, script, scriptParms, TheSession);
-                // The script's output dictionary is not merged back; the input parameter list is
-                // returned as is, or null when anything throws.
+                // The script's outputs ([code, value, default] by name) are merged back into the
+                // parameter list, which is returned, or null when anything throws.
+                object[] outValue;
+                foreach (Parameter param in paramList) {
+                    if (outParameters.TryGetValue(param.Name, out outValue)) {
+                        param.Value = outValue[1];
+                        param.DefaultValue = outValue[2];
+                    }
+                }
                 result = paramList;
             }
             catch (Exception ex) {
