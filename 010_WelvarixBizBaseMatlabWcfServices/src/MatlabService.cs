@@ -202,62 +202,60 @@ namespace Welvarix.BizBase.MatlabWcfServices
             Parameters res = new Parameters();
             // One request at a time: the engine and its base workspace are shared by all requests.
             lock (_lockPad)
+            try
             {
-                try
+                //First write the material file to the special directory
+                foreach (KeyValuePair<string, byte[]> v in matlabExtFileBytes)
                 {
-                    //First write the material file to the special directory
-                    foreach (KeyValuePair<string, byte[]> v in matlabExtFileBytes)
-                    {
-                        string matlabExternalFileName = v.Key;
-                        byte[] matlabExternalFileBytes = v.Value;
-                        WriteExternalFile(matlabExternalFileName, matlabExternalFileBytes);
-                    }
-                    //Write the script file to the special folder
-                    string matlabScriptFolder = WriteMatlabScriptFile(matlabFileName, matlabFileBytes);
-
-                    //New out the extermal and script folder
-                    string info = string.Empty;
-                    string externalDir = MatlabSpecialFolder.MatlabExecuteExternalFolder;
-                    m_Matlab.Execute("addpath('" + EscapeMatlabString(externalDir) + "');");
-                    m_Matlab.Execute("addpath('" + EscapeMatlabString(matlabScriptFolder) + "');");
-
-                    string execMatlabFunString = string.Empty;
-                    MatlabMWArray matlabMWArrayInput = SetInputParametersInfo(matlabMWArrayInputParaInfo, m_Matlab);
-                    string scriptName = matlabFileName.Replace(".m", "");
-                    StringBuilder matlabFunString = new StringBuilder();
-                    matlabFunString.Append("=");
-                    matlabFunString.Append(EnsureMatlabName(scriptName));
-                    matlabFunString.Append("(");
-                    foreach (var item in matlabMWArrayInput.InputputParaInfos)
-                    {
-                        MatlabParameter paraItem = (MatlabParameter)item;
-                        matlabFunString.Append(EnsureMatlabName(paraItem.Name));
-                        matlabFunString.Append(",");
-                    }
-                    string inputString = matlabFunString.ToString().TrimEnd(",".ToCharArray());
-                    string tempString = inputString + ")";
-
-                    StringBuilder inputParaString = new StringBuilder();
-                    inputParaString.Append("[");
-                    foreach (var item in matlabMWArrayInput.OutputParaInfos)
-                    {
-                        MatlabParameter paraItem = (MatlabParameter)item;
-                        inputParaString.Append(EnsureMatlabName(paraItem.Name));
-                        inputParaString.Append(",");
-                    }
-                    string outputString = inputParaString.ToString().TrimEnd(",".ToCharArray());
-                    execMatlabFunString = outputString + "]" + tempString;
-                    info = m_Matlab.Execute(execMatlabFunString);
-
-                    MatlabParameterConverter.ConverterOutputMatlabEngToParameters(matlabMWArrayInputParaInfo, matlabMWArrayInput, m_Matlab);
-                    res = matlabMWArrayInputParaInfo;
-                    LogManager.Writer.Write(string.Format("ExecuteMatlabFunctionFEngine:{0}:{1}", info, "Welvarix.BizBase.MatlabWcfServices:" + MatlabParameterConverter.FormatParameterToLog(res)));
+                    string matlabExternalFileName = v.Key;
+                    byte[] matlabExternalFileBytes = v.Value;
+                    WriteExternalFile(matlabExternalFileName, matlabExternalFileBytes);
                 }
-                catch (System.Exception ex)
+                //Write the script file to the special folder
+                string matlabScriptFolder = WriteMatlabScriptFile(matlabFileName, matlabFileBytes);
+
+                //New out the extermal and script folder
+                string info = string.Empty;
+                string externalDir = MatlabSpecialFolder.MatlabExecuteExternalFolder;
+                m_Matlab.Execute("addpath('" + EscapeMatlabString(externalDir) + "');");
+                m_Matlab.Execute("addpath('" + EscapeMatlabString(matlabScriptFolder) + "');");
+
+                string execMatlabFunString = string.Empty;
+                MatlabMWArray matlabMWArrayInput = SetInputParametersInfo(matlabMWArrayInputParaInfo, m_Matlab);
+                string scriptName = matlabFileName.Replace(".m", "");
+                StringBuilder matlabFunString = new StringBuilder();
+                matlabFunString.Append("=");
+                matlabFunString.Append(EnsureMatlabName(scriptName));
+                matlabFunString.Append("(");
+                foreach (var item in matlabMWArrayInput.InputputParaInfos)
                 {
-                    ExceptionManager.IsContinueRouting = false;
-                    ExceptionManager.ProcessException(ex);
+                    MatlabParameter paraItem = (MatlabParameter)item;
+                    matlabFunString.Append(EnsureMatlabName(paraItem.Name));
+                    matlabFunString.Append(",");
                 }
+                string inputString = matlabFunString.ToString().TrimEnd(",".ToCharArray());
+                string tempString = inputString + ")";
+
+                StringBuilder inputParaString = new StringBuilder();
+                inputParaString.Append("[");
+                foreach (var item in matlabMWArrayInput.OutputParaInfos)
+                {
+                    MatlabParameter paraItem = (MatlabParameter)item;
+                    inputParaString.Append(EnsureMatlabName(paraItem.Name));
+                    inputParaString.Append(",");
+                }
+                string outputString = inputParaString.ToString().TrimEnd(",".ToCharArray());
+                execMatlabFunString = outputString + "]" + tempString;
+                info = m_Matlab.Execute(execMatlabFunString);
+
+                MatlabParameterConverter.ConverterOutputMatlabEngToParameters(matlabMWArrayInputParaInfo, matlabMWArrayInput, m_Matlab);
+                res = matlabMWArrayInputParaInfo;
+                LogManager.Writer.Write(string.Format("ExecuteMatlabFunctionFEngine:{0}:{1}", info, "Welvarix.BizBase.MatlabWcfServices:" + MatlabParameterConverter.FormatParameterToLog(res)));
+            }
+            catch (System.Exception ex)
+            {
+                ExceptionManager.IsContinueRouting = false;
+                ExceptionManager.ProcessException(ex);
             }
             
             return res;
