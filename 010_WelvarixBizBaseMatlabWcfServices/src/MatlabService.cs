@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ServiceModel;
 using System.Text;
 using Welvarix.BizBase.MatlabRobotProxy;
@@ -12,6 +13,8 @@ using MathWorks.MATLAB.NET.Arrays;
 using MLApp;
 using System.IO;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 namespace Welvarix.BizBase.MatlabWcfServices
 {
     public class MatlabService : IMatlabService
@@ -107,6 +110,13 @@ namespace Welvarix.BizBase.MatlabWcfServices
             return value == null ? null : value.Replace("'", "''");
         }
 
+        private static string EnsureMatlabName(string name)
+        {
+            if (!Regex.IsMatch(name, "^[A-Za-z][A-Za-z0-9_]*$"))
+                throw new ArgumentException("The name is not a MATLAB name: " + name);
+            return name;
+        }
+
         private static void EnsurePathInFolder(string baseFolder, string path)
         {
             string fullBase = Path.GetFullPath(baseFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
@@ -138,10 +148,15 @@ namespace Welvarix.BizBase.MatlabWcfServices
             Parameters res = new Parameters();
             try
             {
-                Guid guid = Guid.NewGuid();
+                // The file is named by its content, so the same component is written and loaded once.
+                Guid guid = new Guid(SHA256.Create().ComputeHash(matlabFileBytes).Take(16).ToArray());
                 string fileName = MatlabSpecialFolder.MatlabExecuteScriptsFolder + "\\" + matlabClassName + guid.ToString() + ".dll";
                 EnsurePathInFolder(MatlabSpecialFolder.MatlabExecuteScriptsFolder, fileName);
-                System.IO.File.WriteAllBytes(fileName, matlabFileBytes);
+                lock (_lockPad)
+                {
+                    if (!File.Exists(fileName))
+                        System.IO.File.WriteAllBytes(fileName, matlabFileBytes);
+                }
 
                 Assembly assembly = Assembly.LoadFrom(fileName);
                 Type[] type0 = assembly.GetTypes();
@@ -185,6 +200,8 @@ namespace Welvarix.BizBase.MatlabWcfServices
             }
 
             Parameters res = new Parameters();
+            // One request at a time: the engine and its base workspace are shared by all requests.
+            lock (_lockPad)
             try
             {
                 //First write the material file to the special directory
@@ -208,12 +225,12 @@ namespace Welvarix.BizBase.MatlabWcfServices
                 string scriptName = matlabFileName.Replace(".m", "");
                 StringBuilder matlabFunString = new StringBuilder();
                 matlabFunString.Append("=");
-                matlabFunString.Append(scriptName);
+                matlabFunString.Append(EnsureMatlabName(scriptName));
                 matlabFunString.Append("(");
                 foreach (var item in matlabMWArrayInput.InputputParaInfos)
                 {
                     MatlabParameter paraItem = (MatlabParameter)item;
-                    matlabFunString.Append(paraItem.Name);
+                    matlabFunString.Append(EnsureMatlabName(paraItem.Name));
                     matlabFunString.Append(",");
                 }
                 string inputString = matlabFunString.ToString().TrimEnd(",".ToCharArray());
@@ -224,7 +241,7 @@ namespace Welvarix.BizBase.MatlabWcfServices
                 foreach (var item in matlabMWArrayInput.OutputParaInfos)
                 {
                     MatlabParameter paraItem = (MatlabParameter)item;
-                    inputParaString.Append(paraItem.Name);
+                    inputParaString.Append(EnsureMatlabName(paraItem.Name));
                     inputParaString.Append(",");
                 }
                 string outputString = inputParaString.ToString().TrimEnd(",".ToCharArray());
