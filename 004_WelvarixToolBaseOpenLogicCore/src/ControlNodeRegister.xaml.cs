@@ -183,7 +183,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
       });
 
       // The config file is written before the list reloads, so the list shows what was saved.
-      helper.Save();
+      if (!SaveRegistedController()) return;
       LoadRegistedController();
       MessageBox.Show(ResourceService.GetString("Global.ErrorMessages.RegisterSuccess"));
     }
@@ -211,8 +211,25 @@ namespace Welvarix.ToolBase.OpenLogic.Core
       // step.
       helper.RegistedController.Remove(info.Name);
       RegistedController.Remove(info);
-      helper.Save();
+      if (!SaveRegistedController()) return;
       LoadRegistedController();
+    }
+
+    /// <summary>
+    /// Writes the config; a failure is shown, and false keeps the caller from going on as if saved.
+    /// </summary>
+    bool SaveRegistedController()
+    {
+      try
+      {
+        helper.Save();
+        return true;
+      }
+      catch (Exception ex)
+      {
+        MessageBox.Show(ex.Message);
+        return false;
+      }
     }
   }
 }

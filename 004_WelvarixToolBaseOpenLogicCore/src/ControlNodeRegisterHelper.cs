@@ -12,6 +12,8 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
 		private string configFilePath = string.Empty;
 
+		private System.Exception readError = null;
+
 		public ControlNodeRegisterHelper(string configFilePath)
 		{
 			this.RegistedController = new SerializableDictionary<string, ControllerNodeInfo>();
@@ -21,22 +23,25 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 		}
 
 		/// <summary>
-		/// A missing file keeps the empty dictionary; a file that can't be read or parsed is
-		/// ignored.
+		/// A missing file keeps the empty dictionary; a file that can't be parsed leaves it
+		/// empty too, and Save then refuses to overwrite that file.
 		/// </summary>
 		public void Open()
 		{
 			if (System.IO.File.Exists(configFilePath))
 			{
 				var serializer = new XmlSerializer(typeof(SerializableDictionary<string, ControllerNodeInfo>));
-				var stream = new System.IO.FileStream(configFilePath, FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, FileShare.ReadWrite);
+				var stream = new System.IO.FileStream(configFilePath, FileMode.OpenOrCreate, System.IO.FileAccess.Read, FileShare.ReadWrite);
 				try
 				{
 					// The "as" cast can give null, which callers such as IsRegisteredController
 					// check for.
 					this.RegistedController = serializer.Deserialize(stream) as SerializableDictionary<string, ControllerNodeInfo>;
 				}
-				catch { }
+				catch (System.Exception ex)
+				{
+					readError = ex;
+				}
 				finally
 				{
 					stream.Close();
@@ -45,11 +50,13 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 		}
 
 		/// <summary>
-		/// The whole file is overwritten; a serialization error is swallowed and the file may be
-		/// left partly written.
+		/// The whole file is overwritten; a file Open could not read is kept, and a failed write is
+		/// thrown on to the caller (the file may then be left partly written).
 		/// </summary>
 		public void Save()
 		{
+			if (readError != null)
+				throw new System.InvalidOperationException(configFilePath + " could not be read, so it is not overwritten: " + readError.Message, readError);
 			TextWriter writer = new StreamWriter(configFilePath);
 			try
 			{
@@ -60,6 +67,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 			catch
 			{
 				writer.Close();
+				throw;
 			}
 		}
 	}

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Activities;
@@ -28,7 +29,8 @@ namespace Welvarix.ToolBase.OpenLogic.Core
     protected override void Execute(NativeActivityContext context)
     {
       base.Execute(context);
-      // Condition must be set before the run, since it is read without a null check.
+      // A node whose condition was never picked fails the run with a message of its own.
+      if (Condition == null) throw new InvalidOperationException("An if/else step has no condition; pick one in its settings.");
       if (Condition.Calculate())
       {
         if (Activities.Count>0)

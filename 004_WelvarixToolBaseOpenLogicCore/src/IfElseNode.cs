@@ -48,9 +48,10 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
 		private void ConditionHelper_ConditionLoaded()
 		{
-			// Throws when the node was never opened or saved (no PersistencedElement). A saved name
+			// A node new from the toolbox (no PersistencedElement) keeps its condition. A saved name
 			// missing from Conditions, or the empty name saved for no condition, gives no condition.
-			this.Condition = ConditionHelper.Conditions[this.PersistencedElement.Element("Condition").Value];
+			if (this.PersistencedElement != null)
+				this.Condition = ConditionHelper.Conditions[this.PersistencedElement.Element("Condition").Value];
 			// The handler unsubscribes itself, so it runs at most once per subscription.
 			ConditionHelper.ConditionLoaded -= new ConditionEventHandle(ConditionHelper_ConditionLoaded);
 		}
@@ -93,6 +94,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 		public OpenLogicControllerBaseActivity GetWorkflow()
 		{
 			var node = RelatedController as IfElseController;
+			if (node == null) throw SequenceNode.NoController(ControllerNodeInfo);
 			// The condition is copied to the controller here, so the controller gets it only when
 			// the workflow is built.
 			node.Condition = this.Condition;

@@ -67,6 +67,8 @@ namespace Welvarix.ToolBase.OpenLogic.Core
           MemoryStream stream = new MemoryStream();
           // The shell icon is saved to a stream and decoded as a BitmapImage so WPF can show it.
           ShellIcons.GetIconForFile(word, true, false).Icon.Save(stream);
+          // The decoder reads from the current position, so the stream is rewound after the save.
+          stream.Position = 0;
           BitmapImage image = new BitmapImage();
           image.BeginInit();
           image.StreamSource = stream;

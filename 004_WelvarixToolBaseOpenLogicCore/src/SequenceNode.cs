@@ -64,8 +64,9 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 		public OpenLogicControllerBaseActivity GetWorkflow()
 		{
 			// RelatedController must be a SequenceController; Open sets it to null for an
-			// unregistered class.
+			// unregistered class, and the flow is then not built.
 			var node = RelatedController as SequenceController;
+			if (node == null) throw NoController(ControllerNodeInfo);
 			// Activities is cleared before each rebuild, so repeated calls never add the children
 			// twice.
 			node.Activities.Clear();
@@ -114,14 +115,22 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
 		/// <summary>
 		/// The config is read from disk again on each call; assembly and class must both match
-		/// exactly, case included.
+		/// exactly, case included. SimpleRobot and WhileNode check with it too.
 		/// </summary>
-		private static bool IsRegisteredController(ControllerNodeInfo info)
+		internal static bool IsRegisteredController(ControllerNodeInfo info)
 		{
 			var helper = new ControlNodeRegisterHelper(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config\\OpenLogic.config"));
 			return helper.RegistedController != null && helper.RegistedController.Values.Any(c => c != null
 				&& string.Equals(c.ControllerClassAssembly, info.ControllerClassAssembly, StringComparison.Ordinal)
 				&& string.Equals(c.ControllerClass, info.ControllerClass, StringComparison.Ordinal));
+		}
+
+		/// <summary>
+		/// The error of a node that Open left without a controller.
+		/// </summary>
+		internal static Exception NoController(ControllerNodeInfo info)
+		{
+			return new InvalidOperationException("The controller " + info.ControllerClass + " (" + info.ControllerClassAssembly + ") is not registered in Config\\OpenLogic.config or cannot be created.");
 		}
 	}
 }

@@ -248,7 +248,11 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             }
             else
             {
-                this.RelatedController = AssemblyHelper.GetInstance(this.ControllerNodeInfo.ControllerClassAssembly, this.ControllerNodeInfo.ControllerClass) as OpenLogicControllerBaseActivity;
+                // Only a class listed in OpenLogic.config is instantiated; any other class fails the open.
+                this.RelatedController = SequenceNode.IsRegisteredController(this.ControllerNodeInfo)
+                    ? AssemblyHelper.GetInstance(this.ControllerNodeInfo.ControllerClassAssembly, this.ControllerNodeInfo.ControllerClass) as OpenLogicControllerBaseActivity
+                    : null;
+                if (this.RelatedController == null) throw SequenceNode.NoController(this.ControllerNodeInfo);
                 // Restoring both IDs keeps the instance and robot identity the same across save
                 // and load.
                 this.RelatedController.InstanceID = Guid.Parse(xElement.Element("InstanceID").Value);

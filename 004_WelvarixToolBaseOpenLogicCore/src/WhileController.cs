@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Activities;
@@ -23,8 +24,9 @@ namespace Welvarix.ToolBase.OpenLogic.Core
         protected override void Execute(NativeActivityContext context)
         {
             base.Execute(context);
-            // Condition must be set before execution; a false result on the first check completes
-            // the controller without running any child.
+            // A node whose condition was never picked fails the run with a message of its own; a
+            // false result on the first check completes the controller without running any child.
+            if (Condition == null) throw new InvalidOperationException("A while step has no condition; pick one in its settings.");
             if (Condition.Calculate() == true)
             {
                 // Scheduled activities run last-in-first-out, so looping from the end makes

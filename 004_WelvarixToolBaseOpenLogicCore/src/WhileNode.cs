@@ -64,9 +64,11 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
         void ConditionHelper_ConditionLoaded()
         {
-            // The lookup key is the Condition.Name written by Save. The handler then unsubscribes,
-            // so each node resolves its condition once.
-            this.Condition = ConditionHelper.Conditions[this.PersistencedElement.Element("Condition").Value];
+            // The lookup key is the Condition.Name written by Save; a node new from the toolbox has
+            // none and keeps its condition. The handler then unsubscribes, so each node resolves
+            // its condition once.
+            if (this.PersistencedElement != null)
+                this.Condition = ConditionHelper.Conditions[this.PersistencedElement.Element("Condition").Value];
             ConditionHelper.ConditionLoaded -= ConditionHelper_ConditionLoaded;
         }
         void RestoreChildren()
@@ -114,6 +116,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
         public OpenLogicControllerBaseActivity GetWorkflow()
         {
             WhileController controller = this.RelatedController as WhileController;
+            if (controller == null) throw SequenceNode.NoController(this.ControllerNodeInfo);
             controller.Condition = this.Condition;
 
             controller.Activities.Clear();
@@ -136,8 +139,10 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             this.ControllerNodeInfo.GuiClassAssembly = xElement.Attribute("GuiClassAssembly").Value;
             this.ControllerNodeInfo.GuiClass = xElement.Attribute("GuiClass").Value;
 
-            //create controller instance
-            this.RelatedController = AssemblyHelper.GetInstance(this.ControllerNodeInfo.ControllerClassAssembly, this.ControllerNodeInfo.ControllerClass) as OpenLogicControllerBaseActivity;
+            //create controller instance; only a class listed in OpenLogic.config, else none
+            this.RelatedController = SequenceNode.IsRegisteredController(this.ControllerNodeInfo)
+                ? AssemblyHelper.GetInstance(this.ControllerNodeInfo.ControllerClassAssembly, this.ControllerNodeInfo.ControllerClass) as OpenLogicControllerBaseActivity
+                : null;
 
             return this;
         }

@@ -222,14 +222,13 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
 
         /// <summary>
         /// Without this handler the grids use the default drag effect. With it, any payload that is
-        /// not a ParameterInfoCollection is refused and a format-error message is shown.
+        /// not a ParameterInfoCollection is refused: the drag shows the no-drop cursor.
         /// </summary>
         private void DataGrid_DragOver(object sender, DragEventArgs e)
         {
             if (e.Data == null || !e.Data.GetDataPresent(typeof(ParameterInfoCollection)))
             {
                 e.Effects = DragDropEffects.None;
-                WelvarixMessageBoxs.Show(LocalizationHelper.GetString(typeof(ToolBase.OpenLogic.Extensions.Language.Package), "Assembly_Messages_DataFormatError"));
                 e.Handled = true;
             }
         }

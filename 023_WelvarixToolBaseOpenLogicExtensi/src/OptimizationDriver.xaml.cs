@@ -157,6 +157,11 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions {
 		public OptimizationDriver() {
 			InitializeComponent();
 
+			// Replaces the shared default collections from the metadata, so variables added in one
+			// dialog do not appear in another.
+			this.DesignVariables = new OptVariableInfoCollection();
+			this.ConstraintVariables = new OptVariableInfoCollection();
+			this.ObjectiveFunctionVariables = new OptVariableInfoCollection();
 			this.Robots = new RobotInfoCollection();
 			this.Options = new NsgarTwoDictionary();
 			this.Closing += this.OptimizationDriver_Closing;
@@ -233,13 +238,10 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions {
 		private void DataGrid_DragOver(object sender, DragEventArgs e) {
 			IDataObject iDataObject = e.Data;
 			// Only a ParameterInfoCollection payload is accepted. Anything else sets the effect to
-			// None and shows a format error while the drag is over the grid.
+			// None, so the drag shows the no-drop cursor over the grid.
 			if (iDataObject == null
 				|| !iDataObject.GetDataPresent(typeof(ParameterInfoCollection))) {
 				e.Effects = DragDropEffects.None;
-				WelvarixMessageBoxs.Show((LocalizationHelper.GetString(
-					typeof(Welvarix.ToolBase.OpenLogic.Extensions.Language.Package),
-					 "Assembly_Messages_DataFormatError")));
 				e.Handled = true;
 			}
 		}

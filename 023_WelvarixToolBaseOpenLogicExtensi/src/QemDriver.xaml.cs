@@ -25,9 +25,8 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
         #region Dependency properties
 
         /// <summary>
-        /// This default collection instance is shared by every QemDriver whose QemVariables is
-        /// never set, so callers should assign a fresh collection. The same applies to
-        /// QemResponses.
+        /// This default collection instance is created once; the constructor gives each QemDriver
+        /// its own. The same applies to QemResponses.
         /// </summary>
         public static readonly DependencyProperty QemVariablesProperty =
             DependencyProperty.Register("QemVariables", typeof(OptVariableInfoCollection), typeof(QemDriver), new UIPropertyMetadata(new OptVariableInfoCollection()));
@@ -118,6 +117,10 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
         public QemDriver()
         {
             InitializeComponent();
+            // Replaces the shared default collections from the metadata, so variables added in one
+            // dialog do not appear in another.
+            QemVariables = new OptVariableInfoCollection();
+            QemResponses = new OptVariableInfoCollection();
             Robots = new RobotInfoCollection();
             QemVariableGrid.DragOver += new DragEventHandler(DataGrid_DragOver);
             QemResponseGrid.DragOver += new DragEventHandler(DataGrid_DragOver);
@@ -171,8 +174,8 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
         }
 
         /// <summary>
-        /// Only ParameterInfoCollection payloads are accepted; anything else shows an error message
-        /// and is refused.
+        /// Only ParameterInfoCollection payloads are accepted; anything else is refused (the no-drop
+        /// cursor).
         /// </summary>
         void DataGrid_DragOver(object sender, DragEventArgs e)
         {
@@ -181,8 +184,6 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             if (!(data != null && data.GetDataPresent(typeof(ParameterInfoCollection))))
             {
                 e.Effects = DragDropEffects.None;
-                WelvarixMessageBoxs.Show(LocalizationHelper
-                    .GetString(typeof(Package), "Assembly_Messages_DataFormatError"));
                 e.Handled = true;
             }
         }

@@ -24,8 +24,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
         #region XmlProperty
 
         /// <summary>
-        /// This default collection is created once and shared by every RevDriver that never assigns
-        /// RevVariables, so entries added in one dialog show up in the next.
+        /// This default collection is created once; the constructor gives each RevDriver its own.
         /// </summary>
         public static readonly DependencyProperty RevVariablesProperty =
              DependencyProperty.Register("RevVariables",
@@ -87,6 +86,10 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
         {
             InitializeComponent();
 
+            // Replaces the shared default collections from the metadata, so variables added in one
+            // dialog do not appear in another.
+            RevVariables = new OptVariableInfoCollection();
+            RevResponses = new OptVariableInfoCollection();
             Robots = new RobotInfoCollection();
             this.RevVariableGrid.DragOver += new System.Windows.DragEventHandler(this.DataGrid_DragOver);
             this.RevResponseGrid.DragOver += new System.Windows.DragEventHandler(this.DataGrid_DragOver);
@@ -132,8 +135,8 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
         }
 
         /// <summary>
-        /// Any drag that carries no ParameterInfoCollection is refused on both grids, and a message
-        /// box appears.
+        /// Any drag that carries no ParameterInfoCollection is refused on both grids (the no-drop
+        /// cursor).
         /// </summary>
         private void DataGrid_DragOver(object sender, DragEventArgs e)
         {
@@ -141,8 +144,6 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             if (dataObject == null || !dataObject.GetDataPresent(typeof(ParameterInfoCollection)))
             {
                 e.Effects = DragDropEffects.None;
-                WelvarixMessageBoxs.Show(LocalizationHelper.GetString(typeof(LanguagePackage), "Assembly_Messages_DataFormatError"));
-
                 e.Handled = true;
             }
         }

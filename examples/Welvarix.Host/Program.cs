@@ -111,11 +111,21 @@ namespace Welvarix.Host
         }
 
         /// <summary>
-        /// Runs the document's flow (from its XAML, so each run has a tree of its own) off the UI thread.
+        /// Runs the document's flow (from its XAML, so each run has a tree of its own) off the UI thread;
+        /// a flow that cannot be built (a node without its controller) is reported and not run.
         /// </summary>
         private static void RunFlow(OpenLogicCore core)
         {
-            WorkflowApplication application = new WorkflowApplication(WorkflowService.XamlToActivity(core.WorkflowXaml));
+            WorkflowApplication application;
+            try
+            {
+                application = new WorkflowApplication(WorkflowService.XamlToActivity(core.WorkflowXaml));
+            }
+            catch (InvalidOperationException e)
+            {
+                Report(e.Message);
+                return;
+            }
             WelvarixMemcached.SetValue(WelvarixConstWord.DynamicProperties + application.Id, core.GetDynamicProperties());
             RuntimeStateHelper.AbortWorkflow = false;
             // An unhandled exception terminates the flow (the default), which then completes Faulted: reported once, here.

@@ -56,6 +56,23 @@ namespace Welvarix.Tests
         }
 
         [Fact]
+        public void RegistryKeepsAConfigItCannotRead()
+        {
+            // A config cut short stays as it is: Save refuses instead of writing the new entry alone.
+            string file = Path.GetTempFileName();
+            string shipped = File.ReadAllText(ShippedConfig);
+            string cut = shipped.Substring(0, shipped.Length / 2);
+            File.WriteAllText(file, cut);
+            var helper = new ControlNodeRegisterHelper(file);
+            helper.RegistedController.Add("Mine", new ControllerNodeInfo { Name = "Mine" });
+
+            Assert.Throws<InvalidOperationException>(() => helper.Save());
+            string kept = File.ReadAllText(file);
+            File.Delete(file);
+            Assert.Equal(cut, kept);
+        }
+
+        [Fact]
         public void ToolboxAndRobotNodeFindTheRobotPackage()
         {
             var parameters = new Parameters { new Parameter { ID = Guid.NewGuid(), Name = "Length", DataType = "Double", DefaultValue = 2.5 } };
