@@ -132,8 +132,9 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary
         public void AppendParameter(Namespaces.Service.Parameter para, out string newParaName)
         {
             int count = Parameters.Count(s => s.Name.StartsWith(para.Name));
-            if (count > 0)
+            if (Parameters.Any(s => s.Name == para.Name))
             {
+                while (Parameters.Any(s => s.Name == para.Name + count)) count++;
                 para.Name += count.ToString();
                 Parameters.Add(para);
                 newParaName = para.Name;

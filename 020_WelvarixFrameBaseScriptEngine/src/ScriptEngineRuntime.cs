@@ -22,9 +22,9 @@ namespace Welvarix.FrameBase.ScriptEngine
         const double DEFAULTWIDTH = 640;
         const double DEFAULTHEIGHT = 480;
         /// <summary>
-        /// Holds the result of the last dialog. It is set only by the Confirm or Cancel handlers or
-        /// by the no-input paths, so a window closed another way returns whatever the previous
-        /// dialog left here.
+        /// Holds the result of the last dialog. Each dialog starts it at Cancel; the Confirm or
+        /// Cancel handlers or the no-input paths set it, so a window closed another way returns
+        /// Cancel.
         /// </summary>
         static ScriptEngineRuntimeWindowStatus _scriptEngineRuntimeWindoqStatus = ScriptEngineRuntimeWindowStatus.Cancel;
         private static Window _currentWindow;
@@ -95,7 +95,9 @@ namespace Welvarix.FrameBase.ScriptEngine
                 }
             }
             catch
-            { }
+            {
+                redialogres = ScriptEngineRuntimeWindowStatus.Cancel;
+            }
             return redialogres;
         }
 
@@ -116,7 +118,9 @@ namespace Welvarix.FrameBase.ScriptEngine
                 }
             }
             catch
-            { }
+            {
+                redialogres = ScriptEngineRuntimeWindowStatus.Cancel;
+            }
             return redialogres;
         }
 
@@ -128,6 +132,8 @@ namespace Welvarix.FrameBase.ScriptEngine
         public static ScriptEngineRuntimeWindowStatus PaseXaml(Dictionary<string, Parameters> paramaping, WindowPropertiesEntity wpe, out Dictionary<string, Parameters> paramapingres)
         {
             ScriptEngineRuntimeWindowStatus redialogres = ScriptEngineRuntimeWindowStatus.Cancel;
+            _scriptEngineRuntimeWindoqStatus = ScriptEngineRuntimeWindowStatus.Cancel;
+            _paraDataContextRes.Clear();
 
             // An empty map keeps the previous _paraDataContext, so the selection handler still
             // looks up keys in the old dictionary.
@@ -211,8 +217,7 @@ namespace Welvarix.FrameBase.ScriptEngine
 
 
         /// <summary>
-        /// Matches with Contains, not equality. For example, selecting "AB" shows both the "A" grid
-        /// and the "AB" grid, and adds both to the result.
+        /// Shows the grid of the selected key alone and hands back its parameter set.
         /// </summary>
         static void cb_Functions_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -221,7 +226,7 @@ namespace Welvarix.FrameBase.ScriptEngine
             ComboBox cb = sender as ComboBox;
             foreach (string s in _paraGridDic.Keys)
             {
-                if (cb.SelectedItem.ToString().Contains(s))
+                if (cb.SelectedItem.ToString() == s)
                 {
                     _paraGridDic[s].Visibility = Visibility.Visible;
                     _paraDataContextRes.Add(s, _paraDataContext[s]);
@@ -249,6 +254,7 @@ namespace Welvarix.FrameBase.ScriptEngine
         static ScriptEngineRuntimeWindowStatus parseXaml(IList datacontext)
         {
             ScriptEngineRuntimeWindowStatus redialogres = ScriptEngineRuntimeWindowStatus.Cancel;
+            _scriptEngineRuntimeWindoqStatus = ScriptEngineRuntimeWindowStatus.Cancel;
             Window xamlWin = new Window();
             xamlWin.Title = "Welvarix";
             xamlWin.MinWidth = DEFAULTWIDTH;
@@ -296,6 +302,7 @@ namespace Welvarix.FrameBase.ScriptEngine
         {
             //初始化状态为Confirm
             ScriptEngineRuntimeWindowStatus redialogres = ScriptEngineRuntimeWindowStatus.Confirm;
+            _scriptEngineRuntimeWindoqStatus = ScriptEngineRuntimeWindowStatus.Cancel;
             try
             {
                 if (xamlroot != null)
@@ -397,7 +404,6 @@ namespace Welvarix.FrameBase.ScriptEngine
                                 xamlWin.SizeToContent = SizeToContent.WidthAndHeight;
                                 xamlWin.ShowDialog();
                                 xamlWin.Focus();
-                                _scriptEngineRuntimeWindoqStatus = ScriptEngineRuntimeWindowStatus.Confirm;
                             }
                         }
                         else

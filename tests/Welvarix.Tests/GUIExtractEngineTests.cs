@@ -41,23 +41,54 @@ namespace Welvarix.Tests
             string path = TempFile(".xml", "<model name=\"m1\"><length unit=\"mm\">12</length><width>3</width></model>");
             InputMarkedDocument doc = new XMLDocumentConverter().ConvertToInputMarkedDocument(path);
 
-            Assert.Equal(new[] { "unit", "length", "width" }, doc.Parameters.Select(p => p.Name));
-            Assert.Equal(new object[] { "mm", "12", "3" }, doc.Parameters.Select(p => p.DefaultValue));
-            Assert.Contains("<model name=\"m1\">", doc.MarkedContent);
+            Assert.Equal(new[] { "name", "unit", "length", "width" }, doc.Parameters.Select(p => p.Name));
+            Assert.Equal(new object[] { "m1", "mm", "12", "3" }, doc.Parameters.Select(p => p.DefaultValue));
+            Assert.Contains("<model name=\"" + doc.MarkText("name") + "\">", doc.MarkedContent);
             Assert.Contains("<length unit=\"" + doc.MarkText("unit") + "\">" + doc.MarkText("length") + "</length>", doc.MarkedContent);
             Assert.Contains("<width>" + doc.MarkText("width") + "</width>", doc.MarkedContent);
         }
 
         [Fact]
+        public void RepeatedNamesGetASuffixNoOtherParameterHas()
+        {
+            string text = TempFile(".txt", "x2=0", "x=1", "x=2");
+            string xml = TempFile(".xml", "<m><x2>0</x2><x>1</x><x>2</x></m>");
+
+            Assert.Equal(new[] { "x2", "x", "x3" }, new TextDocumentConverter().ConvertToInputMarkedDocument(text).Parameters.Select(p => p.Name));
+            Assert.Equal(new[] { "x2", "x", "x3" }, new XMLDocumentConverter().ConvertToInputMarkedDocument(xml).Parameters.Select(p => p.Name));
+        }
+
+        [Fact]
+        public void XmlConverterReportsAFileItCannotRead()
+        {
+            string broken = TempFile(".xml", "<model><a>1</a>");
+
+            Assert.ThrowsAny<System.Xml.XmlException>(() => new XMLDocumentConverter().ConvertToInputMarkedDocument(broken));
+            Assert.Throws<FileNotFoundException>(() => new XMLDocumentConverter().ConvertToOutputMarkedDocument(broken + ".missing"));
+        }
+
+        [Fact]
+        public void FileConverterKeepsALineWithASecondSeparator()
+        {
+            string path = TempFile(".txt", "time: 12:30", "a=b=c");
+            InputMarkedDocument input = new FileDocumentConverter().ConvertToInputMarkedDocument(path);
+            OutputMarkedDocument output = new FileDocumentConverter().ConvertToOutputMarkedDocument(path);
+
+            Assert.Equal(new object[] { "12:30", "b=c" }, input.Parameters.Select(p => p.DefaultValue));
+            Assert.Equal(Lines("time:" + input.MarkText("time"), "a=" + input.MarkText("a")), input.MarkedContent);
+            Assert.Equal(Lines(output.MarkText("time") + ":12:30", output.MarkText("a") + "=b=c"), output.MarkedContent);
+        }
+
+        [Fact]
         public void TextOutputMapsEachValueToItsPlaceInTheContent()
         {
-            string path = TempFile(".txt", "Results", "force = 12.5", "", "Stress", "max=300");
+            string path = TempFile(".txt", "Results", "force = 12.5", "url=x=1", "", "Stress", "max=300");
             OutputMarkedDocument doc = new TextDocumentConverter().ConvertToOutputMarkedDocument(path);
 
             Assert.Equal(File.ReadAllText(path), doc.MarkedContent);
             Assert.Equal(new[] { "Results", "Stress" }, doc.Mapping.GroupName);
             var found = doc.Parameters.Select(p => doc.Mapping.TxtParameterMapping[p.ID]).Select(h => h.GroupName + "|" + h.StartParameter + "|" + doc.MarkedContent.Substring(h.StartIndex, h.ValueLength));
-            Assert.Equal(new[] { "Results|force | 12.5", "Stress|max|300" }, found);
+            Assert.Equal(new[] { "Results|force | 12.5", "Results|url|x=1", "Stress|max|300" }, found);
             Assert.All(doc.Parameters, p => Assert.Equal(ParameterDirection.Out, p.Direction));
         }
 

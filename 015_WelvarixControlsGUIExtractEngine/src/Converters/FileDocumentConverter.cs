@@ -41,9 +41,9 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
                             newParameterName = splitedLine[0].Trim();
                             parameterValue = splitedLine[1].Trim();
                             Guid paraID = Guid.NewGuid();
-                            // AppendParameter may rename the parameter when an existing name
-                            // starts with it. The out value overwrites newParameterName, so the
-                            // marked line uses the renamed key.
+                            // AppendParameter renames the parameter when its name is already
+                            // taken. The out value overwrites newParameterName, so the marked line
+                            // uses the renamed key.
                             doc.AppendParameter(new Namespaces.Service.Parameter()
                             {
                                 ID = paraID,

@@ -23,15 +23,12 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
         public InputMarkedDocument ConvertToInputMarkedDocument(string filePath)
         {
             InputMarkedDocument doc = new InputMarkedDocument();
-            // Any failure is swallowed, including a load error or a missing file, and the document
-            // comes back partly filled or empty.
+            // A load error or a missing file is passed on to the caller, as the text converters do.
             try
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 // With no resolver, external DTDs and entities are not fetched while loading.
                 xmlDoc.XmlResolver = null;
-                // When the file is missing, nothing is loaded. The empty XmlDocument is still
-                // written out below, so MarkedContent becomes an empty string.
                 if (File.Exists(filePath))
                 {
                     xmlDoc.Load(filePath);
@@ -40,11 +37,12 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
                         // Taken before traversal, because the traversal rewrites node values in
                         // place.
                         doc.OriginalContent = xmlDoc.OuterXml;
-                        foreach (XmlNode node in xmlDoc.ChildNodes)
-                        {
-                            TravellNodes(node, doc, Namespaces.Service.ParameterDirection.In);
-                        }
+                        TravellNodes(xmlDoc, doc, Namespaces.Service.ParameterDirection.In);
                     }
+                }
+                else
+                {
+                    throw new FileNotFoundException("The XML file was not found.", filePath);
                 }
                 // The marked content is the modified DOM, re-serialized with indentation, so its
                 // layout can differ from the source file.
@@ -59,6 +57,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
             }
             catch (Exception)
             {
+                throw;
             }
             return doc;
         }
@@ -82,11 +81,12 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
                     if (xmlDoc != null)
                     {
                         doc.OriginalContent = xmlDoc.OuterXml;
-                        foreach (XmlNode node in xmlDoc.ChildNodes)
-                        {
-                            TravellNodes(node, doc, Namespaces.Service.ParameterDirection.Out);
-                        }
+                        TravellNodes(xmlDoc, doc, Namespaces.Service.ParameterDirection.Out);
                     }
+                }
+                else
+                {
+                    throw new FileNotFoundException("The XML file was not found.", filePath);
                 }
 
                 StringWriter strWriter = new StringWriter();
@@ -100,6 +100,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
             }
             catch (Exception)
             {
+                throw;
             }
             return doc;
         }
@@ -156,7 +157,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
                                         IsShowInForm = true
                                     };
                                     // This goes through the converter's own AppendParameter, which
-                                    // renames on prefix clashes for both directions.
+                                    // renames a taken name for both directions.
                                     // OutputMarkedDocument.AppendParameter never renames.
                                     this.AppendParameter(parameter, out currentNodePath, markedDocument);
                                     node.Value = markedDocument.MarkText(currentNodePath);
@@ -231,12 +232,13 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
 
         private void AppendParameter(Namespaces.Service.Parameter para, out string newParaName, IMarkedDocument markedDocument)
         {
-            // Counts every existing name that starts with the new name, not only exact matches.
-            // With "id" and "idx" present, a new "id" becomes "id2". A name that is itself a
-            // prefix, such as "i", also collides and is renamed.
+            // Only a name already taken is renamed. The suffix starts at the count of existing
+            // names that start with it and grows until the new name is free, so with "id" and
+            // "idx" present a new "id" becomes "id2", and "i" stays as it is.
             int count = markedDocument.Parameters.Count(s => s.Name.StartsWith(para.Name));
-            if (count > 0)
+            if (markedDocument.Parameters.Any(s => s.Name == para.Name))
             {
+                while (markedDocument.Parameters.Any(s => s.Name == para.Name + count)) count++;
                 para.Name += count.ToString();
                 markedDocument.Parameters.Add(para);
                 newParaName = para.Name;
