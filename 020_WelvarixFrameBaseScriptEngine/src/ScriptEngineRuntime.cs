@@ -404,6 +404,7 @@ namespace Welvarix.FrameBase.ScriptEngine
                                 xamlWin.SizeToContent = SizeToContent.WidthAndHeight;
                                 xamlWin.ShowDialog();
                                 xamlWin.Focus();
+                                _scriptEngineRuntimeWindoqStatus = ScriptEngineRuntimeWindowStatus.Confirm;
                             }
                         }
                         else
