@@ -3695,11 +3695,11 @@ namespace Welvarix.Controls
         private void UserControl_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The selection is dropped on resize because thumbs and the frame sit at pixel
-            // positions that become stale.
+            // positions that become stale; a curve being drawn stays current for the next click.
             CancelPathHilight(currentPath);
             HidePathEditPoint();
             HideCurveMoveMark();
-            currentPath = null;
+            if (editorState == EditorState.CanNotAddPoint) currentPath = null;
             newControlSize = e.NewSize;
             // Same ordering as UpdateCoordinate: convert to user values before InitCanvasData
             // changes the scale, then convert back with the new scale.

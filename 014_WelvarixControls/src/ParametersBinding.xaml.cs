@@ -109,11 +109,11 @@ namespace Welvarix.Controls
 
             // Both columns are removed before inserting, so the end index used for the type column
             // is counted without it. Example: with 4 columns, name goes to index 0 and type to
-            // index 3.
+            // index 3. A column the item type lacks is not inserted.
             dg_Binding.Columns.Remove(pColumnToRemove);
             dg_Binding.Columns.Remove(tColumnToRemove);
-            dg_Binding.Columns.Insert(0, pColumnToRemove);
-            dg_Binding.Columns.Insert(dg_Binding.Columns.Count, tColumnToRemove);
+            if (pColumnToRemove != null) dg_Binding.Columns.Insert(0, pColumnToRemove);
+            if (tColumnToRemove != null) dg_Binding.Columns.Insert(dg_Binding.Columns.Count, tColumnToRemove);
         }
 
         #region Common Methods

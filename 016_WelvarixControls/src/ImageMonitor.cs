@@ -76,6 +76,8 @@ namespace Welvarix.Controls
             _ImageGuid = Guid.NewGuid().ToString();
 
             this.Loaded += ImageMonitor_Loaded;
+            // Loaded starts the timer again when the control comes back.
+            this.Unloaded += delegate { timer.Stop(); };
         }
 
         void ImageMonitor_Loaded(object sender, RoutedEventArgs e)
@@ -129,7 +131,8 @@ namespace Welvarix.Controls
 
         /// <summary>
         /// Returns an empty string when the name is empty or the cache has no output path.
-        /// Otherwise it returns the resource-folder path and sets Source from it.
+        /// Otherwise it returns the resource-folder path and, when that file is there, sets Source
+        /// from it.
         /// </summary>
         private string GetImagePath(string filename)
         {
@@ -149,7 +152,7 @@ namespace Welvarix.Controls
                 else
                 {
                     var full_filename = Path.Combine(directory, name);
-                    Source = GetImageSource(full_filename);
+                    if (File.Exists(full_filename)) Source = GetImageSource(full_filename);
                     return full_filename;
                 }
             }
@@ -173,27 +176,35 @@ namespace Welvarix.Controls
             byte[] imageBytes = File.ReadAllBytes(filename);
             MemoryStream memoryStream = new MemoryStream(imageBytes);
             bitmap.StreamSource = memoryStream;
-            // The bitmap decodes from the in-memory stream, not from the file on disk.
-            bitmap.CacheOption = BitmapCacheOption.Default;
+            // The bitmap decodes from the in-memory stream, not from the file on disk, all at once
+            // here, so bad data fails in this call and not later while drawing.
+            bitmap.CacheOption = BitmapCacheOption.OnLoad;
             bitmap.EndInit();
             return bitmap;
         }
 
         /// <summary>
         /// The monitored file always wins. ImagePath is shown only while MonitorFileFullName does
-        /// not exist, and nothing changes if neither exists.
+        /// not exist, and nothing changes if neither exists. A file that cannot be read or decoded
+        /// yet, such as one being written, keeps the last image until the next tick.
         /// </summary>
         private void RefreshImageControl()
         {
-            if (File.Exists(MonitorFileFullName)) {
-                Source = GetImageSource(MonitorFileFullName);
-            }
-            else
+            try
             {
-                if (File.Exists(ImagePath))
-                {
-                    Source = GetImageSource(ImagePath);
+                if (File.Exists(MonitorFileFullName)) {
+                    Source = GetImageSource(MonitorFileFullName);
                 }
+                else
+                {
+                    if (File.Exists(ImagePath))
+                    {
+                        Source = GetImageSource(ImagePath);
+                    }
+                }
+            }
+            catch (Exception)
+            {
             }
         }
     }

@@ -456,11 +456,17 @@ namespace Welvarix.Controls
         }
 
         /// <summary>
-        /// Only Add, Remove and Reset are handled. Replace and Move leave the per-level lists
-        /// unchanged.
+        /// Add, Remove and Reset are handled, and Replace as a Remove then an Add. Move leaves the
+        /// per-level lists unchanged.
         /// </summary>
         private void Informations_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (e.Action == NotifyCollectionChangedAction.Replace)
+            {
+                Informations_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, e.OldItems, e.OldStartingIndex));
+                Informations_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems, e.NewStartingIndex));
+                return;
+            }
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 foreach (Information message in e.NewItems)

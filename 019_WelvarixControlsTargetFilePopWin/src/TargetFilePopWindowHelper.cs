@@ -47,14 +47,13 @@ namespace Welvarix.Controls.TargetFilePopWindows
             string targetHostFile = string.Empty;
             string targetHostPath = string.Empty;
             bool isTargetHostFileSame = true;
-            // ShowDialog returns true only when OK was clicked. Cancel, or closing the window any
-            // other way, gives false or null and leaves the name, path and match flag at their
-            // defaults.
-            if (IsTargetHostWindowPop == true)
+            // ShowDialog returns true only when OK was clicked. Cancel, closing the window any
+            // other way, or OK with no file gives false and leaves the name, path and match flag
+            // at their defaults.
+            if (IsTargetHostWindowPop == true && selectTargetFileControl.tbxInputFilePath.Text.Trim().Trim(';') != string.Empty)
             {
                 // The control writes each selected path followed by ';', so "C:\a\b.exe;" splits
-                // into the path and an empty entry, which the loop drops. If the user pressed OK
-                // with an empty box, files is empty and files[0] throws.
+                // into the path and an empty entry, which the loop drops.
                 string[] strArrayFiles = selectTargetFileControl.tbxInputFilePath.Text.Trim().Split(';');
                 List<string> files = new List<string>();
                 foreach (string str in strArrayFiles)
@@ -89,8 +88,8 @@ namespace Welvarix.Controls.TargetFilePopWindows
             }
             else
             {
-                // This turns a null dialog result into false, so the stored value is always "True"
-                // or "False" and never an empty string.
+                // This turns a null dialog result, or OK with no file, into false, so the stored
+                // value is always "True" or "False" and never an empty string.
                 IsTargetHostWindowPop = false;
             }
             dicKeyValue.Add(TargetFilePopWindowsConstWord.TargetHostFileName, targetHostFile);
@@ -138,7 +137,8 @@ namespace Welvarix.Controls.TargetFilePopWindows
 
 
 
-            if (IsTargetEntityWindowPop == true)
+            // OK with no file counts as Cancel.
+            if (IsTargetEntityWindowPop == true && selectTargetFileControl.tbxInputFilePath.Text.Trim().Trim(';') != string.Empty)
             {
                 string[] strArrayFiles = selectTargetFileControl.tbxInputFilePath.Text.Trim().Split(';');
                 List<string> files = new List<string>();
