@@ -38,7 +38,7 @@ namespace Welvarix.BizBase.Driver.AnsysImplement
             // The flag is the parameter's Value, or its DefaultValue when no value was given;
             // without the parameter it stays "1".
             if (parameter != null)
-                isclear = (parameter.Value == null || parameter.Value.ToString().Trim() == string.Empty ? parameter.DefaultValue : parameter.Value).ToString();
+                isclear = ParameterConverter.GetValueByParameterType(null, parameter.Value, parameter.DefaultValue, out _).ToString();
             AnsysParameter ansysParameter = new AnsysParameter();
             ansysParameter.IsClear = isclear;
             ansysParameter.SimulationScript = File.ReadAllText(filePath, Encoding.UTF8);

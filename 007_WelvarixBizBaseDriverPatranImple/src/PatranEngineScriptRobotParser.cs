@@ -99,7 +99,7 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
             if (null != parameter)
 
-                strCloseDBTag = (parameter.Value == null || parameter.Value.ToString().Trim() == string.Empty ? parameter.DefaultValue : parameter.Value).ToString();
+                strCloseDBTag = ParameterConverter.GetValueByParameterType(null, parameter.Value, parameter.DefaultValue, out _).ToString();
 
 
 
