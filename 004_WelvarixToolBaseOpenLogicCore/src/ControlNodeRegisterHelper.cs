@@ -50,14 +50,15 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 		}
 
 		/// <summary>
-		/// The whole file is overwritten; a file Open could not read is kept, and a failed write is
-		/// thrown on to the caller (the file may then be left partly written).
+		/// The whole file is written beside the config and then replaces it; a file Open could not
+		/// read is kept, and a failed write is thrown on to the caller and leaves the config as it was.
 		/// </summary>
 		public void Save()
 		{
 			if (readError != null)
 				throw new System.InvalidOperationException(configFilePath + " could not be read, so it is not overwritten: " + readError.Message, readError);
-			TextWriter writer = new StreamWriter(configFilePath);
+			string tempFilePath = configFilePath + ".tmp";
+			TextWriter writer = new StreamWriter(tempFilePath);
 			try
 			{
 				var serializer = new XmlSerializer(typeof(SerializableDictionary<string, ControllerNodeInfo>));
@@ -67,8 +68,13 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 			catch
 			{
 				writer.Close();
+				File.Delete(tempFilePath);
 				throw;
 			}
+			if (File.Exists(configFilePath))
+				File.Replace(tempFilePath, configFilePath, null);
+			else
+				File.Move(tempFilePath, configFilePath);
 		}
 	}
 }

@@ -53,6 +53,12 @@ namespace Welvarix.Tests
             Assert.Equal("My.dll", reread["Mine"].GuiClassAssembly);
             Assert.True(reread["Mine"].IsShowInToolbox);
             Assert.True(reread["Mine"].IsUnregisterable);
+
+            // A config that is not there yet is written new, and nothing is left beside it.
+            helper.Save();
+            Assert.Equal(8, new ControlNodeRegisterHelper(file).RegistedController.Count);
+            File.Delete(file);
+            Assert.False(File.Exists(file + ".tmp"));
         }
 
         [Fact]
