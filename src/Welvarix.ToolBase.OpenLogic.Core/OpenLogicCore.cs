@@ -49,9 +49,8 @@ namespace Welvarix.ToolBase.OpenLogic.Core
         {
             if (Convert.ToBoolean(e.NewValue))
             {
-                OpenLogicCore OpenLogic = d as OpenLogicCore;
-                ContentChangedEventArgs RaiseEvent = new ContentChangedEventArgs(ContentChangedEvent, OpenLogic);
-                OpenLogic.OnContentChanged(RaiseEvent);
+                OpenLogicCore core = d as OpenLogicCore;
+                core.OnContentChanged(new ContentChangedEventArgs(ContentChangedEvent, core));
             }
         }
 
@@ -61,7 +60,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
         public object ControlViewHeader
         {
-            get { return (object)GetValue(ControlViewHeaderProperty); }
+            get { return GetValue(ControlViewHeaderProperty); }
             set { SetValue(ControlViewHeaderProperty, value); }
         }
 
@@ -72,7 +71,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
         public object DataViewHeader
         {
-            get { return (object)GetValue(DataViewHeaderProperty); }
+            get { return GetValue(DataViewHeaderProperty); }
             set { SetValue(DataViewHeaderProperty, value); }
         }
 
@@ -493,17 +492,15 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             if (IsEnableExpression)
             {
                 //序列化Expression
-                string data = System.IO.Path.Combine(directory, "data");
                 if (!Directory.Exists(dataDir))
                     Directory.CreateDirectory(dataDir);
                 string expressionfile = System.IO.Path.Combine(dataDir, "Expression.xml");
                 XmlSerializer expressionSerializer = new XmlSerializer(typeof(ExpressionMappingCollection));
                 TextWriter tw = new StreamWriter(expressionfile);
-                expressionSerializer.Serialize(tw, (object)DataView.GetExpressionMapping());
+                expressionSerializer.Serialize(tw, DataView.GetExpressionMapping());
                 tw.Close();
             }
             //序列化GlobalVariable.xml
-            string glo = System.IO.Path.Combine(directory, "data");
             if (!Directory.Exists(dataDir))
                 Directory.CreateDirectory(dataDir);
             string glofile = System.IO.Path.Combine(dataDir, "GlobalVariables.xml");
@@ -580,7 +577,6 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
 
             //读取GlobalVariables.xml
-            String expressionDir = Path.Combine(directory, "data");
             if (!Directory.Exists(dataDir)) return false;
             String expressionFile = Path.Combine(dataDir, "GlobalVariables.xml");
             XmlSerializer serializer1 = new XmlSerializer(typeof(ExpressionCollection));

@@ -45,22 +45,19 @@ namespace Welvarix.ToolBase.OpenLogic.Core
                 return null;
             }
 
-            RobotsGroup RobotToolBoxGroup = new RobotsGroup(GRC);
-            return RobotToolBoxGroup;
+            return new RobotsGroup(GRC);
         }
 
         public static ToolBoxGroup GenerateControllerGroup()
         {
-            ControllerGroup ControllerToolBoxGroup = new ControllerGroup();
-            return ControllerToolBoxGroup;
+            return new ControllerGroup();
         }
 
         public static ToolBoxGroup GenerateMSOfficeGroup()
         {                        
             // This group gets GRC without the empty check, so it may receive null or an empty
             // value.
-            MSOfficeGroup Office2000GroupToolBoxGroup = new MSOfficeGroup(GRC);
-            return Office2000GroupToolBoxGroup;
+            return new MSOfficeGroup(GRC);
         }
     }
 }
