@@ -120,31 +120,31 @@ namespace Welvarix.ToolBase.OpenLogic.Core
         return;
       }
       // 驗證控制器是否可以生成
-      object o = AssemblyHelper.GetInstance(ControllerNodeAssemblyPath.Text, ControllerNodeClassFullNameText.Text);
+      object controller = AssemblyHelper.GetInstance(ControllerNodeAssemblyPath.Text, ControllerNodeClassFullNameText.Text);
       // Both instances are built before either is checked, so a bad GUI class is only reported
       // after the controller passes.
-      object oGUI = AssemblyHelper.GetInstance(ControllerNodeGUIAssemblyPath.Text, ControllerNodeGUIClassFullNameText.Text);
-      if (o == null)
+      object gui = AssemblyHelper.GetInstance(ControllerNodeGUIAssemblyPath.Text, ControllerNodeGUIClassFullNameText.Text);
+      if (controller == null)
       {
         MessageBox.Show(ResourceService.GetString("Global.ErrorMessages.InstanceNotExist") + Environment.NewLine + ControllerNodeClassFullNameText.Text);
         return;
       }
       // A controller must derive from OpenLogicControllerBaseActivity, and its view must implement
       // IOpenLogicPresentation.
-      if (!(o is  OpenLogicControllerBaseActivity))
+      if (!(controller is  OpenLogicControllerBaseActivity))
       {
         MessageBox.Show(ControllerNodeClassFullNameText.Text+ Environment.NewLine + ResourceService.GetString("Welvarix.ToolBase.OpenLogic.Messages.InheritFrom")+"OpenLogicControllerBaseActivity");
         return;
       }
 
       // 驗證介面是否正確
-      if (oGUI == null)
+      if (gui == null)
       {
         MessageBox.Show(ResourceService.GetString("Global.ErrorMessages.InstanceNotExist") + Environment.NewLine + ControllerNodeGUIClassFullNameText.Text);
         return;
       }
 
-      if (!(oGUI is IOpenLogicPresentation))
+      if (!(gui is IOpenLogicPresentation))
       {
         MessageBox.Show(ControllerNodeGUIClassFullNameText.Text+ Environment.NewLine + ResourceService.GetString("Welvarix.ToolBase.OpenLogic.Messages.ImplementInterface")+"IOpenLogicPresentation");
         return;

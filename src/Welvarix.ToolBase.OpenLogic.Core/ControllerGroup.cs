@@ -34,9 +34,9 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
 		private void Initialize()
 		{
-			foreach (var d in helper.RegistedController)
+			foreach (var pair in helper.RegistedController)
 			{
-				if (!d.Value.IsShowInToolbox)
+				if (!pair.Value.IsShowInToolbox)
 				{
 					continue;
 				}
@@ -45,10 +45,10 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 				// Header has not been set yet at this point; it is still the empty default.
 				data.GroupHeader = this.Header.ToString();
 				data.ElementFilter = ElementCategory.Controller;
-				data.ControllerNodeInfo = d.Value;
+				data.ControllerNodeInfo = pair.Value;
 				ToolBoxItem item = new ToolBoxItem();
-				item.Content = d.Value.Name;
-				item.ToolTip = d.Value.Description;
+				item.Content = pair.Value.Name;
+				item.ToolTip = pair.Value.Description;
 				item.Data = data;
 
 				DragEffects effects = new DragEffects();

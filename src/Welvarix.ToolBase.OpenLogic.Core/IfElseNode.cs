@@ -93,18 +93,18 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
 		public OpenLogicControllerBaseActivity GetWorkflow()
 		{
-			var node = RelatedController as IfElseController;
-			if (node == null) throw SequenceNode.NoController(ControllerNodeInfo);
+			var controller = RelatedController as IfElseController;
+			if (controller == null) throw SequenceNode.NoController(ControllerNodeInfo);
 			// The condition is copied to the controller here, so the controller gets it only when
 			// the workflow is built.
-			node.Condition = this.Condition;
-			node.Activities.Clear();
+			controller.Condition = this.Condition;
+			controller.Activities.Clear();
 			foreach (var item in controllerContainer.Elements)
 			{
-				node.Activities.Add(item.GetWorkflow());
+				controller.Activities.Add(item.GetWorkflow());
 			}
 
-			return node;
+			return controller;
 		}
 
 		public object Open(XElement xElement)

@@ -42,13 +42,13 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
       #region 初始化Word (目前目錄底下有什麼檔)
       #region Word文件檔部分
-      string[] sarrWord = Directory.GetFiles(grc, "*.docx");
-      string[] sarrExcel = Directory.GetFiles(grc, "*.xlsx");
+      string[] wordFiles = Directory.GetFiles(grc, "*.docx");
+      string[] excelFiles = Directory.GetFiles(grc, "*.xlsx");
     
       #region 開始讀Word文件
       // Word files are added before Excel files; the host name goes into each item's Tag.
-      Initialize(sarrWord, "Word");
-      Initialize(sarrExcel, "Excel");
+      Initialize(wordFiles, "Word");
+      Initialize(excelFiles, "Excel");
       #endregion
       #endregion
       #endregion
@@ -58,7 +58,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
     {
       if (files == null) return;
       #region 開始讀Word文件 files 
-      foreach (string word in files)
+      foreach (string file in files)
       {
         // A file whose icon or proxy cannot be built is skipped silently, and the rest are still
         // loaded.
@@ -66,7 +66,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
         {
           MemoryStream stream = new MemoryStream();
           // The shell icon is saved to a stream and decoded as a BitmapImage so WPF can show it.
-          ShellIcons.GetIconForFile(word, true, false).Icon.Save(stream);
+          ShellIcons.GetIconForFile(file, true, false).Icon.Save(stream);
           // The decoder reads from the current position, so the stream is rewound after the save.
           stream.Position = 0;
           BitmapImage image = new BitmapImage();
@@ -75,14 +75,14 @@ namespace Welvarix.ToolBase.OpenLogic.Core
           image.EndInit();
           ToolBoxItem item = new ToolBoxItem
           {
-              Content = Path.GetFileNameWithoutExtension(word)
+              Content = Path.GetFileNameWithoutExtension(file)
             , Icon = image
-            , ToolTip = word
+            , ToolTip = file
             , Tag = targetHost
           };
           OpenLogicToolBoxItemData itemData = new OpenLogicToolBoxItemData();
           itemData.ElementFilter = ElementCategory.MSOffice;
-          itemData.Proxy = RobotHelper.GetRobotProxy(word);
+          itemData.Proxy = RobotHelper.GetRobotProxy(file);
           itemData.GroupHeader = Header.ToString();
           itemData.Title = item.Content.ToString();
           itemData.Icon = item.Icon;

@@ -505,11 +505,11 @@ namespace Welvarix.ToolBase.OpenLogic.Core
                 Directory.CreateDirectory(dataDir);
             string glofile = System.IO.Path.Combine(dataDir, "GlobalVariables.xml");
             XmlSerializer globalSerializer = new XmlSerializer(typeof(ExpressionCollection));
-            StreamWriter tw1 = new StreamWriter(glofile);
+            StreamWriter globalWriter = new StreamWriter(glofile);
             // The cast requires GlobalVariableHelper.GlobalVariables to be an ExpressionCollection
             // at runtime, or this throws InvalidCastException.
-            globalSerializer.Serialize(tw1, (ExpressionCollection)GlobalVariableHelper.GlobalVariables);
-            tw1.Close();
+            globalSerializer.Serialize(globalWriter, (ExpressionCollection)GlobalVariableHelper.GlobalVariables);
+            globalWriter.Close();
 
             //添加创建文件夹
             if (!Directory.Exists(dataDir))
@@ -518,9 +518,9 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             //序列化DynamicProperties.xml
             string dynamic = System.IO.Path.Combine(dataDir, "DynamicProperties.xml");
             XmlSerializer dynamicSerializer = new XmlSerializer(typeof(DynamicPropertiesCollection));
-            using (TextWriter tw2 = new StreamWriter(dynamic))
+            using (TextWriter dynamicWriter = new StreamWriter(dynamic))
             {
-                dynamicSerializer.Serialize(tw2, GetDynamicProperties());
+                dynamicSerializer.Serialize(dynamicWriter, GetDynamicProperties());
             }
 
             IsDirty = false;
@@ -579,13 +579,13 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             //读取GlobalVariables.xml
             if (!Directory.Exists(dataDir)) return false;
             String expressionFile = Path.Combine(dataDir, "GlobalVariables.xml");
-            XmlSerializer serializer1 = new XmlSerializer(typeof(ExpressionCollection));
+            XmlSerializer globalSerializer = new XmlSerializer(typeof(ExpressionCollection));
             // OpenOrCreate creates an empty GlobalVariables.xml when none exists, and
             // deserializing an empty stream throws, so a project saved without this file cannot be
             // reopened.
-            FileStream sr1 = new FileStream(expressionFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
-            ExpressionCollection ec = (ExpressionCollection)serializer1.Deserialize(sr1);
-            sr1.Close();
+            FileStream globalStream = new FileStream(expressionFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            ExpressionCollection ec = (ExpressionCollection)globalSerializer.Deserialize(globalStream);
+            globalStream.Close();
             // The global list is cleared and refilled in place rather than replaced, so existing
             // subscribers stay attached. Each Add raises CollectionChanged, which marks the editor
             // dirty right after opening.

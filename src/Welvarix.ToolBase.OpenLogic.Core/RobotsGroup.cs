@@ -66,12 +66,12 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 					item.Content = robotProxy.GetRobotName();
 					item.Icon = BytesToImage(robotProxy.GetIcon() as byte[]);
 					item.ToolTip = robotProxy.GetRobotDescription();
-					string ControllerClassName = robotProxy.GetRobotActivityType();
+					string controllerName = robotProxy.GetRobotActivityType();
 					// An empty activity type or the plain "RobotActivity" maps to the
 					// "StandardRobot" controller entry.
-					if (string.IsNullOrEmpty(ControllerClassName) || ControllerClassName == "RobotActivity")
+					if (string.IsNullOrEmpty(controllerName) || controllerName == "RobotActivity")
 					{
-						ControllerClassName = "StandardRobot";
+						controllerName = "StandardRobot";
 					}
 					OpenLogicToolBoxItemData data = new OpenLogicToolBoxItemData();
 					data.ElementFilter = ElementCategory.Activity;
@@ -81,7 +81,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 					data.Icon = item.Icon;
 					// A name that is not a key in the config gives null, and such an item drops
 					// nothing.
-					data.ControllerNodeInfo = helper.RegistedController[ControllerClassName];
+					data.ControllerNodeInfo = helper.RegistedController[controllerName];
 					item.Data = data;
 					DragEffects effects = new DragEffects();
 					effects.Normal = DragDropEffects.Copy;

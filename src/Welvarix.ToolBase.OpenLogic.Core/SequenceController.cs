@@ -18,9 +18,9 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             
             // Workflow runs scheduled children last-scheduled-first. Scheduling in reverse makes
             // Activities[0] run first: for A, B, C it schedules C, B, A and runs A, B, C.
-            for (int count = this.Activities.Count-1; count >= 0; count--)
+            for (int index = this.Activities.Count-1; index >= 0; index--)
             {
-                context.ScheduleActivity(Activities[count]);
+                context.ScheduleActivity(Activities[index]);
             }
         }
         /// <summary>

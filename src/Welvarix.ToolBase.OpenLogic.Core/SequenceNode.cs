@@ -65,14 +65,14 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 		{
 			// RelatedController must be a SequenceController; Open sets it to null for an
 			// unregistered class, and the flow is then not built.
-			var node = RelatedController as SequenceController;
-			if (node == null) throw NoController(ControllerNodeInfo);
+			var controller = RelatedController as SequenceController;
+			if (controller == null) throw NoController(ControllerNodeInfo);
 			// Activities is cleared before each rebuild, so repeated calls never add the children
 			// twice.
-			node.Activities.Clear();
+			controller.Activities.Clear();
 			foreach (var item in controllerContainer.Elements)
 			{
-				node.Activities.Add(item.GetWorkflow());
+				controller.Activities.Add(item.GetWorkflow());
 			}
 			return RelatedController;
 		}
