@@ -49,9 +49,8 @@ namespace Welvarix.ToolBase.OpenLogic.Core
         {
             if (Convert.ToBoolean(e.NewValue))
             {
-                OpenLogicCore OpenLogic = d as OpenLogicCore;
-                ContentChangedEventArgs RaiseEvent = new ContentChangedEventArgs(ContentChangedEvent, OpenLogic);
-                OpenLogic.OnContentChanged(RaiseEvent);
+                OpenLogicCore core = d as OpenLogicCore;
+                core.OnContentChanged(new ContentChangedEventArgs(ContentChangedEvent, core));
             }
         }
 
@@ -61,7 +60,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
         public object ControlViewHeader
         {
-            get { return (object)GetValue(ControlViewHeaderProperty); }
+            get { return GetValue(ControlViewHeaderProperty); }
             set { SetValue(ControlViewHeaderProperty, value); }
         }
 
@@ -72,7 +71,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
         public object DataViewHeader
         {
-            get { return (object)GetValue(DataViewHeaderProperty); }
+            get { return GetValue(DataViewHeaderProperty); }
             set { SetValue(DataViewHeaderProperty, value); }
         }
 
@@ -493,26 +492,24 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             if (IsEnableExpression)
             {
                 //序列化Expression
-                string data = System.IO.Path.Combine(directory, "data");
                 if (!Directory.Exists(dataDir))
                     Directory.CreateDirectory(dataDir);
                 string expressionfile = System.IO.Path.Combine(dataDir, "Expression.xml");
                 XmlSerializer expressionSerializer = new XmlSerializer(typeof(ExpressionMappingCollection));
                 TextWriter tw = new StreamWriter(expressionfile);
-                expressionSerializer.Serialize(tw, (object)DataView.GetExpressionMapping());
+                expressionSerializer.Serialize(tw, DataView.GetExpressionMapping());
                 tw.Close();
             }
             //序列化GlobalVariable.xml
-            string glo = System.IO.Path.Combine(directory, "data");
             if (!Directory.Exists(dataDir))
                 Directory.CreateDirectory(dataDir);
             string glofile = System.IO.Path.Combine(dataDir, "GlobalVariables.xml");
             XmlSerializer globalSerializer = new XmlSerializer(typeof(ExpressionCollection));
-            StreamWriter tw1 = new StreamWriter(glofile);
+            StreamWriter globalWriter = new StreamWriter(glofile);
             // The cast requires GlobalVariableHelper.GlobalVariables to be an ExpressionCollection
             // at runtime, or this throws InvalidCastException.
-            globalSerializer.Serialize(tw1, (ExpressionCollection)GlobalVariableHelper.GlobalVariables);
-            tw1.Close();
+            globalSerializer.Serialize(globalWriter, (ExpressionCollection)GlobalVariableHelper.GlobalVariables);
+            globalWriter.Close();
 
             //添加创建文件夹
             if (!Directory.Exists(dataDir))
@@ -521,9 +518,9 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             //序列化DynamicProperties.xml
             string dynamic = System.IO.Path.Combine(dataDir, "DynamicProperties.xml");
             XmlSerializer dynamicSerializer = new XmlSerializer(typeof(DynamicPropertiesCollection));
-            using (TextWriter tw2 = new StreamWriter(dynamic))
+            using (TextWriter dynamicWriter = new StreamWriter(dynamic))
             {
-                dynamicSerializer.Serialize(tw2, GetDynamicProperties());
+                dynamicSerializer.Serialize(dynamicWriter, GetDynamicProperties());
             }
 
             IsDirty = false;
@@ -580,16 +577,15 @@ namespace Welvarix.ToolBase.OpenLogic.Core
 
 
             //读取GlobalVariables.xml
-            String expressionDir = Path.Combine(directory, "data");
             if (!Directory.Exists(dataDir)) return false;
             String expressionFile = Path.Combine(dataDir, "GlobalVariables.xml");
-            XmlSerializer serializer1 = new XmlSerializer(typeof(ExpressionCollection));
+            XmlSerializer globalSerializer = new XmlSerializer(typeof(ExpressionCollection));
             // OpenOrCreate creates an empty GlobalVariables.xml when none exists, and
             // deserializing an empty stream throws, so a project saved without this file cannot be
             // reopened.
-            FileStream sr1 = new FileStream(expressionFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
-            ExpressionCollection ec = (ExpressionCollection)serializer1.Deserialize(sr1);
-            sr1.Close();
+            FileStream globalStream = new FileStream(expressionFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            ExpressionCollection ec = (ExpressionCollection)globalSerializer.Deserialize(globalStream);
+            globalStream.Close();
             // The global list is cleared and refilled in place rather than replaced, so existing
             // subscribers stay attached. Each Add raises CollectionChanged, which marks the editor
             // dirty right after opening.
