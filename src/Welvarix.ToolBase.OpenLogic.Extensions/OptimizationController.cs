@@ -707,7 +707,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 }
                 else
                 {
-                    variableCellArray[i, 3] = (double)variable.GoalValue;
+                    variableCellArray[i, 3] = variable.GoalValue;
                 }
                 // The direction enum is lower-cased for the routine.
                 variableCellArray[i, 4] = variable.IoDirection.ToString().ToLower();
@@ -728,7 +728,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 }
                 else
                 {
-                    variableCellArray[i, 3] = (double)variable.GoalValue;
+                    variableCellArray[i, 3] = variable.GoalValue;
                 }
                 // The direction enum is lower-cased for the routine.
                 variableCellArray[i, 4] = variable.IoDirection.ToString().ToLower();

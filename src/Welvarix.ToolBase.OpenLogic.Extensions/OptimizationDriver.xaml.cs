@@ -509,7 +509,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions {
             // variables, so 4 variables give 0.25. With no design variables it defaults to 1.0. A
             // stored value is used as is.
             if (this.DesignVariables.Count > 0 && double.IsNaN(this.Options["pm"])) {
-				options.pm = Convert.ToDouble(1) / this.DesignVariables.Count;
+				options.pm = 1.0 / this.DesignVariables.Count;
             } else if(double.IsNaN(this.Options["pm"])) {
             	options.pm = 1.0;
             } else {

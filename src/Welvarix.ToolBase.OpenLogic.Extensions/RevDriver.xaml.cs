@@ -45,7 +45,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
         /// </summary>
         public static readonly DependencyProperty IsDesignModeProperty =
             DependencyProperty.Register("IsDesignMode", typeof(bool),
-                typeof(RevDriver), new UIPropertyMetadata((bool)true));
+                typeof(RevDriver), new UIPropertyMetadata(true));
 
         #endregion
 
