@@ -545,7 +545,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             bool? dialogResult = dialog.ShowDialog();
             // ShowDialog returns true only when the user confirms, so cancelling or closing the
             // dialog leaves the current data unchanged.
-            if (dialogResult.GetValueOrDefault() && dialogResult.HasValue)
+            if (dialogResult == true)
             {
                 List<StringCollection> list = this.ReadDataFile(dialog.FileName);
                 this.FillDataGrid(this.DataFileDataGrid, list);

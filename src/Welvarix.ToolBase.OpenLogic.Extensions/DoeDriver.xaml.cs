@@ -400,9 +400,8 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 Filter = LocalizationHelper.GetString(typeof(Language.Package), "DoeDriver_FileDialog_Filter"),
             };
             var isOk = fileDialog.ShowDialog();
-            // GetValueOrDefault already gives false for a null result, so only a confirmed dialog
-            // changes ResultFile.
-            if (isOk.GetValueOrDefault() && isOk.HasValue)
+            // A null result is not true, so only a confirmed dialog changes ResultFile.
+            if (isOk == true)
             {
                 this.ResultFile = fileDialog.FileName;
             }
@@ -417,7 +416,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 Filter = LocalizationHelper.GetString(typeof(Language.Package), "DoeDriver_FileDialog_Filter"),
             };
             var isOk = fileDialog.ShowDialog();
-            if (isOk.GetValueOrDefault() && isOk.HasValue)
+            if (isOk == true)
             {
                 this.ResultFile = fileDialog.FileName;
             }

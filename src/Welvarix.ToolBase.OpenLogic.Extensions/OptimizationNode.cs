@@ -651,8 +651,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 robotInfo.OwnerNode = (robot as FrameworkElement).Parent as ControlViewNode;
                 driver.Robots.Add(robotInfo);
             }
-            bool? dialogResult = driver.ShowDialog();
-            if (dialogResult == true)
+            if (driver.ShowDialog() == true)
             {
                 // Copy-back runs in the opposite direction from the copy-in above.
                 driver.DesignVariables.GhostReferenceTo(OptDesignVariables);
@@ -703,8 +702,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 driver.Robots.Add(robotInfo);
             }
 
-            bool? dialogResult = driver.ShowDialog();
-            if (dialogResult == true)
+            if (driver.ShowDialog() == true)
             {
                 driver.DoeVariables.GhostReferenceTo(DoeVariables);
                 driver.DoeResponses.GhostReferenceTo(DoeResponses);
@@ -746,8 +744,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 robotInfo.OwnerNode = (robot as FrameworkElement).Parent as ControlViewNode;
                 driver.Robots.Add(robotInfo);
             }
-            bool? dialogResult = driver.ShowDialog();
-            if (dialogResult == true)
+            if (driver.ShowDialog() == true)
             {
                 driver.QemVariables.GhostReferenceTo(QemVariables);
                 driver.QemResponses.GhostReferenceTo(QemResponses);
@@ -771,8 +768,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 robotInfo.OwnerNode = (robot as FrameworkElement).Parent as ControlViewNode;
                 driver.Robots.Add(robotInfo);
             }
-            bool? dialogResult = driver.ShowDialog();
-            if (dialogResult == true)
+            if (driver.ShowDialog() == true)
             {
                 driver.RevVariables.GhostReferenceTo(RevVariables);
                 driver.RevResponses.GhostReferenceTo(RevResponses);
