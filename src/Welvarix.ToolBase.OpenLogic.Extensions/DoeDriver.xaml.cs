@@ -252,18 +252,18 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             // become inputs, all other rows become responses.
             foreach (DataRow row in tab.Rows)
             {
-                OptVariableInfo var = new OptVariableInfo() { Name = row[0].ToString() };
+                OptVariableInfo variable = new OptVariableInfo() { Name = row[0].ToString() };
                 if (Convert.ToBoolean(row[1]))
                 {
                     // A separate instance goes to approCore so the two collections do not share
                     // one variable object.
-                    OptVariableInfo var2 = new OptVariableInfo() { Name = row[0].ToString() };
-                    ApproVariables.Add(var);
-                    this.approCore.DoeVariables.Add(var2);
+                    OptVariableInfo errorAnalysisVariable = new OptVariableInfo() { Name = row[0].ToString() };
+                    ApproVariables.Add(variable);
+                    this.approCore.DoeVariables.Add(errorAnalysisVariable);
                 }
                 else
                 {
-                    this.approCore.DoeResponses.Add(var);
+                    this.approCore.DoeResponses.Add(variable);
                 }
             }
             this.ApproDataGrid.Items.Refresh();

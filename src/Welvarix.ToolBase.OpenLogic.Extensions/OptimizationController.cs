@@ -1016,63 +1016,63 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             }
             if (DriverCore == Welvarix.ToolBase.OpenLogic.Extensions.DriverCore.Optimization)
             {
-                foreach (var var in OptDesignVariables)
+                foreach (var variable in OptDesignVariables)
                 {
                     // Existing entries only have their Value refreshed. New entries use the
                     // variable ID as both Name and ID.
-                    var parameter = parameters[var.ID] as Parameter;
+                    var parameter = parameters[variable.ID] as Parameter;
                     if (parameter == null)
                     {
                         parameter = new Parameter();
-                        parameter.Name = var.ID.ToString();
-                        parameter.ID = var.ID;
-                        parameter.Value = var.StartValue;
+                        parameter.Name = variable.ID.ToString();
+                        parameter.ID = variable.ID;
+                        parameter.Value = variable.StartValue;
                         parameters.Add(parameter);
                     }
                     else
                     {
-                        parameter.Value = var.StartValue;
+                        parameter.Value = variable.StartValue;
                     }
 
-                    GenerateMapping(var);
+                    GenerateMapping(variable);
                 }
 
                 // Constraints are cached the same way as design variables.
-                foreach (var var in OptConstraintVariables)
+                foreach (var variable in OptConstraintVariables)
                 {
-                    var parameter = parameters[var.ID] as Parameter;
+                    var parameter = parameters[variable.ID] as Parameter;
                     if (parameter == null)
                     {
                         parameter = new Parameter();
-                        parameter.Name = var.ID.ToString();
-                        parameter.ID = var.ID;
-                        parameter.Value = var.StartValue;
+                        parameter.Name = variable.ID.ToString();
+                        parameter.ID = variable.ID;
+                        parameter.Value = variable.StartValue;
                         parameters.Add(parameter);
                     }
                     else
                     {
-                        parameter.Value = var.StartValue;
+                        parameter.Value = variable.StartValue;
                     }
-                    GenerateMapping(var);
+                    GenerateMapping(variable);
                 }
 
                 // Objectives are cached the same way as design variables.
-                foreach (var var in OptObjectiveFunctionVariables)
+                foreach (var variable in OptObjectiveFunctionVariables)
                 {
-                    var parameter = parameters[var.ID] as Parameter;
+                    var parameter = parameters[variable.ID] as Parameter;
                     if (parameter == null)
                     {
                         parameter = new Parameter();
-                        parameter.Name = var.ID.ToString();
-                        parameter.ID = var.ID;
-                        parameter.Value = var.StartValue;
+                        parameter.Name = variable.ID.ToString();
+                        parameter.ID = variable.ID;
+                        parameter.Value = variable.StartValue;
                         parameters.Add(parameter);
                     }
                     else
                     {
-                        parameter.Value = var.StartValue;
+                        parameter.Value = variable.StartValue;
                     }
-                    GenerateMapping(var);
+                    GenerateMapping(variable);
                 }
             }
 
@@ -1080,82 +1080,82 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             else if (DriverCore == Welvarix.ToolBase.OpenLogic.Extensions.DriverCore.Doe)
             {
                 // Only the input variables are cached in Doe mode.
-                foreach (var var in DoeVariables)
+                foreach (var variable in DoeVariables)
                 {
-                    var parameter = parameters[var.ID] as Parameter;
+                    var parameter = parameters[variable.ID] as Parameter;
                     if (parameter == null)
                     {
                         parameter = new Parameter();
-                        parameter.Name = var.ID.ToString();
-                        parameter.ID = var.ID;
-                        parameter.Value = var.StartValue;
+                        parameter.Name = variable.ID.ToString();
+                        parameter.ID = variable.ID;
+                        parameter.Value = variable.StartValue;
                         parameters.Add(parameter);
                     }
                     else
                     {
-                        parameter.Value = var.StartValue;
+                        parameter.Value = variable.StartValue;
                     }
-                    GenerateMapping(var);
+                    GenerateMapping(variable);
                 }
             }
             else if (DriverCore == Welvarix.ToolBase.OpenLogic.Extensions.DriverCore.Qem)
             {
                 // Only the input variables are cached in Qem mode.
-                foreach (var var in QemVariables)
+                foreach (var variable in QemVariables)
                 {
-                    var parameter = parameters[var.ID] as Parameter;
+                    var parameter = parameters[variable.ID] as Parameter;
                     if (parameter == null)
                     {
                         parameter = new Parameter();
-                        parameter.Name = var.ID.ToString();
-                        parameter.ID = var.ID;
-                        parameter.Value = var.StartValue;
+                        parameter.Name = variable.ID.ToString();
+                        parameter.ID = variable.ID;
+                        parameter.Value = variable.StartValue;
                         parameters.Add(parameter);
                     }
                     else
                     {
-                        parameter.Value = var.StartValue;
+                        parameter.Value = variable.StartValue;
                     }
-                    GenerateMapping(var);
+                    GenerateMapping(variable);
                 }
             }
             else if (DriverCore == Welvarix.ToolBase.OpenLogic.Extensions.DriverCore.Rev)
             {
-                foreach (var var in RevVariables)
+                foreach (var variable in RevVariables)
                 {
-                    var parameter = parameters[var.ID] as Parameter;
+                    var parameter = parameters[variable.ID] as Parameter;
                     if (parameter == null)
                     {
                         parameter = new Parameter();
-                        parameter.Name = var.ID.ToString();
-                        parameter.ID = var.ID;
+                        parameter.Name = variable.ID.ToString();
+                        parameter.ID = variable.ID;
                         // A new entry takes the goal value as its value.
-                        parameter.Value = var.GoalValue;
+                        parameter.Value = variable.GoalValue;
                         parameters.Add(parameter);
                     }
                     else
                     {
-                        parameter.Value = var.StartValue;
+                        parameter.Value = variable.StartValue;
                     }
-                    GenerateMapping(var);
+                    GenerateMapping(variable);
                 }
-                foreach (var var in RevResponses)
+                foreach (var variable in RevResponses)
                 {
-                    var parameter = parameters[var.ID] as Parameter;
+                    var parameter = parameters[variable.ID] as Parameter;
                     if (parameter == null)
                     {
                         parameter = new Parameter();
-                        parameter.Name = var.ID.ToString();
-                        parameter.ID = var.ID;
+                        parameter.Name = variable.ID.ToString();
+                        parameter.ID = variable.ID;
                         // A new entry takes the goal value as its value.
-                        parameter.Value = var.GoalValue;
+                        parameter.Value = variable.GoalValue;
                         parameters.Add(parameter);
                     }
                     else
                     {
-                        parameter.Value = var.StartValue;
+                        parameter.Value = variable.StartValue;
                     }
-                    GenerateMapping(var);
+                    GenerateMapping(variable);
                 }
             }
             // The cache is written once, after all variables are upserted. The returned success
@@ -1166,13 +1166,13 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
         /// <summary>
         /// Adds a mapping from this activity's variable to the parameter of the robot the variable
         /// belongs to. The key is built from lower-cased ids. An existing mapping for the same
-        /// var.ID is left unchanged, so rerunning never creates duplicates. A new mapping gets a
+        /// variable.ID is left unchanged, so rerunning never creates duplicates. A new mapping gets a
         /// fresh Guid as both its ID and its Name.
         /// </summary>
-        private void GenerateMapping(OptVariableInfo var)
+        private void GenerateMapping(OptVariableInfo variable)
         {
             // The same workflow and robot pair always maps to the same cache entry.
-            string robotMappingsKey = WelvarixConstWord.RobotInstanceID + WelvarixConstWord.RobotMappings + this.context.WorkflowInstanceId.ToString().ToLower() + var.BelongRobotActivity.ToString().ToLower();
+            string robotMappingsKey = WelvarixConstWord.RobotInstanceID + WelvarixConstWord.RobotMappings + this.context.WorkflowInstanceId.ToString().ToLower() + variable.BelongRobotActivity.ToString().ToLower();
             RobotMappings robotMappings = WelvarixMemcached.GetValue<RobotMappings>(robotMappingsKey);
             if (robotMappings == null)
             {
@@ -1180,7 +1180,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             }
 
             // Lookup by the variable's ID.
-            RobotMapping robotMapping = robotMappings[var.ID] as RobotMapping;
+            RobotMapping robotMapping = robotMappings[variable.ID] as RobotMapping;
             if (robotMapping == null)
             {
                 robotMapping = new RobotMapping();
@@ -1188,9 +1188,9 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 robotMapping.ID = Guid.NewGuid();
                 robotMapping.Name = robotMapping.ID.ToString();
                 robotMapping.MappingFromKey = this.InstanceID.ToString();
-                robotMapping.MappingFromValue = var.ID.ToString();
-                robotMapping.MappingToKey = var.BelongRobotActivity.ToString();
-                robotMapping.MappingToValue = var.BelongParameter.ToString();
+                robotMapping.MappingFromValue = variable.ID.ToString();
+                robotMapping.MappingToKey = variable.BelongRobotActivity.ToString();
+                robotMapping.MappingToValue = variable.BelongParameter.ToString();
                 robotMappings.Add(robotMapping);
             }
 

@@ -200,18 +200,18 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 {
                     // AddParameter returns null for a duplicate name, so the category is set only
                     // on newly added entries.
-                    OptVariableInfo var = AddParameter(QemVariables, paramInfo);
-                    if (var != null)
+                    OptVariableInfo variable = AddParameter(QemVariables, paramInfo);
+                    if (variable != null)
                     {
-                        var.Category = VariableCategory.Input;
+                        variable.Category = VariableCategory.Input;
                     }
                 }
                 else if (grid == QemResponseGrid)
                 {
-                    OptVariableInfo var = AddParameter(QemResponses, paramInfo);
-                    if (var != null)
+                    OptVariableInfo variable = AddParameter(QemResponses, paramInfo);
+                    if (variable != null)
                     {
-                        var.Category = VariableCategory.Output;
+                        variable.Category = VariableCategory.Output;
                     }
 
                 }

@@ -161,20 +161,20 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             {
                 if (TargetGrid == this.RevVariableGrid)
                 {
-                    var w=AddParameter(RevVariables, par);
-                    if (w != null)
+                    var variable = AddParameter(RevVariables, par);
+                    if (variable != null)
                     {
-                        w.Category = VariableCategory.Discrete;
-                        w.IoDirection = IoDirection.Input;
+                        variable.Category = VariableCategory.Discrete;
+                        variable.IoDirection = IoDirection.Input;
                     }
                 }
                 else if (TargetGrid == RevResponseGrid)
                 {
-                    var w=AddParameter(RevResponses, par);
-                    if (w != null)
+                    var variable = AddParameter(RevResponses, par);
+                    if (variable != null)
                     {
-                        w.Category = VariableCategory.Response;
-                        w.IoDirection = IoDirection.Output;
+                        variable.Category = VariableCategory.Response;
+                        variable.IoDirection = IoDirection.Output;
                     }
                 }
             }
@@ -255,30 +255,30 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
         /// </summary>
         private void ReverseAllButton_Click(object sender, RoutedEventArgs e)
         {
-            foreach (OptVariableInfo var in this.RevVariables)
+            foreach (OptVariableInfo variable in this.RevVariables)
             {
-                if (var.IoDirection == IoDirection.Output)
+                if (variable.IoDirection == IoDirection.Output)
                 {
-                    var.IoDirection = IoDirection.Input;
+                    variable.IoDirection = IoDirection.Input;
                 }
                 else
                 {
-                    var.IoDirection = IoDirection.Output;
+                    variable.IoDirection = IoDirection.Output;
                 }
             }
             // The grid is refreshed explicitly so that the Direction column shows the changed
             // values.
             this.RevVariableGrid.Items.Refresh();
 
-            foreach (OptVariableInfo var in this.RevResponses)
+            foreach (OptVariableInfo variable in this.RevResponses)
             {
-                if (var.IoDirection == IoDirection.Output)
+                if (variable.IoDirection == IoDirection.Output)
                 {
-                    var.IoDirection = IoDirection.Input;
+                    variable.IoDirection = IoDirection.Input;
                 }
                 else
                 {
-                    var.IoDirection = IoDirection.Output;
+                    variable.IoDirection = IoDirection.Output;
                 }
             }
             this.RevResponseGrid.Items.Refresh();
