@@ -493,12 +493,12 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
 
         private int GetMaxColumn(List<StringCollection> data)
         {
-            int minColumnCount = 0;
+            int maxColumnCount = 0;
             foreach (StringCollection line in data)
             {
-                if (minColumnCount < line.Count) minColumnCount = line.Count;
+                if (maxColumnCount < line.Count) maxColumnCount = line.Count;
             }
-            return minColumnCount;
+            return maxColumnCount;
         }
 
         private void InitDoubleArray(double[,] array)

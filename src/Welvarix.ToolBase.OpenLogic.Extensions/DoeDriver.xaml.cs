@@ -244,13 +244,13 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             // The callback can run while the XAML is still loading, before ApproDataGrid exists.
             if (this.ApproDataGrid == null || !File.Exists(ResultFile))
                 return;
-            DataTable tab = Extension.XmlDeserializer(ResultFile, typeof(DataTable)) as DataTable;
-            if (tab == null)
+            DataTable table = Extension.XmlDeserializer(ResultFile, typeof(DataTable)) as DataTable;
+            if (table == null)
                 return;
-            this.ApproDataGrid.DataContext = tab.DefaultView;
+            this.ApproDataGrid.DataContext = table.DefaultView;
             // Column 0 holds the variable name and column 1 a boolean-convertible flag: true rows
             // become inputs, all other rows become responses.
-            foreach (DataRow row in tab.Rows)
+            foreach (DataRow row in table.Rows)
             {
                 OptVariableInfo variable = new OptVariableInfo() { Name = row[0].ToString() };
                 if (Convert.ToBoolean(row[1]))
@@ -287,10 +287,10 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             }
             if (File.Exists(ResultFile))
             {
-                DataTable tab = Extension.XmlDeserializer(ResultFile, typeof(DataTable)) as DataTable;
-                if (tab != null)
+                DataTable table = Extension.XmlDeserializer(ResultFile, typeof(DataTable)) as DataTable;
+                if (table != null)
                 {
-                    CalculationEntity entity = CalculationEntity.From(tab);
+                    CalculationEntity entity = CalculationEntity.From(table);
                     string[] inputNames = entity.GetInputNames();
                     string[] outputNames = entity.GetOutputNames();
                     // Rebuilds from the file only if it names inputs or outputs that the
@@ -451,8 +451,8 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 // the next line throw.
                 if (item.AddtionData.ContainsKey("OwnerRobot"))
                 {
-                    var proxy = (item.AddtionData["OwnerRobot"] as RobotInfo);
-                    info.BelongRobotActivity = proxy.RelatedActivity.InstanceID;
+                    var robotInfo = item.AddtionData["OwnerRobot"] as RobotInfo;
+                    info.BelongRobotActivity = robotInfo.RelatedActivity.InstanceID;
                 }
                 if (item.Direction == Welvarix.FrameBase.Service.ParameterDirection.Input)
                 {

@@ -457,20 +457,20 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             // The error-analysis run overwrites the fields level, lowBound and upperBound with the
             // ErrorAnalysisVariables ranges. Any code after this point that reads those fields
             // sees the error-analysis values, not the DOE ones.
-            CalculationEntity CalculationEntityEntity = ErrorAnalysis();
-            if (CalculationEntityEntity == null)
+            CalculationEntity errorAnalysisResult = ErrorAnalysis();
+            if (errorAnalysisResult == null)
                 return;
 
             // Entry 0 is taken as-is from the error-analysis result. Rows from index 1 on are each
             // fed through the surrogate, so outputValues lines up index-for-index with
             // DesignValues.
             List<object> outputValues = new List<object>();
-            outputValues.Add(CalculationEntityEntity.ResultValues[0]);
-            for (int i = 1; i < CalculationEntityEntity.DesignValues.Count; i++)
+            outputValues.Add(errorAnalysisResult.ResultValues[0]);
+            for (int i = 1; i < errorAnalysisResult.DesignValues.Count; i++)
             {
                 object output = null;
                 // Each row is one check point.
-                double[] variableData = (double[])CalculationEntityEntity.DesignValues[i];
+                double[] variableData = (double[])errorAnalysisResult.DesignValues[i];
                 if (ApproAlgorithm == "Kriging")
                 {
                     MWArray[] mwarrays = (MWArray[])UsingRSMKriging(variableData);
@@ -527,7 +527,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             SaveResultToMatDll.SaveResult save = new SaveResultToMatDll.SaveResult();
             // Saves the training data, the check points, the true values and the predicted values
             // together.
-            save.SaveForAppro(path, currentInstanceResult.DesignValues, currentInstanceResult.ResultValues, CalculationEntityEntity.DesignValues, CalculationEntityEntity.ResultValues, outputValues);
+            save.SaveForAppro(path, currentInstanceResult.DesignValues, currentInstanceResult.ResultValues, errorAnalysisResult.DesignValues, errorAnalysisResult.ResultValues, outputValues);
             // Shown under the Approximate mode.
             PostProcessHelper.ShowResult(InstanceID.ToString(), DriverCore.Approximate);
         }
@@ -1830,15 +1830,15 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             // differs from the order of the Get calls above.
             approDriver.CreateRSMKriging(option, xNumericArray, yNumericArray, pathCharArray, lbNumericArray, strtNumericArray, ubNumericArray);
             // This companion file is written by the compiled routine next to the model file.
-            string file2 = Path.Combine(dynamicRobotCachePath, ApproModelName + "DataFile.mat");
+            string dataFilePath = Path.Combine(dynamicRobotCachePath, ApproModelName + "DataFile.mat");
             // Same path that the routine writes.
             filePath = filePath + ".mat";
 
             // Both files must exist before the paths are returned.
-            if (File.Exists(filePath) && File.Exists(file2))
+            if (File.Exists(filePath) && File.Exists(dataFilePath))
             {
                 // The model file and the data file.
-                return new string[] { filePath, file2 };
+                return new string[] { filePath, dataFilePath };
             }
             // A file is missing.
             return null;
@@ -1866,15 +1866,15 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             // The node count is passed as a one-element array.
             MWNumericArray nodeNumericArray = new double[] { ApproNetLayer };
             approDriver.CreateRSMRBF(option, xNumericArray, yNumericArray, nodeNumericArray, pathCharArray);
-            string file2 = Path.Combine(dynamicRobotCachePath, ApproModelName + "DataFile.mat");
+            string dataFilePath = Path.Combine(dynamicRobotCachePath, ApproModelName + "DataFile.mat");
             // Same path that the routine writes.
             filePath = filePath + ".mat";
 
             // Both files must exist before the paths are returned.
-            if (File.Exists(filePath) && File.Exists(file2))
+            if (File.Exists(filePath) && File.Exists(dataFilePath))
             {
                 // The model file and the data file.
-                return new string[] { filePath, file2 };
+                return new string[] { filePath, dataFilePath };
             }
             // A file is missing.
             return null;

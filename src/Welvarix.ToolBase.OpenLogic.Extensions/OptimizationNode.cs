@@ -1018,10 +1018,10 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             }
             // Variables is written for every DriverCore; reading the property also refreshes each
             // item's Category, which Open needs to split them back up.
-            XmlSerializer xmlSerializer_singleton = new XmlSerializer(typeof(OptVariableInfoCollection));
+            XmlSerializer variablesSerializer = new XmlSerializer(typeof(OptVariableInfoCollection));
             using (StringWriter writter = new StringWriter())
             {
-                xmlSerializer_singleton.Serialize(writter, Variables);
+                variablesSerializer.Serialize(writter, Variables);
                 element.Add(new XElement("Variables", writter.ToString()));
             }
             // Child calculators and the driver node are saved as nested XML; RestoreCalculators
@@ -1205,10 +1205,10 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             // cannot be opened; it holds only the collections of the DriverCore saved with it,
             // each tagged by category.
             XElement variables = xElement.Element("Variables");
-            XmlSerializer xmlSerializer_singleton = new XmlSerializer(typeof(OptVariableInfoCollection));
+            XmlSerializer variablesSerializer = new XmlSerializer(typeof(OptVariableInfoCollection));
             using (StringReader reader = new StringReader(variables.Value))
             {
-                OptVariableInfoCollection optVariables = xmlSerializer_singleton.Deserialize(reader) as OptVariableInfoCollection;
+                OptVariableInfoCollection optVariables = variablesSerializer.Deserialize(reader) as OptVariableInfoCollection;
                 // Variables are appended to collections built in the constructor and never cleared
                 // here, so calling Open twice on one instance duplicates them.
                 if (DriverCore == DriverCore.Driver_Optimization)

@@ -505,8 +505,8 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 // A parameter without an OwnerRobot entry keeps its default BelongRobotActivity.
                 if (param.AddtionData.ContainsKey("OwnerRobot"))
                 {
-                    RobotInfo info2 = param.AddtionData["OwnerRobot"] as RobotInfo;
-                    info.BelongRobotActivity = info2.RelatedActivity.InstanceID;
+                    RobotInfo robotInfo = param.AddtionData["OwnerRobot"] as RobotInfo;
+                    info.BelongRobotActivity = robotInfo.RelatedActivity.InstanceID;
                 }
                 // Parameters that are neither In nor Out are left out of both lists.
                 if (param.Direction == ParameterDirection.In)
@@ -532,13 +532,13 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             // nothing happens and no message is shown.
             string toolbasePath = AppDomain.CurrentDomain.BaseDirectory;
 
-            var WelvarixExe = Path.Combine(toolbasePath, "MDOHELP.chm");
+            var helpFilePath = Path.Combine(toolbasePath, "MDOHELP.chm");
 
-            if (File.Exists(WelvarixExe))
+            if (File.Exists(helpFilePath))
             {
                 // Process.Start opens the .chm file with the program the shell associates with
                 // that file type.
-                System.Diagnostics.Process.Start(WelvarixExe);
+                System.Diagnostics.Process.Start(helpFilePath);
             }
         }
     }

@@ -310,8 +310,8 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 // A parameter without an "OwnerRobot" entry keeps its default BelongRobotActivity.
                 if (parameter.AddtionData.ContainsKey("OwnerRobot"))
                 {
-                    RobotInfo r = parameter.AddtionData["OwnerRobot"] as RobotInfo;
-                    info.BelongRobotActivity = r.RelatedActivity.InstanceID;
+                    RobotInfo robotInfo = parameter.AddtionData["OwnerRobot"] as RobotInfo;
+                    info.BelongRobotActivity = robotInfo.RelatedActivity.InstanceID;
                 }
 
                 // Only In and Out parameters are mapped. Parameters with any other direction are
