@@ -493,12 +493,12 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
 
         private int GetMaxColumn(List<StringCollection> data)
         {
-            int minColumnCount = 0;
+            int maxColumnCount = 0;
             foreach (StringCollection line in data)
             {
-                if (minColumnCount < line.Count) minColumnCount = line.Count;
+                if (maxColumnCount < line.Count) maxColumnCount = line.Count;
             }
-            return minColumnCount;
+            return maxColumnCount;
         }
 
         private void InitDoubleArray(double[,] array)
@@ -545,7 +545,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             bool? dialogResult = dialog.ShowDialog();
             // ShowDialog returns true only when the user confirms, so cancelling or closing the
             // dialog leaves the current data unchanged.
-            if (dialogResult.GetValueOrDefault() && dialogResult.HasValue)
+            if (dialogResult == true)
             {
                 List<StringCollection> list = this.ReadDataFile(dialog.FileName);
                 this.FillDataGrid(this.DataFileDataGrid, list);

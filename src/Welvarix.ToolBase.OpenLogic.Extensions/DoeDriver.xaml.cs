@@ -244,26 +244,26 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             // The callback can run while the XAML is still loading, before ApproDataGrid exists.
             if (this.ApproDataGrid == null || !File.Exists(ResultFile))
                 return;
-            DataTable tab = Extension.XmlDeserializer(ResultFile, typeof(DataTable)) as DataTable;
-            if (tab == null)
+            DataTable table = Extension.XmlDeserializer(ResultFile, typeof(DataTable)) as DataTable;
+            if (table == null)
                 return;
-            this.ApproDataGrid.DataContext = tab.DefaultView;
+            this.ApproDataGrid.DataContext = table.DefaultView;
             // Column 0 holds the variable name and column 1 a boolean-convertible flag: true rows
             // become inputs, all other rows become responses.
-            foreach (DataRow row in tab.Rows)
+            foreach (DataRow row in table.Rows)
             {
-                OptVariableInfo var = new OptVariableInfo() { Name = row[0].ToString() };
+                OptVariableInfo variable = new OptVariableInfo() { Name = row[0].ToString() };
                 if (Convert.ToBoolean(row[1]))
                 {
                     // A separate instance goes to approCore so the two collections do not share
                     // one variable object.
-                    OptVariableInfo var2 = new OptVariableInfo() { Name = row[0].ToString() };
-                    ApproVariables.Add(var);
-                    this.approCore.DoeVariables.Add(var2);
+                    OptVariableInfo errorAnalysisVariable = new OptVariableInfo() { Name = row[0].ToString() };
+                    ApproVariables.Add(variable);
+                    this.approCore.DoeVariables.Add(errorAnalysisVariable);
                 }
                 else
                 {
-                    this.approCore.DoeResponses.Add(var);
+                    this.approCore.DoeResponses.Add(variable);
                 }
             }
             this.ApproDataGrid.Items.Refresh();
@@ -287,10 +287,10 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
             }
             if (File.Exists(ResultFile))
             {
-                DataTable tab = Extension.XmlDeserializer(ResultFile, typeof(DataTable)) as DataTable;
-                if (tab != null)
+                DataTable table = Extension.XmlDeserializer(ResultFile, typeof(DataTable)) as DataTable;
+                if (table != null)
                 {
-                    CalculationEntity entity = CalculationEntity.From(tab);
+                    CalculationEntity entity = CalculationEntity.From(table);
                     string[] inputNames = entity.GetInputNames();
                     string[] outputNames = entity.GetOutputNames();
                     // Rebuilds from the file only if it names inputs or outputs that the
@@ -400,9 +400,8 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 Filter = LocalizationHelper.GetString(typeof(Language.Package), "DoeDriver_FileDialog_Filter"),
             };
             var isOk = fileDialog.ShowDialog();
-            // GetValueOrDefault already gives false for a null result, so only a confirmed dialog
-            // changes ResultFile.
-            if (isOk.GetValueOrDefault() && isOk.HasValue)
+            // A null result is not true, so only a confirmed dialog changes ResultFile.
+            if (isOk == true)
             {
                 this.ResultFile = fileDialog.FileName;
             }
@@ -417,7 +416,7 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 Filter = LocalizationHelper.GetString(typeof(Language.Package), "DoeDriver_FileDialog_Filter"),
             };
             var isOk = fileDialog.ShowDialog();
-            if (isOk.GetValueOrDefault() && isOk.HasValue)
+            if (isOk == true)
             {
                 this.ResultFile = fileDialog.FileName;
             }
@@ -452,8 +451,8 @@ namespace Welvarix.ToolBase.OpenLogic.Extensions
                 // the next line throw.
                 if (item.AddtionData.ContainsKey("OwnerRobot"))
                 {
-                    var proxy = (item.AddtionData["OwnerRobot"] as RobotInfo);
-                    info.BelongRobotActivity = proxy.RelatedActivity.InstanceID;
+                    var robotInfo = item.AddtionData["OwnerRobot"] as RobotInfo;
+                    info.BelongRobotActivity = robotInfo.RelatedActivity.InstanceID;
                 }
                 if (item.Direction == Welvarix.FrameBase.Service.ParameterDirection.Input)
                 {
