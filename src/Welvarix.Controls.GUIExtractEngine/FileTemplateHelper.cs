@@ -14,8 +14,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary
         {
             int seat = fullPath.LastIndexOf('\\')+1;
             int length = fullPath.Length;
-            string fileName = fullPath.Substring(seat, length - seat);
-            return fileName;
+            return fullPath.Substring(seat, length - seat);
         }
 
         /// <summary>
@@ -25,9 +24,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary
         public static string GetSrcFilePath(string fullPath)
         {
             int seat = fullPath.LastIndexOf('\\') + 1;
-            int length = fullPath.Length;
-            string filePath = fullPath.Substring(0, seat);
-            return filePath;
+            return fullPath.Substring(0, seat);
         }
 
         /// <summary>

@@ -31,8 +31,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary
         /// </summary>
         private object GetValue(string key)
         {
-            object value = ResourceService.GetString(key);
-            return value;
+            return ResourceService.GetString(key);
         }
 
         public string GetmessageTitle
@@ -151,8 +150,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary
                 // Reads through WelvarixLanguageHelper with a separate section and key rather than
                 // through GetValue, so its missing-key behaviour is not the same as the other
                 // getters.
-                string value = WelvarixLanguageHelper.GetCurrentLanguageValue("Welvarix.Controls.GUIExtractEngineParameters","SelectSupportFile");
-                return value;
+                return WelvarixLanguageHelper.GetCurrentLanguageValue("Welvarix.Controls.GUIExtractEngineParameters","SelectSupportFile");
             }
         }
 
@@ -160,8 +158,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary
         {
             get
             {
-                string value = WelvarixLanguageHelper.GetCurrentLanguageValue("Welvarix.Controls.GUIExtractEngineParameters","SelectHostFile");
-                return value;
+                return WelvarixLanguageHelper.GetCurrentLanguageValue("Welvarix.Controls.GUIExtractEngineParameters","SelectHostFile");
             }
         }
 

@@ -32,11 +32,11 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary
         /// <summary>
         /// Filled from the localized resource keyed by Name, not from the config file.
         /// </summary>
-        private string disPlayerName;
+        private string displayName;
         public string DisplayName
         {
-            get { return disPlayerName; }
-            set { disPlayerName = value; }
+            get { return displayName; }
+            set { displayName = value; }
         }
     }
 }

@@ -128,8 +128,7 @@ namespace Welvarix.Controls.GUIExtractEngineLibrary.Converters
                             newMarkedContent.AppendLine(oldParameterName + (usedPairsIdentifier).ToString() + oldParameterValue);
                             // This measures the whole text built so far, so the position is an
                             // absolute offset into the final marked content.
-                            string tmpMarkContent = newMarkedContent.ToString();
-                            int startIndex = tmpMarkContent.Length;
+                            int startIndex = newMarkedContent.ToString().Length;
                             int paraLength = oldParameterValue.Length;
                             // Steps back over the line break that AppendLine adds. For example,
                             // with 20 characters before the line "a=xyz" and "\r\n", the length
