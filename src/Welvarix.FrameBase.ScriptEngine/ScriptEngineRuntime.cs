@@ -131,7 +131,6 @@ namespace Welvarix.FrameBase.ScriptEngine
         /// </summary>
         public static ScriptEngineRuntimeWindowStatus PaseXaml(Dictionary<string, Parameters> paramaping, WindowPropertiesEntity wpe, out Dictionary<string, Parameters> paramapingres)
         {
-            ScriptEngineRuntimeWindowStatus redialogres = ScriptEngineRuntimeWindowStatus.Cancel;
             _scriptEngineRuntimeWindoqStatus = ScriptEngineRuntimeWindowStatus.Cancel;
             _paraDataContextRes.Clear();
 
@@ -212,7 +211,7 @@ namespace Welvarix.FrameBase.ScriptEngine
             paramapingres = _paraDataContextRes;
             // Returns the static status, which the Confirm or Cancel handlers have set by the time
             // ShowDialog returns.
-            return redialogres = _scriptEngineRuntimeWindoqStatus;
+            return _scriptEngineRuntimeWindoqStatus;
         }
 
 
@@ -253,7 +252,6 @@ namespace Welvarix.FrameBase.ScriptEngine
         /// </summary>
         static ScriptEngineRuntimeWindowStatus parseXaml(IList datacontext)
         {
-            ScriptEngineRuntimeWindowStatus redialogres = ScriptEngineRuntimeWindowStatus.Cancel;
             _scriptEngineRuntimeWindoqStatus = ScriptEngineRuntimeWindowStatus.Cancel;
             Window xamlWin = new Window();
             xamlWin.Title = "Welvarix";
@@ -291,7 +289,7 @@ namespace Welvarix.FrameBase.ScriptEngine
                 }
             }
 
-            return redialogres = _scriptEngineRuntimeWindoqStatus;
+            return _scriptEngineRuntimeWindoqStatus;
         }
 
         /// <summary>
@@ -307,12 +305,9 @@ namespace Welvarix.FrameBase.ScriptEngine
             {
                 if (xamlroot != null)
                 {
-                    object xamlRoot = new object();
-
-                    xamlRoot = xamlroot;
-                    if (xamlRoot.GetType() == typeof(Window))
+                    if (xamlroot.GetType() == typeof(Window))
                     {
-                        Window xamlWin = xamlRoot as Window;
+                        Window xamlWin = xamlroot as Window;
                         if (wpe != null)
                         {
                             // Only one missing dimension is defaulted per call, because the
@@ -382,7 +377,7 @@ namespace Welvarix.FrameBase.ScriptEngine
                         Grid layout = new Grid();
                         layout.RowDefinitions.Add(new RowDefinition());
                         layout.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
-                        layout.Children.Add(xamlRoot as UIElement);
+                        layout.Children.Add(xamlroot as UIElement);
                         xamlWin.Content = layout;
                         if (!ispreview)
                         {
@@ -455,7 +450,7 @@ namespace Welvarix.FrameBase.ScriptEngine
                         if (child is WelvarixCustomModelVisualer)
                         {
                             WelvarixCustomModelVisualer temp = child as WelvarixCustomModelVisualer;
-                            ((IDisposable)temp).Dispose();
+                            temp.Dispose();
                             temp = null;
                         }
                         else
@@ -495,13 +490,11 @@ namespace Welvarix.FrameBase.ScriptEngine
 
                         if (temppara.Value == null || string.IsNullOrEmpty(temppara.Value.ToString()))
                         {
-                            string strconvert = DataConvert.ToString(temppara.DefaultValue, DataConvert.ToDataTypesFromStr(temppara.DataType));
-                            tb.Value = strconvert;
+                            tb.Value = DataConvert.ToString(temppara.DefaultValue, DataConvert.ToDataTypesFromStr(temppara.DataType));
                         }
                         else
                         {
-                            string strconvert = DataConvert.ToString(temppara.Value, DataConvert.ToDataTypesFromStr(temppara.DataType));
-                            tb.Value = strconvert;
+                            tb.Value = DataConvert.ToString(temppara.Value, DataConvert.ToDataTypesFromStr(temppara.DataType));
                         }
                         tb.DataTypes = DataConvert.ToDataTypesFromStr(temppara.DataType);
                     }
@@ -524,8 +517,7 @@ namespace Welvarix.FrameBase.ScriptEngine
         private static void DataWriteBack(DependencyObject currentelement, IList dataset)
         {
             if (currentelement == null) return;
-            Parameters newPara = new Parameters();
-            newPara = dataset as Parameters;
+            Parameters newPara = dataset as Parameters;
             try
             {
                 foreach (Object child in LogicalTreeHelper.GetChildren(currentelement))
@@ -662,7 +654,7 @@ namespace Welvarix.FrameBase.ScriptEngine
             Thickness thickness = new Thickness(5);
             Thickness margin = new Thickness();
             margin.Top = 8;
-            margin.Left = 5; ;
+            margin.Left = 5;
             margin.Bottom = 0;
             margin.Right = 0;
             ScrollViewer sl = new ScrollViewer();
