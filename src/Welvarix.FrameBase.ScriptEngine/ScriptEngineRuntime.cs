@@ -557,21 +557,21 @@ namespace Welvarix.FrameBase.ScriptEngine
         static Window AddWindowButton(DependencyObject dependencyobject)
         {
             Window dialogres = new Window();
-            Button button = new Button();
-            button.Content = WelvarixLanguageHelper.GetCurrentLanguageValue("Welvarix.FrameBase.ScriptEngine", "Confirm");
-            button.HorizontalAlignment = HorizontalAlignment.Right;
-            button.Margin = new Thickness(5, 0, 5, 0);
-            button.Click += new RoutedEventHandler(btn_Confirm_Click);
+            Button confirmButton = new Button();
+            confirmButton.Content = WelvarixLanguageHelper.GetCurrentLanguageValue("Welvarix.FrameBase.ScriptEngine", "Confirm");
+            confirmButton.HorizontalAlignment = HorizontalAlignment.Right;
+            confirmButton.Margin = new Thickness(5, 0, 5, 0);
+            confirmButton.Click += new RoutedEventHandler(btn_Confirm_Click);
 
-            Button button1 = new Button();
-            button1.Content = WelvarixLanguageHelper.GetCurrentLanguageValue("Welvarix.FrameBase.ScriptEngine", "Cancel");
-            button1.HorizontalAlignment = HorizontalAlignment.Right;
-            button1.Margin = new Thickness(5, 0, 5, 0);
-            button1.Click += new RoutedEventHandler(btn_Cancel_Click);
+            Button cancelButton = new Button();
+            cancelButton.Content = WelvarixLanguageHelper.GetCurrentLanguageValue("Welvarix.FrameBase.ScriptEngine", "Cancel");
+            cancelButton.HorizontalAlignment = HorizontalAlignment.Right;
+            cancelButton.Margin = new Thickness(5, 0, 5, 0);
+            cancelButton.Click += new RoutedEventHandler(btn_Cancel_Click);
 
             StackPanel sp = new StackPanel();
-            sp.Children.Add(button);
-            sp.Children.Add(button1);
+            sp.Children.Add(confirmButton);
+            sp.Children.Add(cancelButton);
             sp.VerticalAlignment = VerticalAlignment.Bottom;
             sp.HorizontalAlignment = HorizontalAlignment.Right;
             sp.Orientation = System.Windows.Controls.Orientation.Horizontal;
