@@ -16,9 +16,7 @@ namespace Welvarix.ToolBase.OpenGUI.Controls
         {
             // Only columns whose header text matches one of these property names are shown and
             // localized, and the match is case-sensitive.
-            string[] properties = { "ParameterName", "AccessMode", "DefaultValue", "Description", "Direction", "Value", "DataType" }; ;
-
-            return properties;
+            return new string[] { "ParameterName", "AccessMode", "DefaultValue", "Description", "Direction", "Value", "DataType" };
         }
 
         /// <summary>

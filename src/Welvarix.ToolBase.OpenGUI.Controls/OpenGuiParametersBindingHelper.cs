@@ -35,9 +35,9 @@ namespace Welvarix.ToolBase.OpenGUI.Controls
                 item.IsTemporary = p.IsTemporary;
                 // A value that is null or only whitespace counts as unset, so the row shows
                 // DefaultValue instead. A whitespace-only value is therefore never kept.
-                bool isevaluate = p.Value != null && p.Value.ToString().Trim() != string.Empty;
+                bool hasValue = p.Value != null && p.Value.ToString().Trim() != string.Empty;
 
-                if (!isevaluate)
+                if (!hasValue)
                 {
                     item.Value = p.DefaultValue;
                 }
@@ -93,9 +93,9 @@ namespace Welvarix.ToolBase.OpenGUI.Controls
                 p.IsTemporary = item.IsTemporary;
                 // A blank row value again falls back to DefaultValue, so a value cannot be cleared
                 // to empty by this round trip.
-                bool isevaluate = item.Value != null && item.Value.ToString().Trim() != string.Empty;
+                bool hasValue = item.Value != null && item.Value.ToString().Trim() != string.Empty;
 
-                if (!isevaluate)
+                if (!hasValue)
                 {
                     p.Value = item.DefaultValue;
                     }
@@ -131,9 +131,9 @@ namespace Welvarix.ToolBase.OpenGUI.Controls
                 p.Direction = item.Direction;
                 p.IsShowInForm = item.IsShowInForm;
                 p.IsTemporary = item.IsTemporary;
-                bool isevaluate = item.Value != null && item.Value.ToString().Trim() != string.Empty;
+                bool hasValue = item.Value != null && item.Value.ToString().Trim() != string.Empty;
 
-                if (!isevaluate)
+                if (!hasValue)
                 {
                     p.Value = item.DefaultValue;
                 }
