@@ -419,11 +419,11 @@ namespace Welvarix.Controls
         /// </summary>
         private TextBlock editorPointToolTip = null;
 
-        private ObservableCollection<Path> itemss;
+        private ObservableCollection<Path> paths;
         private ObservableCollection<Path> Items
         {
-            get { return itemss; }
-            set { itemss = value; }
+            get { return paths; }
+            set { paths = value; }
         }
         #endregion
 
@@ -929,17 +929,16 @@ namespace Welvarix.Controls
         public void AddAxis()
         {
             ClearAxis();
-            double len;
             if (OriginPointPos == OriginPointPosition.LeftBottom)
             {
                 xAxis.X1 = Canvas.GetLeft(coordinateCanvas);
                 xAxis.X2 = xAxis.X1 + coordinateCanvas.Width + scaleUnit * 2;
                 // The X axis sits 1 pixel below the plot so that its stroke does not cover the
                 // bottom row.
-                xAxis.Y1 = xAxis.Y2 = len = Canvas.GetTop(coordinateCanvas) + coordinateCanvas.Height + 1;
+                xAxis.Y1 = xAxis.Y2 = Canvas.GetTop(coordinateCanvas) + coordinateCanvas.Height + 1;
                 xAxis.StrokeThickness = 2;
                 xAxis.Stroke = Brushes.Black;
-                yAxis.X2 = yAxis.X1 = len = xAxis.X1;
+                yAxis.X2 = yAxis.X1 = xAxis.X1;
                 yAxis.Y1 = xAxis.Y1;
                 yAxis.Y2 = Canvas.GetTop(coordinateCanvas) - scaleUnit * 2;
                 yAxis.StrokeThickness = 2;
@@ -949,10 +948,10 @@ namespace Welvarix.Controls
             {
                 xAxis.X1 = Canvas.GetLeft(coordinateCanvas) - scaleUnit * 2;
                 xAxis.X2 = xAxis.X1 + coordinateCanvas.Width + scaleUnit * 4;
-                xAxis.Y1 = xAxis.Y2 = len = Canvas.GetTop(coordinateCanvas) + coordinateCanvas.Height / 2;
+                xAxis.Y1 = xAxis.Y2 = Canvas.GetTop(coordinateCanvas) + coordinateCanvas.Height / 2;
                 xAxis.StrokeThickness = 2;
                 xAxis.Stroke = Brushes.Black;
-                yAxis.X2 = yAxis.X1 = len = Canvas.GetLeft(coordinateCanvas) + coordinateCanvas.Width / 2;
+                yAxis.X2 = yAxis.X1 = Canvas.GetLeft(coordinateCanvas) + coordinateCanvas.Width / 2;
                 yAxis.Y1 = Canvas.GetTop(coordinateCanvas) - scaleUnit * 2;
                 yAxis.Y2 = Canvas.GetTop(coordinateCanvas) + coordinateCanvas.Height + scaleUnit * 2;
                 yAxis.StrokeThickness = 2;
@@ -962,10 +961,10 @@ namespace Welvarix.Controls
             {
                 xAxis.X1 = Canvas.GetLeft(coordinateCanvas);
                 xAxis.X2 = xAxis.X1 + coordinateCanvas.Width + scaleUnit * 2;
-                xAxis.Y1 = xAxis.Y2 = len = Canvas.GetTop(coordinateCanvas) + coordinateCanvas.Height / 2;
+                xAxis.Y1 = xAxis.Y2 = Canvas.GetTop(coordinateCanvas) + coordinateCanvas.Height / 2;
                 xAxis.StrokeThickness = 2;
                 xAxis.Stroke = Brushes.Black;
-                yAxis.X2 = yAxis.X1 = len = xAxis.X1;
+                yAxis.X2 = yAxis.X1 = xAxis.X1;
                 yAxis.Y1 = Canvas.GetTop(coordinateCanvas) + coordinateCanvas.Height + scaleUnit * 2;
                 yAxis.Y2 = Canvas.GetTop(coordinateCanvas) - scaleUnit * 2;
                 yAxis.StrokeThickness = 2;
@@ -2106,22 +2105,22 @@ namespace Welvarix.Controls
 
 
             MenuItem setDefaultSplineCoefficient = new MenuItem();//打印默认样条曲线的曲度
-            StackPanel sp2 = new StackPanel();
-            sp2.Orientation = Orientation.Horizontal;
-            TextBlock textBlock2 = new TextBlock();
-            textBlock2.Text = LocalizationHelper.GetString(typeof(Language.Package), "SplineEditor_SetDefaultCurvatureBlock_Text");
-            textBlock2.VerticalAlignment = VerticalAlignment.Center;
-            TextBox textBox2 = new TextBox();
-            textBox2.Width = 50;
-            textBox2.Text = DefaultCoefficient.ToString();
-            textBox2.MouseEnter += new MouseEventHandler(TextBox_MouseEnter);
-            textBox2.LostKeyboardFocus += new KeyboardFocusChangedEventHandler((object s, KeyboardFocusChangedEventArgs e) =>
+            StackPanel defaultCoefficientPanel = new StackPanel();
+            defaultCoefficientPanel.Orientation = Orientation.Horizontal;
+            TextBlock defaultCoefficientBlock = new TextBlock();
+            defaultCoefficientBlock.Text = LocalizationHelper.GetString(typeof(Language.Package), "SplineEditor_SetDefaultCurvatureBlock_Text");
+            defaultCoefficientBlock.VerticalAlignment = VerticalAlignment.Center;
+            TextBox defaultCoefficientTextBox = new TextBox();
+            defaultCoefficientTextBox.Width = 50;
+            defaultCoefficientTextBox.Text = DefaultCoefficient.ToString();
+            defaultCoefficientTextBox.MouseEnter += new MouseEventHandler(TextBox_MouseEnter);
+            defaultCoefficientTextBox.LostKeyboardFocus += new KeyboardFocusChangedEventHandler((object s, KeyboardFocusChangedEventArgs e) =>
             {
                 TextBox textBox = s as TextBox;
-                double ts = 0;
+                double coefficient = 0;
                 try
                 {
-                    ts = Convert.ToDouble(textBox.Text.ToString());
+                    coefficient = Convert.ToDouble(textBox.Text);
                 }
                 catch
                 {
@@ -2130,16 +2129,16 @@ namespace Welvarix.Controls
                 }
                 // A coefficient is accepted only in the range 0..1. Anything outside that, or any
                 // unparsable text, is rejected with a message.
-                if (ts < 0 || ts > 1)
+                if (coefficient < 0 || coefficient > 1)
                 {
                     WelvarixMessageBoxs.Show(LocalizationHelper.GetString(typeof(Language.Package), "SplineEditor_Messages_NumberRange"));
                     return;
                 }
-                DefaultCoefficient = ts;
+                DefaultCoefficient = coefficient;
             });
-            sp2.Children.Add(textBlock2);
-            sp2.Children.Add(textBox2);
-            setDefaultSplineCoefficient.Header = sp2;
+            defaultCoefficientPanel.Children.Add(defaultCoefficientBlock);
+            defaultCoefficientPanel.Children.Add(defaultCoefficientTextBox);
+            setDefaultSplineCoefficient.Header = defaultCoefficientPanel;
             editorConfiguration.Items.Add(setDefaultSplineCoefficient);
 
             MenuItem autoCloseSpline = new MenuItem();
@@ -3283,17 +3282,17 @@ namespace Welvarix.Controls
         private void textSplineCoefficientValue_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             TextBox textBox = sender as TextBox;
-            double d = 0;
+            double coefficient = 0;
             try
             {
-                d = Convert.ToDouble(textBox.Text.ToString());
+                coefficient = Convert.ToDouble(textBox.Text);
             }
             catch
             {
                 WelvarixMessageBoxs.Show("请输入0到1之间的数字。");
                 return;
             }
-            if (d < 0 || d > 1)
+            if (coefficient < 0 || coefficient > 1)
             {
                 WelvarixMessageBoxs.Show("请输入0到1之间的数字。");
             }
@@ -3304,13 +3303,13 @@ namespace Welvarix.Controls
                 {
                     foreach (Spline spline in CurveItems)
                     {
-                        spline.Coefficient = d;
+                        spline.Coefficient = coefficient;
                     }
                     UpdateAllSplineCoefficient();
                 }
                 else
                 {
-                    SetAndUpdateSplineCoefficient(currentPath.Name, d);
+                    SetAndUpdateSplineCoefficient(currentPath.Name, coefficient);
                 }
             }
         }
