@@ -67,9 +67,8 @@ namespace Welvarix.Controls
         ///</summary>
         private void menuDelete_Click(object sender, RoutedEventArgs e)
         {
-            // The result is true when the user answers No, and the item is then kept.
-            var result = WelvarixMessageBoxs.Show("Are sure to delete?", "Delete", WelvarixMessageBoxButton.YesNo) == WelvarixMessageBoxResult.No;
-            if (result)
+            // A No answer keeps the item.
+            if (WelvarixMessageBoxs.Show("Are sure to delete?", "Delete", WelvarixMessageBoxButton.YesNo) == WelvarixMessageBoxResult.No)
             {
                 return;
             }

@@ -78,9 +78,9 @@ namespace Welvarix.Controls
             }
 
 
-            foreach (ExternalReferenceCategory temp in ReferenceCategories)
+            foreach (ExternalReferenceCategory category in ReferenceCategories)
             {
-                foreach (ExternalReference item in temp.References)
+                foreach (ExternalReference item in category.References)
                 {
                     if (!string.IsNullOrEmpty(item.SelectedFilePath))
                     {
