@@ -146,7 +146,7 @@ namespace Welvarix.Controls {
         /// </summary>
         public object ButtonContent
         {
-            get { return (object)GetValue(ButtonContentProperty); }
+            get { return GetValue(ButtonContentProperty); }
             set { SetValue(ButtonContentProperty, value); }
         }
 
@@ -648,8 +648,7 @@ namespace Welvarix.Controls {
             // The item text is lowercased before mapping, for example "Double[,]" becomes
             // "double[,]". SelectedItem is null only when nothing is selected, and then the result
             // is String.
-            var selectdType = this.SelectedItem.ToString().ToLower();
-            return DataConvert.ToDataTypes(selectdType);
+            return DataConvert.ToDataTypes(this.SelectedItem.ToString().ToLower());
         }
 
         /// <summary>
