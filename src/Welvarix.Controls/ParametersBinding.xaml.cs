@@ -76,9 +76,6 @@ namespace Welvarix.Controls
         /// </summary>
         private void ChangeColumns()
         {
-            var pcolumn = 0;
-            var tcolumn = 0;
-
             DataGridColumn pColumnToRemove = null;
 
             DataGridColumn tColumnToRemove = null;
@@ -92,13 +89,11 @@ namespace Welvarix.Controls
                 var column = dg_Binding.Columns[ii];
                 if (column.SortMemberPath == "ParameterName")
                 {
-                    pcolumn = ii;
                     pColumnToRemove = column;
                 }
 
                 if (column.SortMemberPath == "DataType")
                 {
-                    tcolumn = ii;
                     tColumnToRemove = column;
                 }
 
