@@ -1,190 +1,299 @@
 namespace Welvarix.Controls.Language
 {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    // 此类是自动被 StronglyTypedResourceBuilder
+    // 类通过类似于 ResGen 或 Visual Studio 的工具自动生成的。
+    // 若要添加或移除成员，请编辑 .ResX 文件，然后重新运行 ResGen
+    // (以 /str 作为命令选项)，或重新生成 VS 项目。
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0"), global::System.Diagnostics.DebuggerNonUserCodeAttribute(), global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     internal partial class Package
     {
-        internal static string SplineEditor_AllCurvatureBlock_Text
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal Package()
         {
-            get { return ResourceManager.GetString("SplineEditor_AllCurvatureBlock_Text", resourceCulture); }
         }
 
-        internal static string SplineEditor_AutoCloseCurveContexMenu_Header
+        /// <summary>
+        ///   返回此类使用的缓存的 ResourceManager 实例。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager
         {
-            get { return ResourceManager.GetString("SplineEditor_AutoCloseCurveContexMenu_Header", resourceCulture); }
+            get
+            {
+                if (object.ReferenceEquals(resourceMan, null))
+                {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Welvarix.Controls.Language.Package", typeof(Package).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
         }
 
-        internal static string SplineEditor_AxisContexMenu_Header
+        /// <summary>
+        ///   使用此强类型资源类，为所有资源查找
+        ///   重写当前线程的 CurrentUICulture 属性。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture
         {
-            get { return ResourceManager.GetString("SplineEditor_AxisContexMenu_Header", resourceCulture); }
+            get
+            {
+                return resourceCulture;
+            }
+            set
+            {
+                resourceCulture = value;
+            }
         }
 
-        internal static string SplineEditor_BorderContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;浏览&quot; 的本地化字符串。
+        /// </summary>
+        internal static string Assembly_BrowseButton_Content
         {
-            get { return ResourceManager.GetString("SplineEditor_BorderContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("Assembly_BrowseButton_Content", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_ButtonLeftContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;取消&quot; 的本地化字符串。
+        /// </summary>
+        internal static string Assembly_CancelButton_Content
         {
-            get { return ResourceManager.GetString("SplineEditor_ButtonLeftContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("Assembly_CancelButton_Content", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_CenterContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;确定&quot; 的本地化字符串。
+        /// </summary>
+        internal static string Assembly_OKButton_Content
         {
-            get { return ResourceManager.GetString("SplineEditor_CenterContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("Assembly_OKButton_Content", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_CenterOfLeftContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;删除&quot; 的本地化字符串。
+        /// </summary>
+        internal static string FunctionItem_ContextMenu_Delete
         {
-            get { return ResourceManager.GetString("SplineEditor_CenterOfLeftContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("FunctionItem_ContextMenu_Delete", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_CloseCurveContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;更改&quot; 的本地化字符串。
+        /// </summary>
+        internal static string FunctionItem_ContextMenu_Modify
         {
-            get { return ResourceManager.GetString("SplineEditor_CloseCurveContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("FunctionItem_ContextMenu_Modify", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_ConfigurationContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;添加新外部文件...&quot; 的本地化字符串。
+        /// </summary>
+        internal static string FunctionItem_FileItem_Header
         {
-            get { return ResourceManager.GetString("SplineEditor_ConfigurationContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("FunctionItem_FileItem_Header", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_ContinueDrawCurveContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;该项已存在&quot; 的本地化字符串。
+        /// </summary>
+        internal static string FunctionItem_Messages_ItemExist
         {
-            get { return ResourceManager.GetString("SplineEditor_ContinueDrawCurveContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("FunctionItem_Messages_ItemExist", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_CoordinateOriginContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;不可为空&quot; 的本地化字符串。
+        /// </summary>
+        internal static string FunctionItem_Messages_ValueCantEmpty
         {
-            get { return ResourceManager.GetString("SplineEditor_CoordinateOriginContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("FunctionItem_Messages_ValueCantEmpty", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_DataContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;添加类别...&quot; 的本地化字符串。
+        /// </summary>
+        internal static string FunctionTree_AddCategory_Header
         {
-            get { return ResourceManager.GetString("SplineEditor_DataContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("FunctionTree_AddCategory_Header", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_ExportKeyPointContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;Excel文件&quot; 的本地化字符串。
+        /// </summary>
+        internal static string PickupMatlabFile_ExternalFilesGroup_Header
         {
-            get { return ResourceManager.GetString("SplineEditor_ExportKeyPointContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("PickupMatlabFile_ExternalFilesGroup_Header", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_FileDialog_Filter
+        /// <summary>
+        ///   查找类似 &quot;参数&quot; 的本地化字符串。
+        /// </summary>
+        internal static string PickupMatlabFile_ParametersGroup_Header
         {
-            get { return ResourceManager.GetString("SplineEditor_FileDialog_Filter", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("PickupMatlabFile_ParametersGroup_Header", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_GridLineContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;脚本&quot; 的本地化字符串。
+        /// </summary>
+        internal static string PickupMatlabFile_ScriptGroup_Header
         {
-            get { return ResourceManager.GetString("SplineEditor_GridLineContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("PickupMatlabFile_ScriptGroup_Header", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_GridLineStyle_Both
+        /// <summary>
+        ///   查找类似 &quot;Matlab脚本文件:&quot; 的本地化字符串。
+        /// </summary>
+        internal static string SelectExternalFile_FunctionDescription_Text
         {
-            get { return ResourceManager.GetString("SplineEditor_GridLineStyle_Both", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("SelectExternalFile_FunctionDescription_Text", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_GridLineStyle_Horizontal
+        /// <summary>
+        ///   查找类似 &quot;函数签名:&quot; 的本地化字符串。
+        /// </summary>
+        internal static string SelectExternalFile_FunctionSignature_Text
         {
-            get { return ResourceManager.GetString("SplineEditor_GridLineStyle_Horizontal", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("SelectExternalFile_FunctionSignature_Text", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_GridLineStyle_None
+        /// <summary>
+        ///   查找类似 &quot;外部文件不存在&quot; 的本地化字符串。
+        /// </summary>
+        internal static string SelectExternalFile_Messages_FileDontExist
         {
-            get { return ResourceManager.GetString("SplineEditor_GridLineStyle_None", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("SelectExternalFile_Messages_FileDontExist", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_GridLineStyle_Vertical
+        /// <summary>
+        ///   查找类似 &quot;安装脚本时发生错误.&quot; 的本地化字符串。
+        /// </summary>
+        internal static string SelectExternalFile_Messages_InstallError
         {
-            get { return ResourceManager.GetString("SplineEditor_GridLineStyle_Vertical", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("SelectExternalFile_Messages_InstallError", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_ImportKeyPointContexMenu_Header
+        /// <summary>
+        ///   查找类似 &quot;签名不可为空&quot; 的本地化字符串。
+        /// </summary>
+        internal static string SelectExternalFile_Messages_SigntureEmpty
         {
-            get { return ResourceManager.GetString("SplineEditor_ImportKeyPointContexMenu_Header", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("SelectExternalFile_Messages_SigntureEmpty", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_Messages_ClearAllCurves
+        /// <summary>
+        ///   查找类似 &quot;脚本文件 | *.m&quot; 的本地化字符串。
+        /// </summary>
+        internal static string SelectExternalFile_OpenFileDialog_Filter
         {
-            get { return ResourceManager.GetString("SplineEditor_Messages_ClearAllCurves", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("SelectExternalFile_OpenFileDialog_Filter", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_Messages_ExportFail
+        /// <summary>
+        ///   查找类似 &quot;选择脚本文件&quot; 的本地化字符串。
+        /// </summary>
+        internal static string SelectExternalFile_SelectFileBlock_Text
         {
-            get { return ResourceManager.GetString("SplineEditor_Messages_ExportFail", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("SelectExternalFile_SelectFileBlock_Text", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_Messages_ExportSuccess
+        /// <summary>
+        ///   查找类似 &quot;Select External File&quot; 的本地化字符串。
+        /// </summary>
+        internal static string SelectExternalFile_Window_Title
         {
-            get { return ResourceManager.GetString("SplineEditor_Messages_ExportSuccess", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("SelectExternalFile_Window_Title", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_Messages_NumberRange
+        /// <summary>
+        ///   查找类似 &quot;脚本文件 | *.m&quot; 的本地化字符串。
+        /// </summary>
+        internal static string SelectScriptFile_OpenFileDialog_Filter
         {
-            get { return ResourceManager.GetString("SplineEditor_Messages_NumberRange", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("SelectScriptFile_OpenFileDialog_Filter", resourceCulture);
+            }
         }
 
-        internal static string SplineEditor_Messages_ReadFileFail
+        /// <summary>
+        ///   查找类似 &quot;Matlab脚本文件&quot; 的本地化字符串。
+        /// </summary>
+        internal static string SelectScriptFile_SelectFile_Text
         {
-            get { return ResourceManager.GetString("SplineEditor_Messages_ReadFileFail", resourceCulture); }
-        }
-
-        internal static string SplineEditor_Messages_WriteFileFail
-        {
-            get { return ResourceManager.GetString("SplineEditor_Messages_WriteFileFail", resourceCulture); }
-        }
-
-        internal static string SplineEditor_NewCurveContexMenu_Header
-        {
-            get { return ResourceManager.GetString("SplineEditor_NewCurveContexMenu_Header", resourceCulture); }
-        }
-
-        internal static string SplineEditor_RefactorCoordinateContexMenu_Header
-        {
-            get { return ResourceManager.GetString("SplineEditor_RefactorCoordinateContexMenu_Header", resourceCulture); }
-        }
-
-        internal static string SplineEditor_SelectedCurvatureBlock_Text
-        {
-            get { return ResourceManager.GetString("SplineEditor_SelectedCurvatureBlock_Text", resourceCulture); }
-        }
-
-        internal static string SplineEditor_SetDefaultCurvatureBlock_Text
-        {
-            get { return ResourceManager.GetString("SplineEditor_SetDefaultCurvatureBlock_Text", resourceCulture); }
-        }
-
-        internal static string SplineEditor_TicksContexMenu_Header
-        {
-            get { return ResourceManager.GetString("SplineEditor_TicksContexMenu_Header", resourceCulture); }
-        }
-
-        internal static string SplineEditor_UIElementsContexMenu_Header
-        {
-            get { return ResourceManager.GetString("SplineEditor_UIElementsContexMenu_Header", resourceCulture); }
-        }
-
-        internal static string SplineEditor_ValueLabelsContexMenu_Header
-        {
-            get { return ResourceManager.GetString("SplineEditor_ValueLabelsContexMenu_Header", resourceCulture); }
-        }
-
-        internal static string SplineEditor_XAsisMaxvalueBlock_Text
-        {
-            get { return ResourceManager.GetString("SplineEditor_XAsisMaxvalueBlock_Text", resourceCulture); }
-        }
-
-        internal static string SplineEditor_XAsisTickNum_Text
-        {
-            get { return ResourceManager.GetString("SplineEditor_XAsisTickNum_Text", resourceCulture); }
-        }
-
-        internal static string SplineEditor_YAsisMaxvalueBlock_Text
-        {
-            get { return ResourceManager.GetString("SplineEditor_YAsisMaxvalueBlock_Text", resourceCulture); }
-        }
-
-        internal static string SplineEditor_YAsisTickNum_Text
-        {
-            get { return ResourceManager.GetString("SplineEditor_YAsisTickNum_Text", resourceCulture); }
+            get
+            {
+                return ResourceManager.GetString("SelectScriptFile_SelectFile_Text", resourceCulture);
+            }
         }
     }
 }
