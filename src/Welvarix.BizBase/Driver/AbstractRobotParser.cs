@@ -40,8 +40,7 @@ namespace Welvarix.BizBase.Driver
         protected virtual T GetRobotJosonsByRobotProxy<T>(string robotJoson)
         {
             // Generic JSON-to-type step shared by the data, bodies, forms and resources readers.
-            T t = JsonConvert.DeserializeObject<T>(robotJoson);
-            return t;
+            return JsonConvert.DeserializeObject<T>(robotJoson);
         }
 
         protected virtual RobotData GetRobotDataByRobotProxy(IRobotProxy robotProxy)
@@ -62,9 +61,7 @@ namespace Welvarix.BizBase.Driver
                 //如果大于等于列表，表示没有对应的值
                 return default(T);
             }
-            T t = listT[index];
-            
-            return t;
+            return listT[index];
         }
 
         protected virtual RobotDataItem GetRobotDataItemByRobotProxy(IRobotProxy robotProxy, int index)
@@ -82,9 +79,7 @@ namespace Welvarix.BizBase.Driver
             // With no item at that index, a fresh random ID is used instead of Guid.Empty; what
             // GetData returns for it depends on the proxy.
             Guid guid = rdt == null ? Guid.NewGuid() : rdt.ID;
-            object t = robotProxy.GetData(guid);
-
-            return t;
+            return robotProxy.GetData(guid);
         }
 
         protected virtual RobotBodies GetRobotBodiesByRobotProxy(IRobotProxy robotProxy)
@@ -139,8 +134,7 @@ namespace Welvarix.BizBase.Driver
         protected virtual object GetRobotFormObjectByRobotProxy(IRobotProxy robotProxy, RobotForm rb)
         {
             Guid guid = rb == null ? Guid.NewGuid() : rb.ID;
-            object t = robotProxy.GetForm(guid) ;
-            return t;
+            return robotProxy.GetForm(guid);
         }
 
         protected virtual RobotResource GetRobotResourceByRobotProxy(IRobotProxy robotProxy, int index)

@@ -489,8 +489,7 @@ namespace Welvarix.BizBase.Driver
         /// </summary>
         protected virtual Parameters InternalGetParameters()
         {
-            Parameters result = new Parameters();
-            return result;
+            return new Parameters();
         }
         /// <summary>
         /// 文件中添加相应的参数
@@ -694,8 +693,7 @@ namespace Welvarix.BizBase.Driver
             IInterceptor logCopyInterceptor = Container.Resolve<IInterceptor>("logging.loggerinterceptor");
             IInterceptor exceptionCopyInterceptor = Container.Resolve<IInterceptor>("exception.exceptioninterceptor");
             WelvarixWindsorContainerComFactroy.GetInstance().GetWelvarixProxyGenerator();
-            IRobotParser regPoj = WelvarixWindsorContainerComFactroy.GetInstance().RegistTInterfaceProxy<IRobotParser>(t, logCopyInterceptor, exceptionCopyInterceptor);
-            return regPoj;
+            return WelvarixWindsorContainerComFactroy.GetInstance().RegistTInterfaceProxy<IRobotParser>(t, logCopyInterceptor, exceptionCopyInterceptor);
         }
         /// <summary>
         /// 根据Welvarix.Robot的执行步骤解析并执行模型树的遍历过程，结果记录在
@@ -825,9 +823,7 @@ namespace Welvarix.BizBase.Driver
         /// </summary>
         protected virtual object[] GetAssistantParams(object[] objects)
         {
-            string robotMappingsKey = robotinstanceid;
-            object[] assistantParams = new object[] { robotMappingsKey, wfid };
-            return assistantParams;
+            return new object[] { robotinstanceid, wfid };
         }
 
         #region Private Methods
@@ -898,14 +894,13 @@ namespace Welvarix.BizBase.Driver
             return result;
         }
         #endregion
-        #region 🔶BaseBizDriver Private Methods🔶
+        #region BaseBizDriver Private Methods
         /// <summary>
         /// 获取当前工作路径
         /// </summary>
         protected override string CurrentWorkDir()
         {
-            string workDir = ConfigManager.GetWorkDir();
-            return workDir;
+            return ConfigManager.GetWorkDir();
         }
         /// <summary>
         /// 执行格式化操作
@@ -1005,11 +1000,11 @@ namespace Welvarix.BizBase.Driver
             string logInfoType = objects[0].ToString();
             string logInfo = objects[1].ToString();
 
-            string wfbizdtli = string.Empty;
+            string methodName = string.Empty;
             if (objects.Length == 3)
             {
                 //当使用GRX相同类型Robot，不同方法名称传入时，此处显示方法名称，有区别的地方和使用通一个SEScript文件执行，通过不同的方法名称执行有区别。
-                wfbizdtli = objects[2].ToString();
+                methodName = objects[2].ToString();
             }
 
             string parms = FormatParametersToStr(parameters);
@@ -1019,9 +1014,9 @@ namespace Welvarix.BizBase.Driver
             sbd.AppendLine(string.Format("{0}{1}{2}", "WfInfo", ":", wfInfo));
             sbd.AppendLine(string.Format("{0}{1}{2}", "LogType", ":", logInfoType));
             sbd.AppendLine(string.Format("{0}{1}{2}", "BizDriverType", ":", bizDriver.GetType().Name));
-            if (!string.IsNullOrEmpty(wfbizdtli))
+            if (!string.IsNullOrEmpty(methodName))
             {
-                sbd.AppendLine(string.Format("{0}{1}{2}", "BizDriverMethod", ":", wfbizdtli));
+                sbd.AppendLine(string.Format("{0}{1}{2}", "BizDriverMethod", ":", methodName));
             }
             sbd.AppendLine(string.Format("{0}{1}{2}{3}{4}", "LogInfo", ":", "Execute()", ":", logInfo));
             sbd.AppendLine(string.Format("{0}{1}{2}", "Parameters", ":", parms));

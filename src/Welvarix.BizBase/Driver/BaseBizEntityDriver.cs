@@ -3,10 +3,7 @@ using System.Collections.Generic;
 
 namespace Welvarix.BizBase.Driver
 {
-    using system = FrameBase.Exception.ExceptionHandle;
-    using systemsim = System.Collections.Generic.Dictionary<string, string>;
     using dicformitem = System.Collections.Generic.Dictionary<string, object>;
-    using runlogtype = System.Collections.Generic.Dictionary<string, FrameBase.Service.DaeObject>;
     using Welvarix.BizBase.Simulation;
     using Welvarix.FrameBase.Core;
     using Welvarix.FrameBase.Service;
@@ -81,9 +78,7 @@ namespace Welvarix.BizBase.Driver
         protected virtual FrameBase.Service.Parameters InternalGetLocationParameters(string entityFileName)
         {
             // Base behaviour returns an empty Parameters; overriding drivers supply real values.
-            Parameters p = new Parameters();
-           
-            return p;
+            return new Parameters();
         }
 
         /// <summary>

@@ -53,8 +53,7 @@ namespace Welvarix.BizBase.Driver
             // temporary additions. Only the last two steps see what the user entered.
             BindParameterByOpenLogicCodeSet(fpa.RobotProxy, fpa.Mappings, parameters, assistantParams);
             BindParameterByExpressionMapping(fpa.RobotProxy, fpa.ExpressionMappings, parameters, assistantParams);
-            RobotExecuteMode tRobotExecuteMode = this.TemplateParameterBindFormList(fpa.RobotProxy, fpa.Mappings, parameters, assistantParams);
-            robotExecuteMode = tRobotExecuteMode;
+            robotExecuteMode = this.TemplateParameterBindFormList(fpa.RobotProxy, fpa.Mappings, parameters, assistantParams);
             // Temporary parameters are appended after the forms run, so they never appear on a
             // parameter form.
             BindParameterByOpenLogicTempAdd(fpa.RobotProxy, fpa.Mappings, parameters, assistantParams);
@@ -136,8 +135,7 @@ namespace Welvarix.BizBase.Driver
             this.BindParameterByOpenLogicCodeSet(robotProxy, robotMappings, resultParameters, assistantParams);
             this.BindParameterByCodeSet(robotProxy, robotMappings, resultParameters, assistantParams);
             this.BindParametersByRefs(robotProxy, robotMappings, resultParameters, assistantParams);
-            RobotExecuteMode tRobotExecuteMode = TemplateParameterBindFormList(robotProxy, robotMappings, resultParameters, assistantParams);
-            robotExecuteMode = tRobotExecuteMode;
+            robotExecuteMode = TemplateParameterBindFormList(robotProxy, robotMappings, resultParameters, assistantParams);
             BindParameterByOpenLogicTempAdd(robotProxy, robotMappings, resultParameters, assistantParams);
             return resultParameters;
         }
@@ -311,8 +309,7 @@ namespace Welvarix.BizBase.Driver
                 wpentity.Width = 640;
                 wpentity.Height = 480;
             }
-            ScriptEngineRuntimeWindowStatus result = ScriptEngineRuntime.ParseXaml(tmpPanel, lists, wpentity);
-            return result;
+            return ScriptEngineRuntime.ParseXaml(tmpPanel, lists, wpentity);
         }
         /// <summary>
         /// Decides whether parameter forms are shown. Forms are only considered when the console
@@ -347,22 +344,22 @@ namespace Welvarix.BizBase.Driver
                 }
                 robotMappings_tmp = robotMappings.GetRobotMappingsByMappType(RobotMappingType.RobotStateForm);
             }
-            string gs = robotProxy.GetRobotInstanceID().ToString();
+            string robotInstanceId = robotProxy.GetRobotInstanceID().ToString();
             ScriptEngineRuntimeWindowStatus tr = ScriptEngineRuntimeWindowStatus.Ok;
             #region  1.First set the message is not shown on the screen consoles
-            RobotExecuteMode tom = this.GRCConsoleRunParameterBindList(robotProxy, robotMappings, wfexeId, robotDesignMappingKey);
+            RobotExecuteMode suppressMode = this.GRCConsoleRunParameterBindList(robotProxy, robotMappings, wfexeId, robotDesignMappingKey);
             // A cached console flag parsed as false means the forms are suppressed and the step
             // runs Normal.
-            if (tom == RobotExecuteMode.Assistant)
+            if (suppressMode == RobotExecuteMode.Assistant)
             {
                 return RobotExecuteMode.Normal;
             }
             #endregion
             #region 2.If the robot is running is not displayed parameter settings.
-            tom = this.ActiveWorkFlowRunParameterBindList(robotProxy, robotMappings, wfexeId, robotDesignMappingKey);
+            suppressMode = this.ActiveWorkFlowRunParameterBindList(robotProxy, robotMappings, wfexeId, robotDesignMappingKey);
             // While any step of this workflow instance is running, forms are suppressed so a run
             // is not stopped by a dialog.
-            if (tom == RobotExecuteMode.Assistant)
+            if (suppressMode == RobotExecuteMode.Assistant)
             {
                 return RobotExecuteMode.Normal;
             }
@@ -380,7 +377,7 @@ namespace Welvarix.BizBase.Driver
                 // The form name is the text before the first dot, so "Setup.xaml" gives "Setup";
                 // the lookup key is the robot instance ID followed by that name.
                 string formName = item.Name.Split(".".ToCharArray())[0];
-                string refKey = gs + formName;
+                string refKey = robotInstanceId + formName;
                 // Matching ignores case. The to key is checked first and the from key only when no
                 // to key matches.
                 rm = robotMappings_tmp.Find(p => p.MappingToKey.ToLower() == refKey.ToLower());
@@ -442,8 +439,7 @@ namespace Welvarix.BizBase.Driver
                 return drm;
             }
             bool isHaveV = false;
-            bool isOk = Boolean.TryParse(isHave.ToString(), out isHaveV);
-            if (isOk)
+            if (Boolean.TryParse(isHave.ToString(), out isHaveV))
             {
                 if (isHaveV)
                 {
@@ -464,8 +460,7 @@ namespace Welvarix.BizBase.Driver
         {
             RobotExecuteMode drm = RobotExecuteMode.AssistantCancel;
             // The workflow instance ID must be GUID text, or Guid.Parse throws.
-            bool isOn = StateManager.IsAnyMdoInRun(Guid.Parse(m_wfInstanceID));
-            if (isOn)
+            if (StateManager.IsAnyMdoInRun(Guid.Parse(m_wfInstanceID)))
             {
                 drm = RobotExecuteMode.Assistant;
             }
@@ -477,8 +472,7 @@ namespace Welvarix.BizBase.Driver
         }
         protected RobotExecuteMode GRCConsoleParserParameterBindList(IRobotProxy robotProxy, IRobotMappings robotMappings, Parameters lists, params object[] assistantParams)
         {
-            RobotExecuteMode tr = XmlDocumentParserHelper.GRCConsoleParserParameterBindList(robotProxy, robotMappings, lists, assistantParams);
-            return tr;
+            return XmlDocumentParserHelper.GRCConsoleParserParameterBindList(robotProxy, robotMappings, lists, assistantParams);
         }
         /// <summary>
         /// Returns the first body whose lower-cased name contains any of the given strings
@@ -531,21 +525,21 @@ namespace Welvarix.BizBase.Driver
             string rn = rr.Name;
             string rp = rr.Path;
             string dir = robotProxy.RobotContentFolder + "\\Resources\\";
-            string explain = Path.Combine(dir, rn);
+            string sourcePath = Path.Combine(dir, rn);
             string pathfile = Path.Combine(rp, rn);
             if (Directory.Exists(rp))
             {
                 if (!File.Exists(pathfile))
                 {
-                    File.Copy(explain, pathfile, true);
+                    File.Copy(sourcePath, pathfile, true);
                 }
                 else
                 {
                     FileInfo fi1 = new FileInfo(pathfile);
-                    FileInfo fi2 = new FileInfo(explain);
+                    FileInfo fi2 = new FileInfo(sourcePath);
                     if (fi1.LastWriteTime.CompareTo(fi2.LastWriteTime) < 0)
                     {
-                        File.Copy(explain, pathfile, true);
+                        File.Copy(sourcePath, pathfile, true);
                     }
                 }
             }
@@ -553,31 +547,29 @@ namespace Welvarix.BizBase.Driver
             {
                 string welvariximagecachedir = Compass.WelvarixImageCacheDir;
                 pathfile = Path.Combine(welvariximagecachedir, rn);
-                explain = Path.Combine(dir, rn);
+                sourcePath = Path.Combine(dir, rn);
                 if (!File.Exists(pathfile))
                 {
-                    File.Copy(explain, pathfile, true);
+                    File.Copy(sourcePath, pathfile, true);
                 }
                 else
                 {
                     FileInfo fi1 = new FileInfo(pathfile);
-                    FileInfo fi2 = new FileInfo(explain);
+                    FileInfo fi2 = new FileInfo(sourcePath);
                     if (fi1.LastWriteTime.CompareTo(fi2.LastWriteTime) < 0)
                     {
-                        File.Copy(explain, pathfile, true);
+                        File.Copy(sourcePath, pathfile, true);
                     }
                 }
             }
         }
         protected String GetFileExtensionName(String fullName)
         {
-            var filename = Path.GetExtension(fullName).ToLower();
-            return filename;
+            return Path.GetExtension(fullName).ToLower();
         }
         protected String GetFileNameNoExtension(String fullName)
         {
-            var filename = Path.GetFileNameWithoutExtension(fullName);
-            return filename;
+            return Path.GetFileNameWithoutExtension(fullName);
         }
         /// <summary>
         /// For file-link bodies the linked file is read from disk. If it is missing, the user is

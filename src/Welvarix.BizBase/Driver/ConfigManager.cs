@@ -27,8 +27,7 @@ namespace Welvarix.BizBase.Driver
         public static bool SetHistoryWorkDir(string historyPath)
         {
            
-            bool isSave = WelvarixConfigManager.SetHistoryWorkDir(historyPath);
-            return isSave;
+            return WelvarixConfigManager.SetHistoryWorkDir(historyPath);
         }
 
         public static bool GetIsEnableMSOffice()

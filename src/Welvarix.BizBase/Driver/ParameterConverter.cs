@@ -131,7 +131,7 @@ namespace Welvarix.BizBase.Driver
         /// <returns></returns>
         public static double GetNumberDouble(string str)
         {
-            double num = 0.0;
+            double number = 0.0;
             if (str != null && str != string.Empty)
             {
                 // The class keeps only digits, dots and a leading minus, which removes exponents;
@@ -139,10 +139,10 @@ namespace Welvarix.BizBase.Driver
                 str = Regex.Replace(str, @"(?!^-)[^\d.\d]", "");
                 if (Regex.IsMatch(str, @"^[+-]?\d*[.]?\d*$"))
                 {
-                    double.TryParse(str, out num);
+                    double.TryParse(str, out number);
                 }
             }
-            return num;
+            return number;
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Welvarix.BizBase.Driver
             // A non-empty string that IsNumber rejects sets the result to default(T). If T is
             // neither double nor int, the original string is cast to T, which throws unless T
             // accepts a string.
-            object num = str;
+            object value = str;
             dataType = "Double";
             if (str != null && str != string.Empty)
             {
@@ -165,28 +165,28 @@ namespace Welvarix.BizBase.Driver
                 {
                     if (typeof(double) == typeof(T))
                     {
-                        double num2 = 0.0;
-                        bool success = double.TryParse(str, out num2);
+                        double doubleValue = 0.0;
+                        double.TryParse(str, out doubleValue);
                         dataType = "Double";
-                        num = num2;
-                        return (T)num;
+                        value = doubleValue;
+                        return (T)value;
                     }
                     if (typeof(int) == typeof(T))
                     {
-                        int num3 = 0;
-                        bool success = int.TryParse(str, out num3);
+                        int intValue = 0;
+                        int.TryParse(str, out intValue);
                         dataType = "Int";
-                        num = num3;
-                        return (T)num;
+                        value = intValue;
+                        return (T)value;
                     }
                 }
                 else
                 {
                     dataType = "String";
-                    num = default(T);
+                    value = default(T);
                 }
             }
-            return (T)num;
+            return (T)value;
         }
         /// <summary>
         /// 转换字符串类型int,double,string
@@ -201,16 +201,14 @@ namespace Welvarix.BizBase.Driver
             {
                 if (IsNumber(str))
                 {
-                    double num = 0.0;
+                    double doubleValue = 0.0;
                     // IsNumber accepts forms such as "-" or "."; double.TryParse rejects them, and
                     // they are reported as "String".
-                    bool flag = double.TryParse(str, out num);
-                    if (flag)
+                    if (double.TryParse(str, out doubleValue))
                     {
                         result = "Double";
-                        int num2 = 0;
-                        flag = int.TryParse(str, out num2);
-                        if (flag)
+                        int intValue = 0;
+                        if (int.TryParse(str, out intValue))
                         {
                             result = "Int";
                         }
@@ -261,7 +259,7 @@ namespace Welvarix.BizBase.Driver
         /// <returns></returns>
         public static int GetNumberInt(string str)
         {
-            int num = 0;
+            int number = 0;
             if (str != null && str != string.Empty)
             {
                 // The dot and a leading minus survive the cleaning, so "3.7" fails int.TryParse and
@@ -269,10 +267,10 @@ namespace Welvarix.BizBase.Driver
                 str = Regex.Replace(str, @"(?!^-)[^\d.\d]", "");
                 if (Regex.IsMatch(str, @"^[+-]?\d*[.]?\d*$"))
                 {
-                    int.TryParse(str, out num);
+                    int.TryParse(str, out number);
                 }
             }
-            return num;
+            return number;
         }
         /// <summary>
         /// 数据类型转换
@@ -507,16 +505,16 @@ namespace Welvarix.BizBase.Driver
         }
 
 
-        public static Parameter GetParameter(Parameters paras, string isClose)
+        public static Parameter GetParameter(Parameters paras, string parameterName)
         {
             Parameter outParameter = null;
-            foreach (Parameter paired in paras)
+            foreach (Parameter parameter in paras)
             {
                 // The first parameter marked IsTemporary is returned even when its name differs
-                // from isClose. The result is null when nothing matches.
-                if (paired.Name == isClose || paired.IsTemporary)
+                // from parameterName. The result is null when nothing matches.
+                if (parameter.Name == parameterName || parameter.IsTemporary)
                 {
-                    outParameter = paired;
+                    outParameter = parameter;
                     break;
                 }
             }
@@ -525,12 +523,10 @@ namespace Welvarix.BizBase.Driver
 
         public static DataTypes DataTypesConvert(string dataType)
         {
-            bool isSucess = false;
             DataTypes rtnDt = DataTypes.None;
             // Enum.TryParse tries the enum member names first; DataConvert.ToDataTypes is used
             // only for text that is not an enum name.
-            isSucess = Enum.TryParse(dataType, out rtnDt);
-            if (isSucess)
+            if (Enum.TryParse(dataType, out rtnDt))
                 return rtnDt;
             else
             {
@@ -553,20 +549,20 @@ namespace Welvarix.BizBase.Driver
                 // kinds produce different separators.
                 if (array[i] != null && array[i].GetType() == typeof(object[]))
                 {
-                    object[] objs2 = array[i] as object[];
-                    int len2 = objs2.Length;
-                    for (int j = 0; j < len2; j++)
+                    object[] cells = array[i] as object[];
+                    int cellCount = cells.Length;
+                    for (int j = 0; j < cellCount; j++)
                     {
-                        object obj2 = objs2[j];
-                        if (obj2 != null)
+                        object cell = cells[j];
+                        if (cell != null)
                         {
-                            sb.Append(obj2.ToString());
+                            sb.Append(cell.ToString());
                         }
                         else
                         {
                             sb.Append("0");
                         }
-                        if (j != len2 - 1)
+                        if (j != cellCount - 1)
                         {
                             sb.Append(",");
                         }
@@ -724,7 +720,7 @@ namespace Welvarix.BizBase.Driver
 
             double curDensity = 0;
             double firstDensity = 0;
-            int ik = 0;
+            int groupRow = 0;
             double density = 0;
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i <= len_x; i++)
@@ -754,16 +750,16 @@ namespace Welvarix.BizBase.Driver
                                 // the earlier group for that key in the dictionary.
                                 if (curDensity != density)
                                 {
-                                    ik = 0;
+                                    groupRow = 0;
                                     array3d = new object[len_x+ 1, len_y + 1];
 
                                 }
                                 for (int j = 0; j <= len_y; j++)
                                 {
                                     object obj = array[i, j];
-                                    array3d[ik, j] = obj;
+                                    array3d[groupRow, j] = obj;
                                 }
-                                ik++;
+                                groupRow++;
 
                                 if (dic.ContainsKey(density))
                                 {
