@@ -106,8 +106,7 @@ namespace Welvarix.BizBase.Driver.AnsysImplement
         protected virtual RobotBody GetMainScriptFileRobotBody(IRobotProxy robotProxy)
         {
             // The first body with one of these extensions is taken as the main script.
-            RobotBody robotBody = GetExtFileRobotBody(robotProxy, ".apdl", ".txt", ".mac");
-            return robotBody;
+            return GetExtFileRobotBody(robotProxy, ".apdl", ".txt", ".mac");
         }
     }
 }

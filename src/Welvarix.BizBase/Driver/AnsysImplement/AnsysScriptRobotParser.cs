@@ -43,11 +43,9 @@ namespace Welvarix.BizBase.Driver.AnsysImplement
             ansysParameter.IsClear = isclear;
             ansysParameter.SimulationScript = File.ReadAllText(filePath, Encoding.UTF8);
             ansysParameter.ScriptFileFullName = filePath;
-            object returnValue = null;
             // Requires bizDriver to be an AnsysBizDriver; any other driver makes the cast null and
             // this call throws.
-            returnValue = (bizDriver as AnsysBizDriver).Execute(ansysParameter, parameters);
-            return returnValue;
+            return (bizDriver as AnsysBizDriver).Execute(ansysParameter, parameters);
         }
     }
 }
