@@ -106,11 +106,7 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
             List<string> listPath = new List<string>();
 
-            object[] objAssistantParams;
-
-            objAssistantParams = new object[] { instanceID, listPath};
-
-            return objAssistantParams;
+            return new object[] { instanceID, listPath};
 
         }
 

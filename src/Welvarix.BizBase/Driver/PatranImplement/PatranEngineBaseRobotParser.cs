@@ -55,7 +55,7 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
 
 
-                string str1 = strFileName;
+                string dbName = strFileName;
 
                 // Replace removes every ".db", not just the extension, so a name like "a.db.v2.db"
                 // becomes "a.v2" before the ID is appended.
@@ -63,11 +63,11 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
                 {
 
-                    str1 = strFileName.Replace(".db", string.Empty);
+                    dbName = strFileName.Replace(".db", string.Empty);
 
                 }
 
-                string strInstenceFileName = str1 + instanceID;
+                string strInstenceFileName = dbName + instanceID;
 
                 // Suffixing the run ID gives each run its own copy of the database, so concurrent
                 // runs in one work dir do not overwrite each other.
@@ -101,7 +101,7 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
 
 
-            return true; ;
+            return true;
 
         }
 
@@ -117,23 +117,23 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
 
 
-            string str1 = robotBody.Name;
+            string pclName = robotBody.Name;
 
             // As with ".db", every ".pcl" occurrence is removed. Example: "run.pcl" with ID "abc"
             // becomes "runabc.pcl".
-            if (str1.LastIndexOf(".pcl") >= 0)
+            if (pclName.LastIndexOf(".pcl") >= 0)
 
             {
 
-                str1 = str1.Replace(".pcl", string.Empty);
+                pclName = pclName.Replace(".pcl", string.Empty);
 
             }
 
-            string str2 = str1 + instanceID;
+            string instancePclName = pclName + instanceID;
 
 
 
-            string tmpPclFileName = filePathName + str2 + ".pcl";
+            string tmpPclFileName = filePathName + instancePclName + ".pcl";
 
             string oldPclName = filePathName + robotBody.Name;
 

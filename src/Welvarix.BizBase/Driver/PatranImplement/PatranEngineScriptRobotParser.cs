@@ -38,7 +38,7 @@ namespace Welvarix.BizBase.Driver.PatranImplement
         {
 
             // Default close-database flag, used unless a "db_close" parameter exists. Its
-            // DefaultValue is read, not its Value.
+            // Value is read, or its DefaultValue when no value was given.
             string strCloseDBTag = "1";
 
             // "0" runs the generated main script file; the function parser passes "1" to call a
@@ -95,7 +95,7 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
 
 
-            Welvarix.FrameBase.Service.Parameter parameter = ParameterConverter.GetParameter(parameters, "db_close");
+            Welvarix.FrameBase.Service.Parameter parameter = ParameterConverter.GetParameter(parameters, PatranHelper.DB_CLOSE);
 
             if (null != parameter)
 
@@ -132,11 +132,7 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
             patranDriverParameter.PatranRobotType = strDebugFlag;
 
-            object resultData = (bizDriver as PatranBizDriver).Execute(patranDriverParameter, parameters);
-
-
-
-            return resultData;
+            return (bizDriver as PatranBizDriver).Execute(patranDriverParameter, parameters);
 
         }
 

@@ -111,7 +111,7 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
 
 
-            Welvarix.FrameBase.Service.Parameter parameter = ParameterConverter.GetParameter(parameters, "db_close");
+            Welvarix.FrameBase.Service.Parameter parameter = ParameterConverter.GetParameter(parameters, PatranHelper.DB_CLOSE);
 
             if (null != parameter)
 
@@ -147,11 +147,7 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
             patranDriverParameter.PatranRobotType = strDebugFlag;
 
-            object resultData = (bizDriver as PatranBizDriver).Execute(patranDriverParameter, parameters);
-
-
-
-            return resultData;
+            return (bizDriver as PatranBizDriver).Execute(patranDriverParameter, parameters);
 
 
 

@@ -7,7 +7,7 @@ namespace Welvarix.BizBase.Driver.PatranImplement
 
         /// <summary>
         /// Same key that both script parsers look up in the run parameters to get the
-        /// close-database flag; the parsers use the literal rather than this constant.
+        /// close-database flag.
         /// </summary>
         internal const string DB_CLOSE = "db_close";
 
