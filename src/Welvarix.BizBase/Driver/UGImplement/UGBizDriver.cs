@@ -99,8 +99,7 @@ namespace Welvarix.BizBase.Driver.UGImplement {
                 // Session handles are fetched only when the process start reports success; any
                 // exception is logged and leaves the session null, which makes the caller return
                 // false.
-                bool falge = process.StartProcess(parameter);
-                if (falge) {
+                if (process.StartProcess(parameter)) {
                     m_UFSession = UGRemotingServices.UGSession.GetInstance().TheUFSession;
                     m_TheUI = UGRemotingServices.UGSession.GetInstance().TheUI;
                     m_TheSession = UGRemotingServices.UGSession.GetInstance().TheSession;
@@ -465,8 +464,7 @@ namespace Welvarix.BizBase.Driver.UGImplement {
         private string GetPartName() {
             if (string.IsNullOrEmpty(m_PartName))
                 return string.Empty;
-            string pn = m_PartName.Replace(".prt", "");
-            return pn;
+            return m_PartName.Replace(".prt", "");
         }
         /// <summary>
         /// 获取当前UG/NX文件引用文件的位置参数

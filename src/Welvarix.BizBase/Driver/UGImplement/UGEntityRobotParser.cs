@@ -56,8 +56,6 @@ namespace Welvarix.BizBase.Driver.UGImplement {
                 targetPartName = partFileName.Replace(".prt", string.Empty);
             }
             string code = targetPartName + logicName;
-            object obj;
-
             string path = CurrentWorkOutputDir(robotProxy, workOutputDir);
             string fullFileName = CurrentWorkOutputDir(robotProxy, workOutputDir) + code + ".prt";
             string partName = code + ".prt";
@@ -66,9 +64,7 @@ namespace Welvarix.BizBase.Driver.UGImplement {
 
             // targetPartName (without the logic name) is passed as the function name, while the
             // full path points to the logic-specific copy.
-            obj = (bizDriver as UGBizDriver).Execute(path, fullFileName, targetPartName, parameters, new object[] { logicName, isWfModel });
-
-            return obj;
+            return (bizDriver as UGBizDriver).Execute(path, fullFileName, targetPartName, parameters, new object[] { logicName, isWfModel });
         }
     }
 }

@@ -72,8 +72,7 @@ namespace Welvarix.BizBase.Driver.UGImplement {
             string script = System.IO.File.ReadAllText(fullFileName, Encoding.UTF8);
             // The script file written by WriteRobotDataFile is read back and passed in full,
             // together with the logic name and parameters, in the layout ExecuteScript expects.
-            object obj = (bizDriver as UGBizDriver).ExecuteScript(workdir, fullFileName, partFileName, new object[] { logicName, parameters, script });
-            return obj;
+            return (bizDriver as UGBizDriver).ExecuteScript(workdir, fullFileName, partFileName, new object[] { logicName, parameters, script });
         }
 
         private string GetTargetfilename(IRobotProxy robotProxy) {
