@@ -64,20 +64,18 @@ namespace Welvarix.BizBase.MatlabRobotProxy
                 parameter.Direction = (ParameterDirection)System.Enum.Parse(typeof(ParameterDirection), node["ParameterDirection"].InnerText);
                 // A blank AccessMode becomes 2; a missing AccessMode element throws here because
                 // the indexer returns null.
-                parameter.AccessMode = int.Parse(string.IsNullOrEmpty(node["AccessMode"].InnerText) ? "2" : node["AccessMode"].InnerText); ;
+                parameter.AccessMode = int.Parse(string.IsNullOrEmpty(node["AccessMode"].InnerText) ? "2" : node["AccessMode"].InnerText);
                 parameter.DataType = node["ParameterDataType"].InnerText;
-                parameter.DefaultValue = (object)node["ParameterDefaultValue"].InnerText;
+                parameter.DefaultValue = node["ParameterDefaultValue"].InnerText;
                 parameter.Description = node["ParameterDesc"].InnerText;
                 // ParameterID must be a valid GUID string, or the whole listing fails.
-                Guid id = new Guid(node["ParameterID"].InnerText);
-                parameter.ID = id;
+                parameter.ID = new Guid(node["ParameterID"].InnerText);
                 // Matlab fields are read last so a bad value there cannot stop the common fields
                 // from being set.
                 SetMatlabParameter(parameter, node);
                 ps.Add(parameter);
             }
-            string jsonString = JsonConvert.SerializeObject(ps);
-            return jsonString;
+            return JsonConvert.SerializeObject(ps);
         }
 
         protected void SetMatlabParameter(MatlabParameter parameter, XmlNode node)
