@@ -174,15 +174,15 @@ namespace Welvarix.BizBase.MatlabWcfServices
                 // formatting.
                 if (value is System.Array)
                 {
-                    System.Array array1 = value as System.Array;
-                    int arryRow = array1.GetLength(0);
-                    int arryColumn = array1.GetLength(1);
+                    System.Array array = value as System.Array;
+                    int arryRow = array.GetLength(0);
+                    int arryColumn = array.GetLength(1);
                     for (int r = 0; r < arryRow; r++)
                     {
                         StringBuilder sbColumns = new StringBuilder();
                         for (int c = 0; c < arryColumn; c++)
                         {
-                            object columnObject = array1.GetValue(r, c);
+                            object columnObject = array.GetValue(r, c);
                             // Engine cell text arrives as string rather than char[,], so it is
                             // appended as it is.
                             if (columnObject.GetType() == typeof(string))
@@ -624,8 +624,7 @@ namespace Welvarix.BizBase.MatlabWcfServices
                 string dtype = p.DataType;
                 string defalutvalue = p.DefaultValue == null ? string.Empty : p.DefaultValue.ToString();
                 string value = p.Value == null ? string.Empty : p.Value.ToString();
-                string temp = string.Format("Parameter:{0}{1}{2}{3}", name, dtype, defalutvalue, value);
-                sb.Append(temp);
+                sb.Append(string.Format("Parameter:{0}{1}{2}{3}", name, dtype, defalutvalue, value));
                 sb.Append("\r\n");
             }
             return sb.ToString();

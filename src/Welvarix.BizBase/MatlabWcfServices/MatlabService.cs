@@ -99,10 +99,8 @@ namespace Welvarix.BizBase.MatlabWcfServices
                 if (m_Matlab == null)
                     return string.Empty;
             }
-            string buffer = string.Empty;
             m_Matlab.Execute("addpath('" + EscapeMatlabString(refpath) + "');");
-            buffer = m_Matlab.Execute(compilestring);
-            return buffer;
+            return m_Matlab.Execute(compilestring);
         }
 
         private static string EscapeMatlabString(string value)
@@ -159,9 +157,9 @@ namespace Welvarix.BizBase.MatlabWcfServices
                 }
 
                 Assembly assembly = Assembly.LoadFrom(fileName);
-                Type[] type0 = assembly.GetTypes();
+                Type[] types = assembly.GetTypes();
                 Type assemblyType = null;
-                foreach (Type type in type0)
+                foreach (Type type in types)
                 {
                     if (type.Name.ToLower().IndexOf(matlabClassName.ToLower()) < 0)
                         continue;
@@ -236,15 +234,15 @@ namespace Welvarix.BizBase.MatlabWcfServices
                 string inputString = matlabFunString.ToString().TrimEnd(",".ToCharArray());
                 string tempString = inputString + ")";
 
-                StringBuilder inputParaString = new StringBuilder();
-                inputParaString.Append("[");
+                StringBuilder outputParaString = new StringBuilder();
+                outputParaString.Append("[");
                 foreach (var item in matlabMWArrayInput.OutputParaInfos)
                 {
                     MatlabParameter paraItem = (MatlabParameter)item;
-                    inputParaString.Append(EnsureMatlabName(paraItem.Name));
-                    inputParaString.Append(",");
+                    outputParaString.Append(EnsureMatlabName(paraItem.Name));
+                    outputParaString.Append(",");
                 }
-                string outputString = inputParaString.ToString().TrimEnd(",".ToCharArray());
+                string outputString = outputParaString.ToString().TrimEnd(",".ToCharArray());
                 execMatlabFunString = outputString + "]" + tempString;
                 info = m_Matlab.Execute(execMatlabFunString);
 
