@@ -16,11 +16,11 @@ namespace Welvarix.BizBase.Simulation.DriverProcess
         public virtual bool CheckProcess(string processName)
         {
             // GetProcessesByName matches the name without the ".exe" extension.
-            Process[] temp = Process.GetProcessesByName(processName);
+            Process[] processes = Process.GetProcessesByName(processName);
             bool result = false;
-            if (temp != null)
+            if (processes != null)
             {
-                if (temp.Length > 0)
+                if (processes.Length > 0)
                 {
                     result = true;
                 }
@@ -262,9 +262,7 @@ namespace Welvarix.BizBase.Simulation.DriverProcess
         /// <returns>key所对应的value</returns>
         public string GetSettingValue(string strKey)
         {
-            string strValue = "";
-            strValue = ConfigurationManager.GetSettingValue(strKey);
-            return strValue;
+            return ConfigurationManager.GetSettingValue(strKey);
         }
 
         /// <summary>
@@ -309,8 +307,7 @@ namespace Welvarix.BizBase.Simulation.DriverProcess
             SoftWareHostEntity hostEntity = ConfigurationManager.GetHostEntity(para.SoftWareVersion);
             para.ProcessName = hostEntity.ProcessName;
            
-            string StartUpRootPath = hostEntity.StartupPath;
-            return StartUpRootPath;
+            return hostEntity.StartupPath;
         }
     }
 
