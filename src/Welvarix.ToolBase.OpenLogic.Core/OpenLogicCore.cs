@@ -506,9 +506,7 @@ namespace Welvarix.ToolBase.OpenLogic.Core
             string glofile = System.IO.Path.Combine(dataDir, "GlobalVariables.xml");
             XmlSerializer globalSerializer = new XmlSerializer(typeof(ExpressionCollection));
             StreamWriter globalWriter = new StreamWriter(glofile);
-            // The cast requires GlobalVariableHelper.GlobalVariables to be an ExpressionCollection
-            // at runtime, or this throws InvalidCastException.
-            globalSerializer.Serialize(globalWriter, (ExpressionCollection)GlobalVariableHelper.GlobalVariables);
+            globalSerializer.Serialize(globalWriter, GlobalVariableHelper.GlobalVariables);
             globalWriter.Close();
 
             //添加创建文件夹
