@@ -3,7 +3,7 @@ namespace Welvarix.BizBase.Driver.AnsysImplement
     internal class AnsysHelper
     {
         /// <summary>
-        /// Parameter ID looked up to read the clear flag passed to the engine as IsClear.
+        /// Parameter name looked up to read the clear flag passed to the engine as IsClear.
         /// </summary>
         internal const string DB_CLOSE = "db_close";
     }
